@@ -1,0 +1,7 @@
+namespace TalbeRix.Globals
+{
+    public class PauseConstants
+    {
+        public enum pauseFunctions { Dialog, Save, Missions, Inventory };
+    }
+}

@@ -1,0 +1,10 @@
+namespace TalbeRix
+{
+    namespace Globals
+    {
+        public class SpawnObjects
+        {
+            public enum SpawnableTemplate { TurretFeet  }
+        }
+    }
+}
