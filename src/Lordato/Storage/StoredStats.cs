@@ -7,7 +7,6 @@
 using System;
 using System.Collections.Generic;
 using GarageGames.Torque.GameUtil;
-using GarageGames.Torque.GameUtil.Storage;
 
 namespace Lordato.Storage
 {
