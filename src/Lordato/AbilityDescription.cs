@@ -10,21 +10,16 @@ using System.Xml.Serialization;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.GUI;
 using GarageGames.Torque.MathUtil;
-using GarageGames.Torque.RenderManager;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.XNA;
-using Lordato.Gameplay;
-using Lordato.Gameplay.Levels;
-using Lordato.Gameplay.Levels.Basic.Graphics;
 using Lordato.Globals;
 using Lordato.Utils;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Lordato.Globals.Characters;
-using Lordato.Gameplay.Levels.Content;
+using static Lordato.Globals.Characters;
 
 
 namespace Lordato

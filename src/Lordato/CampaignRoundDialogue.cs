@@ -15,20 +15,11 @@ using Microsoft.Xna.Framework;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.XNA;
 using Lordato.Globals;
-using Lordato.Globals.Characters;
+using static Lordato.Globals.Characters;
 using GarageGames.Torque.GUI;
 using GarageGames.Torque.MathUtil;
-using GarageGames.Torque.RenderManager;
-using Lordato.Gameplay.Levels.Content;
 using Lordato.Utils;
-using Lordato.Utils.Debug;
-using Lordato.Globals.InputValues;
-using Lordato.Gameplay.Levels;
-using Lordato.Gameplay.Levels.Basic.Logic;
-using Lordato.Gameplay.Pickups;
-using Lordato.Gameplay.Multiplayer;
 using GarageGames.Torque.GameUtil;
-using Lordato.Gameplay.Levels.Basic.Graphics;
 using SaveTheCore;
 
 namespace Lordato

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 
 using Microsoft.Xna.Framework;
 using GarageGames.Torque.Core;
-using GarageGames.Torque.Physics2D;
 using GarageGames.Torque.Util;
 using GarageGames.Torque.XNA;
 using GarageGames.Torque.Sim;
 
 using GarageGames.Torque.T2D;
-using GarageGames.Torque.Particle;
 
 using Microsoft.Xna.Framework.Graphics;
 using Lordato.particles;

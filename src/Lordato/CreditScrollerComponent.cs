@@ -8,7 +8,6 @@ using GarageGames.Torque.Platform;
 using GarageGames.Torque.Util;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.GUI;
-using GarageGames.Torque.Xml;
 using TalbeRix.Menu;
 using GarageGames.Torque.GameUtil;
 using GarageGames.Torque.Materials;

@@ -8,7 +8,6 @@ using GarageGames.Torque.GUI;
 using Microsoft.Xna.Framework;
 using Lordato.Menu;
 using Lordato.Utils;
-using Lordato.Meters;
 using TalbeRix.Dialog;
 
 

@@ -5,10 +5,9 @@ using GarageGames.Torque.Sim;
 using GarageGames.Torque.GUI;
 using GarageGames.Torque.GameUtil;
 using GarageGames.Torque.T2D;
-using TalbeRix.Characters;
 using TalbeRix.Utils;
 using Lordato.Globals;
-using Lordato.Globals.Characters;
+using static Lordato.Globals.Characters;
 
 namespace Lordato
 {

@@ -13,15 +13,12 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 using System.Xml.Serialization;
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.Util;
-using GarageGames.Torque.HighScores;
 using Lordato.Globals;
 using Lordato.Campaign;
 using Lordato.Utils;
-using Lordato.Menus;
 using Microsoft.Xna.Framework.Content;
 
 

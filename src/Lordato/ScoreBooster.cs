@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TalbeRix;
-using TalbeRix.Levels;
 using TalbeRix.Globals;
 using Lordato.Utils;
 using GarageGames.Torque.Core;

@@ -3,7 +3,6 @@
 using System;
 using System.Xml.Serialization;
 using GarageGames.Torque.Core;
-using GarageGames.Torque.Platform.X360;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.GUI;

@@ -15,7 +15,6 @@ using Microsoft.Xna.Framework;
 using GarageGames.Torque.GUI;
 using GarageGames.Torque.GameUtil;
 
-using Lordato.Sound;
 namespace Lordato
 {
     [TorqueXmlSchemaType]

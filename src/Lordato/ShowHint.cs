@@ -14,7 +14,7 @@ using GarageGames.Torque.T2D;
 using Microsoft.Xna.Framework;
 using GarageGames.Torque.GameUtil;
 using Lordato.Globals;
-using Lordato.Globals.Characters;
+using static Lordato.Globals.Characters;
 using GarageGames.Torque.Util;
 
 namespace Lordato

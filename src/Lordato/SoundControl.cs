@@ -7,15 +7,13 @@ using GarageGames.Torque.T2D;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.Util;
-using GarageGames.Torque.SceneGraph;
-using GarageGames.Torque.Systems;
 using GarageGames.Torque.XNA;
 using GarageGames.Torque.GameUtil;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using Lordato.Globals;
-using Lordato.Globals.Characters;
+using static Lordato.Globals.Characters;
 using Lordato.Music;
 
 namespace Lordato

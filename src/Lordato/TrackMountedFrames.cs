@@ -12,8 +12,6 @@ using GarageGames.Torque.GameUtil;
 using GarageGames.Torque.Materials;
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.Sim;
-using GarageGames.Torque.SceneGraph;
-using GarageGames.Torque.PXPhysics2D;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using Lordato;
 using Lordato.Globals;
-using Lordato.Globals.Characters;
+using static Lordato.Globals.Characters;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.GameUtil;
 using GarageGames.Torque.Sim;

@@ -11,24 +11,19 @@
 using System;
 using Microsoft.Xna.Framework;
 using GarageGames.Torque.Core;
-using GarageGames.Torque.Core.Xml;
 using GarageGames.Torque.Materials;
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.Sim;
-using GarageGames.Torque.SceneGraph;
 using GarageGames.Torque.Util;
 using GarageGames.Torque.GUI;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.Platform;
-using GarageGames.Torque.Serialization;
 using Lordato;
 using Lordato.Globals;
 using StarterGame2D;
-using StarterGame2D.Data;
-using Lordato.Globals.Characters;
+using static Lordato.Globals.Characters;
 using GarageGames.Torque.GameUtil;
 using GarageGames.Torque.PlatformerDemo;
-using TalbeRix.GUIElements.TitleScreenElements;
 
 namespace SaveTheCore
 {

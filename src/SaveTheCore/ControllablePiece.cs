@@ -11,8 +11,6 @@ using Lordato.Globals;
 using Lordato.particles;
 using FarseerGames.FarseerPhysics;
 using FarseerGames.FarseerPhysics.Collisions;
-using FarseerGames.FarseerPhysics.Dynamics;
-using FarseerGames.FarseerPhysics.Factories;
 using GarageGames.Torque.GUI;
 using GarageGames.Torque.Platform;
 using Microsoft.Xna.Framework;
@@ -20,7 +18,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
-using GarageGames.Torque.Core.FX;
 using Lordato.GhostBackground;
 using TalbeRix.Managers;
 using TalbeRix;
@@ -28,7 +25,6 @@ using RectD = GarageGames.Torque.MathUtil.RectD;
 using Vector2 = Microsoft.Xna.Framework.Vector2;
 using TalbeRix.Menu;
 using Ape.Physics;
-using TalbeRix.Math;
 
 namespace SaveTheCore
 {

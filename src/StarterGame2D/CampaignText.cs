@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using GarageGames.Torque.Core;
-using GarageGames.Torque.Platform.X360;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.GUI;

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using GarageGames.Torque.XNA;
 using GarageGames.Torque.Sim;
-using GarageGames.Torque.Serialization;
 using GarageGames.Torque.Platform;
 using GarageGames.Torque.GameUtil;
 using GarageGames.Torque.T2D;
@@ -18,17 +17,12 @@ using GarageGames.Torque.Util;
 using GarageGames.Torque.MathUtil;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
-using TalbeRix.Levels;
 using TalbeRix.Menu;
 using Lordato.Menu;
 using TalbeRix;
-using TalbeRix.Menu.CharacterSelect;
-using TalbeRix.Menu.CampaignMenu;
-using TalbeRix.Global.Winner;
 using GarageGames.Torque.Core;
 
 

@@ -1,6 +1,5 @@
 using System;
 using GarageGames.Torque.Core;
-using GarageGames.Torque.ManifestSystem;
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;

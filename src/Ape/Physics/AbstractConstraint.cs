@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.Sim;
-using Devcorp.Math;
 
 namespace Ape.Physics
 {

@@ -16,7 +16,6 @@ using GarageGames.Torque.GameUtil;
 using GarageGames.Torque.XNA;
 using GarageGames.Torque.MathUtil;
 using Ape;
-using Ape.States;
 
 namespace Ape.Physics
 {

@@ -1,8 +1,6 @@
-using GarageGames.Torque.Math;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.Core;
-using GarageGames.Torque.Core.MUX;
 using GarageGames.Torque.GUI;
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.GameUtil;

@@ -17,20 +17,11 @@ using GarageGames.Torque.GameUtil;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.Util;
 using GarageGames.Torque.XNA;
-using GarageGames.Torque.Platformer;
 using GarageGames.Torque.MathUtil;
 using Lordato;
-using Lordato.AI;
-using Lordato.Characters;
 using Lordato.Dialog;
-using Lordato.Enums;
 using Lordato.GUI;
-using Lordato.Mission;
-using Lordato.Particles;
-using Lordato.PowerUp;
-using Lordato.RenderManager;
 using Lordato.Utils;
-using Lordato.Weapon;
 
 namespace Lordato.Dialog
 {

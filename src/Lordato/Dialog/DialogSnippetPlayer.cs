@@ -1,7 +1,6 @@
 using System.Threading;
 using GarageGames.Torque.XNA;
 using Microsoft.Xna.Framework.Audio;
-using GarageGames.Torque.SFX;
 using Microsoft.Xna.Framework;
 using Lordato.Globals;
 

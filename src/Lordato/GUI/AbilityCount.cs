@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GarageGames.Torque.AudioFX;
 
 using GarageGames.Torque.Core;
 using GarageGames.Torque.MathUtil;

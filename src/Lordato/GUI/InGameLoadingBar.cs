@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GarageGames.Torque.Core;
-using GarageGames.Torque.Serialization;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;
 using TalbeRix.Menu;

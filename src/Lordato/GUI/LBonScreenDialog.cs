@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.GUI;
 using GarageGames.Torque.Sim;
-using GarageGames.Torque.Rendering;
 using GarageGames.Torque.T2D;
 
 using TalbeRix.Globals;

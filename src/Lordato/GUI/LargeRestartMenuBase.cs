@@ -4,9 +4,6 @@ using GarageGames.Torque.Core;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.GameUtil;
-using GarageGames.Torque.Core.MUX;
-using GarageGames.Torque.Platformer2D;
-using GarageGames.Torque.Core.MUX.Upsell;
 using GarageGames.Torque.Materials;
 using GarageGames.Torque.PlatformerDemo;
 using GarageGames.Torque.GUI;
@@ -16,13 +13,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.Util;
-using GarageGames.Torque.Core.MUX.Awards;
-using GarageGames.Torque.Materials.SimpleMaterials;
-using GarageGames.Torque.Util.Input;
 using Lordato.PauseGUI;
-using Lordato.Collectables.Actions;
-using TalbeRix.GameplayScripts;
-using Lordato.Managers.Identifiers;
 using Lordato.Globals;
 
 namespace Lordato.GUI

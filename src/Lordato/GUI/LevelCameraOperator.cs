@@ -4,10 +4,7 @@ using GarageGames.Torque.GUI;
 using GarageGames.Torque.GameUtil;
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.T2D;
-using GarageGames.Torque.T2D.UI;
 using GarageGames.Torque.Sim;
-using GarageGames.Torque.XUI;
-using GarageGames.Torque.Serialization;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;

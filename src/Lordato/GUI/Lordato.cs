@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.XNA;
-using GarageGames.Torque.Platform.Input;
 using GarageGames.Torque.Util;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;

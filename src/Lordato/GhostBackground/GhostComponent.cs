@@ -7,7 +7,6 @@ using GarageGames.Torque.XNA;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;
 
-using Explosions;
 using Lordato.Globals;
 using TalbeRix.Managers;
 

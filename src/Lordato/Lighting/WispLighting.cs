@@ -9,7 +9,6 @@ using GarageGames.Torque.Platform;
 using GarageGames.Torque.GUI;
 using GarageGames.Torque.Materials;
 using Lordato.Globals;
-using GarageGames.Torque.Lighting;
 
 namespace Lordato.Lighting
 {

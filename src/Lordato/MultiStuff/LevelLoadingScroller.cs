@@ -1,11 +1,9 @@
 using System;
 using GarageGames.Torque.Core;
-using GarageGames.Torque.PlatformerDemo.Characters;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.Util;
 using Microsoft.Xna.Framework;
-using GarageGames.Torque.Characters;
 using System.Collections.Generic;
 using StarterGame2D;
 using GarageGames.Torque.GameUtil;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GarageGames.Torque.Core;
-using GarageGames.Torque.Core.Xml;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.Util;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.Sim;
-using GarageGames.Torque.Serialization;
 using Lordato.Utils;
 using GarageGames.Torque.GUI;
 

@@ -3,7 +3,6 @@ using SaveTheCore;
 using TalbeRix.Dialog;
 using TalbeRix.Utils;
 using TalbeRix.Globals;
-using TalbeRix.Game;
 using Microsoft.Xna.Framework.GamerServices;
 using TalbeRix;
 using StarterGame2D;

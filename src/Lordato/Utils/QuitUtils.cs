@@ -1,10 +1,7 @@
 using GarageGames.Torque.Core;
 using GarageGames.Torque.GameUtil;
 using StarterGame2D;
-using PlatformerDemo;
 using GarageGames.Torque.T2D;
-using PlatformerDemo.Weapon;
-using Lordato.ScriptObjects;
 using Lordato.GUI;
 using TalbeRix.Dialog;
 using SaveTheCore;

@@ -7,7 +7,6 @@ using GarageGames.Torque.XNA;
 using GarageGames.Torque.GameUtil;
 using GarageGames.Torque.Util;
 using Microsoft.Xna.Framework.Graphics;
-using GarageGames.Torque.Sim.QT;
 using GarageGames.Torque.Materials;
 using GarageGames.Torque.FarseerEngine;
 using Lordato;

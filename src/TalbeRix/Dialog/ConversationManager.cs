@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using GarageGames.Torque.GameUtil;
 using Microsoft.Xna.Framework.Audio;
-using GarageGames.Torque.XACT;
-using GarageGames.Torque.Platform.Input;
 using Microsoft.Xna.Framework;
 using GarageGames.Torque.XNA;
 using GarageGames.Torque.Sim;

@@ -9,16 +9,13 @@ using GarageGames.Torque.XNA;
 using Microsoft.Xna.Framework;
 using StarterGame2D;
 using GarageGames.Torque.Util;
-using GarageGames.Torque.Datablocks;
 using GarageGames.Torque.Platform;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using GarageGames.Torque.SceneGraph;
 using GarageGames.Torque.GUI;
 using Lordato.Globals;
-using Lordato.Globals.LordatoArea;
 
 namespace TalbeRix.Dialog
 {

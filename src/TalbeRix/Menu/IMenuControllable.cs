@@ -1,8 +1,5 @@
-using GarageGames.Torque.Core.Gui;
 using Lordato.Globals;
 using GarageGames.Torque.GUI;
-using FarseerGames.FarseerPhysics.Dynamics;
-using FarseerGames.FarseerPhysics.Factories;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.Core;
 using Lordato;

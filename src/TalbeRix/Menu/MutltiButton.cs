@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GarageGames.Torque.RenderUtility;
-using GarageGames.Torque.SceneGraph;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.Util;
@@ -9,20 +7,14 @@ using GarageGames.Torque.Core;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using TalbeRix.Globals;
-using GarageGames.Torque.Managers;
-using GarageGames.Torque.SceneManagement;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.Platform;
-using GarageGames.Torque.Serialization;
 
-using GarageGames.Torque.Util.Reflection;
 
-using GarageGames.Utilities.XnaHelper;
 using GarageGames.Torque.Materials;
-using GarageGames.Torque.Datablocks;
 
 using Microsoft.Xna.Framework.Media;
 

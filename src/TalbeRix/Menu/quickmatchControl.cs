@@ -6,9 +6,7 @@ using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.PlatformerDemo;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;
-using GarageGames.Torque.T3D;
 using GarageGames.Torque.XNA;
-using GarageGames.Torque.SceneGraph;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

@@ -6,7 +6,6 @@ using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.Materials;
 using GarageGames.Torque.Platform;
 using GarageGames.Torque.Sim;
-using GarageGames.Torque.SceneGraph;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.Util;
 using System.Threading;
@@ -26,8 +25,6 @@ using Lordato.Managers.Pieces;
 using Lordato.Managers.TauntNetworking;
 using Lordato.Managers.Cameras;
 using Lordato.Managers.GlobalValues;
-using Lordato.Utils.DebugUtil;
-using Lordato.Managers.GameMusicManager;
 using SaveTheCore;
 
 namespace TalbeRix.Networking

@@ -1,5 +1,5 @@
 using Lordato.Globals;
-using TalbeRix.Dialog.UnlockedDialogs;
+using static TalbeRix.Dialog.UnlockedDialogs;
 using TalbeRix.Globals;
 using Microsoft.Xna.Framework;
 

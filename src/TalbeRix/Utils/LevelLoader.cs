@@ -8,7 +8,6 @@
 using System.Diagnostics;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.Sim;
-using GarageGames.Torque.UI;
 using TalbeRix.PauseGUI;
 using StarterGame2D;
 

@@ -5,15 +5,12 @@
  */
 using GarageGames.Torque.Core;
 using GarageGames.Torque.GameUtil;
-using GarageGames.Torque.SceneGraph;
 using GarageGames.Torque.Util;
 using GarageGames.Torque.XNA;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.T2D;
-using GarageGames.Torque.Platformer;
 using GarageGames.Torque.PlatformerDemo;
-using Lordato.PowerUp;
 
 namespace TalbeRix.Utils
 {

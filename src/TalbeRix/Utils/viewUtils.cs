@@ -5,7 +5,6 @@ using GarageGames.Torque.GameUtil;
 using GarageGames.Torque.Platform;
 using GarageGames.Torque.Materials;
 using GarageGames.Torque.T2D;
-using GarageGames.Torque.SceneGraph;
 using GarageGames.Torque.PlatformerDemo;
 
 namespace TalbeRix.Utils

@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using GarageGames.Torque.Core;
-using GarageGames.Torque.Core.Xml;
-using GarageGames.Torque.LevelEditLib;
 using GarageGames.Torque.Materials;
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.PlatformerDemo;
-using GarageGames.Torque.Platformer;
 using GarageGames.Torque.Sim;
-using GarageGames.Torque.SimObject;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.Util;
 
@@ -22,7 +18,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
-using Lordato.Editor.Snippers;
 
 using TalbeRix.Utils;
 using TalbeRix.Managers;
@@ -31,12 +26,8 @@ using Microsoft.Xna.Framework.Net;
 
 
 using GarageGames.Torque.XNA;
-using GarageGames.Torque.Platformer.Movement;
 
 
-using Lordato.Items;
-using Lordato.Items.Jars;
-using GarageGames.Torque.XACT;
 
 
 namespace GarageGames.Torque.PlatformerDemo

@@ -4,7 +4,7 @@ using GarageGames.Torque.Core;
 using TalbeRix;
 using StarterGame2D;
 using Microsoft.Xna.Framework;
-using Lordato.Globals.Characters;
+using static Lordato.Globals.Characters;
 namespace Lordato.Managers.Avatars
 {
     public class AvatarNetworking

@@ -1,4 +1,3 @@
-using GarageGames.Torque.Serialization;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.Core;
 using Lordato.MultiStuff;

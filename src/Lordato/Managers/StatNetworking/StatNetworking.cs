@@ -1,9 +1,7 @@
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.Core;
-using GarageGames.Torque.SceneGraph;
 using GarageGames.Torque.Platform;
 using GarageGames.Torque.Util;
-using GarageGames.Torque.Datablocks;
 
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.T2D;

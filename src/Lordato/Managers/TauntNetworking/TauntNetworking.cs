@@ -4,7 +4,6 @@ using System.Linq;
 
 using GarageGames.Torque.Core;
 using GarageGames.Torque.MathUtil;
-using GarageGames.Torque.Net;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.XNA;
 
@@ -12,10 +11,8 @@ using GarageGames.Torque.T2D;
 using Microsoft.Xna.Framework.Audio;
 using GarageGames.Torque.GameUtil;
 
-using GarageGames.Torque.SceneGraph;
 using GarageGames.Torque.GUI;
 using Microsoft.Xna.Framework;
-using Lordato.Managers.UnlockableNetworking;
 using StarterGame2D;
 
 

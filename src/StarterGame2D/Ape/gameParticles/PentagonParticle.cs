@@ -17,14 +17,10 @@ namespace StarterGame2D.Ape.gameParticles
    using Microsoft.Xna.Framework;
    using Microsoft.Xna.Framework.Graphics;
    using global::Ape.Physics;
-   using GarageGames.Torque.Particle;
 
    using GarageGames.Torque.Core;
-   using GarageGames.Torque.GameUtility;
    using GarageGames.Torque.MathUtil;
-   using GarageGames.Torque.PointProcess;
    using GarageGames.Torque.Sim;
-   using GarageGames.Torque.SceneGraph;
    using GarageGames.Torque.T2D;
    using GarageGames.Torque.FarseerEngine;
    using SaveTheCore;

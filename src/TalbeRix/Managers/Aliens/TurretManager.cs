@@ -6,14 +6,11 @@ using GarageGames.Torque.Sim;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.T2D;
-using GarageGames.Torque.T3D;
 
 using TalbeRix.Globals;
 using TalbeRix.Utils;
 
 using Ape.Physics;
-using Ape.Core;
-using Ape.Geometry;
 
 using Lordato;
 

@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.Sim;
-using GarageGames.Torque.SimObject; 
 
 
 namespace TalbeRix.Managers.Players
