@@ -72,9 +72,9 @@ namespace Lordato
                 return;
             }
 
-            if (Game.Instance.Engine.GameTimeScale > 0.01f)
+            if (StarterGame2D.Game.Instance.Engine.GameTimeScale > 0.01f)
             {
-                dt /= Game.Instance.Engine.GameTimeScale;
+                dt /= StarterGame2D.Game.Instance.Engine.GameTimeScale;
             }
 
             if (LordatoGlobals.PlayingGame == false)

@@ -233,7 +233,7 @@ namespace Lordato
         protected override void _OnUnregister()
         {
             int lastWon = LordatoGlobals.WonLevel;
-            String name = LordatoGlobals.CurrentLevel;
+            String name = LordatoGlobals.CurrentLevel.ToString();
            
             if (TimerMultiplierComponent.Instance != null) TimerMultiplierComponent.Instance.resetClock();
             

@@ -406,7 +406,7 @@ namespace SaveTheCore
 
                     if (TalbeRix.NetworkingGlobals.networkSession != null)
                     {
-                        FireballManager.FireballNetworking.Instance.createFireballs(_smallExplosionTemplate.Name, clone.Position, Vector2.Zero);
+                        TalbeRix.Managers.FireballManager.FireballNetworking.Instance.createFireballs(_smallExplosionTemplate.Name, clone.Position, Vector2.Zero);
                     }
                 }
             }
@@ -424,7 +424,7 @@ namespace SaveTheCore
 
                     if (TalbeRix.NetworkingGlobals.networkSession != null)
                     {
-                        FireballManager.FireballNetworking.Instance.createFireballs(_bigExplosionTemplate.Name, clone.Position, Vector2.Zero);
+                        TalbeRix.Managers.FireballManager.FireballNetworking.Instance.createFireballs(_bigExplosionTemplate.Name, clone.Position, Vector2.Zero);
                     }
 
                     if(GhostBackground.Instance != null &&

@@ -24,7 +24,7 @@ namespace Lordato.Utils
                )
             {
                 EventRouter.Instance.update("LoadingGameCampaign");
-                Game.Instance.aSyncLoad("data\\levels\\ChallLvl" + LordatoGlobals.CurrentLevel + ".txscene", StartUtils.startGameOnePlayer);
+                GarageGames.Torque.PlatformerDemo.Game.Instance.aSyncLoad("data\\levels\\ChallLvl" + LordatoGlobals.CurrentLevel + ".txscene", StartUtils.startGameOnePlayer);
                 //Return that we did something
                 return true;
             }
@@ -45,7 +45,7 @@ namespace Lordato.Utils
                )
             {
                 EventRouter.Instance.update("LoadingGameCampaign");
-                Game.Instance.aSyncLoad("data\\levels\\ChallLvl" + LordatoGlobals.CurrentLevel + ".txscene", StartUtils.startGameOnePlayer);
+                GarageGames.Torque.PlatformerDemo.Game.Instance.aSyncLoad("data\\levels\\ChallLvl" + LordatoGlobals.CurrentLevel + ".txscene", StartUtils.startGameOnePlayer);
                 Music.MusicManager.Instance.PlayMusic(true);
                 return;
             }

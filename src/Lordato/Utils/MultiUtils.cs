@@ -23,7 +23,7 @@ namespace Lordato.Utils
                 MultiGlobals.wereLoadingLevel = true;
                 GarageGames.Torque.GameUtil.EventRouter.Instance.update("WereLoadingLevel");
                 
-                    Game.Instance.aSyncLoad("data\\levels\\MultiLvl" + MultiGlobals.MultiLevels[MultiGlobals.MultiIndex] + ".txscene",
+                    GarageGames.Torque.PlatformerDemo.Game.Instance.aSyncLoad("data\\levels\\MultiLvl" + MultiGlobals.MultiLevels[MultiGlobals.MultiIndex] + ".txscene",
                         new AsyncCallback(nextMultiAsync));
             }
             else
@@ -75,7 +75,7 @@ namespace Lordato.Utils
             MultiGlobals.wereLoadingLevel = true;
             GarageGames.Torque.GameUtil.EventRouter.Instance.update("WereLoadingLevel");
 
-            Game.Instance.aSyncLoad("data\\levels\\MultiLvl" + MultiGlobals.MultiLevels[MultiGlobals.MultiIndex] + ".txscene",
+            GarageGames.Torque.PlatformerDemo.Game.Instance.aSyncLoad("data\\levels\\MultiLvl" + MultiGlobals.MultiLevels[MultiGlobals.MultiIndex] + ".txscene",
                 new AsyncCallback(nextMultiAsync));
         }
 

@@ -15,7 +15,7 @@ namespace Lordato.Utils
 
             if (inTrialMode && !Guide.IsTrialMode)
             {
-                Game.Instance.unloadAll();
+                GarageGames.Torque.PlatformerDemo.Game.Instance.unloadAll();
                 StartUtils.startTitleScreen();
                 inTrialMode = false;
                 return true;

@@ -19,7 +19,7 @@ namespace Lordato.Utils
                 EventRouter.Instance.update("LoadingGameCampaign");
                 string gameLevel = "data\\levels\\TutLvl" +
                 Globals.LordatoGlobals.CurrentLevel + ".txscene";
-                Game.Instance.aSyncLoad(gameLevel, TalbeRix.Utils.StartUtils.startGameOnePlayer);
+                GarageGames.Torque.PlatformerDemo.Game.Instance.aSyncLoad(gameLevel, TalbeRix.Utils.StartUtils.startGameOnePlayer);
                 Music.MusicManager.Instance.PlayMusic(false);
                 return true;
             }
@@ -37,7 +37,7 @@ namespace Lordato.Utils
             {
                 EventRouter.Instance.update("LoadingGameCampaign");
                 string gameLevel = "data\\levels\\TutLvl" + Globals.LordatoGlobals.CurrentLevel + ".txscene";
-                Game.Instance.aSyncLoad(gameLevel, TalbeRix.Utils.StartUtils.startGameOnePlayer);
+                GarageGames.Torque.PlatformerDemo.Game.Instance.aSyncLoad(gameLevel, TalbeRix.Utils.StartUtils.startGameOnePlayer);
                 
                 Music.MusicManager.Instance.PlayMusic(false);
             }

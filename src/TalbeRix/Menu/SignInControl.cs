@@ -123,7 +123,7 @@ namespace TalbeRix.Menu
         /// </summary>
         public void back()
         {
-            Game.Instance.unload();
+            GarageGames.Torque.PlatformerDemo.Game.Instance.unload();
             Utils.StartUtils.startTitleScreen();
         }
 

@@ -62,7 +62,7 @@ namespace TalbeRix.Menu
         
         public void back() 
         {
-            Game.Instance.unload();
+            GarageGames.Torque.PlatformerDemo.Game.Instance.unload();
             StartUtils.startMultiScreen(false);            
         }
 
