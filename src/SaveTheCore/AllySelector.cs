@@ -228,6 +228,7 @@ namespace SaveTheCore
                     }
                     else
                     {
+                        MultiGlobals.WeConfirmedCharPicked = false;
                         enterState(SelectionState.FindSecondAlly);
                         SoundManager.Instance.PlaySound("effects", "Select");
                     }

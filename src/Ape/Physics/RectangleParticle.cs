@@ -154,16 +154,15 @@ namespace Ape.Physics
         }
 
         /// <summary>
-        /// Assigns the list references, so the copy shares the same Axes, Extents and corner lists
-        /// with this component instead of owning copies.
+        /// Gives the copy its own Axes, Extents and corner lists.
         /// </summary>
         public override void CopyTo(TorqueComponent obj)
         {
             RectangleParticle t = (RectangleParticle)obj;
             t.Rotation = Rotation;
-            t.Extents = Extents;
-            t.Axes = Axes;
-            t._cornerPositions = _cornerPositions;
+            t.Extents = new List<float>(Extents);
+            t.Axes = new List<Vector2>(Axes);
+            t._cornerPositions = new List<Vector2>(_cornerPositions);
             base.CopyTo(obj);
         }
 

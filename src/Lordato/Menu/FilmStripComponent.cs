@@ -320,7 +320,7 @@ namespace Lordato.Menu
 
       public void onUnPosses()
       {
-         coolDown = 0.25f;
+         cooldown = 0.25f;
 
          possessed = false;
 

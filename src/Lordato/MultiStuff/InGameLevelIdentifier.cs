@@ -85,43 +85,45 @@ namespace Lordato.MultiStuff
 
         public void gameStart()
         {
+            int ourLevel1 = MultiLevelIdentifierComponent.OurLevel1, ourLevel2 = MultiLevelIdentifierComponent.OurLevel2;
+            int theirLevel1 = MultiLevelIdentifierComponent.TheirLevel1, theirLevel2 = MultiLevelIdentifierComponent.TheirLevel2;
             if (!TalbeRix.NetworkingGlobals.isHost)
             {
-                int temp = MultiLevelIdentifierComponent.OurLevel1;
-                MultiLevelIdentifierComponent.OurLevel1 = MultiLevelIdentifierComponent.TheirLevel1;
-                MultiLevelIdentifierComponent.TheirLevel1 = temp;
+                int temp = ourLevel1;
+                ourLevel1 = theirLevel1;
+                theirLevel1 = temp;
 
-                temp = MultiLevelIdentifierComponent.OurLevel2;
-                MultiLevelIdentifierComponent.OurLevel2 = MultiLevelIdentifierComponent.TheirLevel2;
-                MultiLevelIdentifierComponent.TheirLevel2 = temp;
+                temp = ourLevel2;
+                ourLevel2 = theirLevel2;
+                theirLevel2 = temp;
             }
             switch (_identifier)
             {
                 case LevelIdentifier.OurFirst:
-                    _anim.SetAnimationFrame((uint)MultiLevelIdentifierComponent.OurLevel1);
+                    _anim.SetAnimationFrame((uint)ourLevel1);
                     _anim.PauseAnimation();
                     break;
                 case LevelIdentifier.OurSecond:
-                    _anim.SetAnimationFrame((uint)MultiLevelIdentifierComponent.OurLevel2);
+                    _anim.SetAnimationFrame((uint)ourLevel2);
                     break;
                 case LevelIdentifier.TheirFirst:
-                    _anim.SetAnimationFrame((uint)MultiLevelIdentifierComponent.OurLevel1);
+                    _anim.SetAnimationFrame((uint)ourLevel1);
                     _anim.PauseAnimation();
                     break;
                 case LevelIdentifier.TheirSecond:
-                    _anim.SetAnimationFrame((uint)MultiLevelIdentifierComponent.OurLevel2);
+                    _anim.SetAnimationFrame((uint)ourLevel2);
                     break;
                 case LevelIdentifier.OurThird:
-                    _anim.SetAnimationFrame((uint)MultiLevelIdentifierComponent.TheirLevel1);
+                    _anim.SetAnimationFrame((uint)theirLevel1);
                     break;
                 case LevelIdentifier.OurFourth:
-                    _anim.SetAnimationFrame((uint)MultiLevelIdentifierComponent.TheirLevel2);
+                    _anim.SetAnimationFrame((uint)theirLevel2);
                     break;
                 case LevelIdentifier.TheirThird:
-                    _anim.SetAnimationFrame((uint)MultiLevelIdentifierComponent.TheirLevel1);
+                    _anim.SetAnimationFrame((uint)theirLevel1);
                     break;
                 case LevelIdentifier.TheirFourth:
-                    _anim.SetAnimationFrame((uint)MultiLevelIdentifierComponent.TheirLevel2);
+                    _anim.SetAnimationFrame((uint)theirLevel2);
                     break;
                 default:
                     break;

@@ -66,11 +66,11 @@ namespace Lordato.Utils
                 levelStats.HighScore = RequirementComponent.Instance.Score;
             }
             //Update the level stats with a possibly new lowest and highest time
-            if (levelStats.FastestLost > TimerMultiplierComponent.Instance.getTime())
+            if (levelStats.FastestLost < TimerMultiplierComponent.Instance.getTime())
             {
                 levelStats.FastestLost = TimerMultiplierComponent.Instance.getTime();
             }
-            if (levelStats.SlowestLosss < TimerMultiplierComponent.Instance.getTime())
+            if (levelStats.SlowestLosss > TimerMultiplierComponent.Instance.getTime())
             {
                 levelStats.SlowestLosss = TimerMultiplierComponent.Instance.getTime();
             }
@@ -130,11 +130,11 @@ namespace Lordato.Utils
             //Another win for this level
             levelStats.Wins++;
             //Update the time if we have a new fastest or slowest time
-            if (levelStats.FastestTime > TimerMultiplierComponent.Instance.getTime())
+            if (levelStats.FastestTime < TimerMultiplierComponent.Instance.getTime())
             {
                 levelStats.FastestTime = TimerMultiplierComponent.Instance.getTime();
             }
-            if (levelStats.SlowestTime < TimerMultiplierComponent.Instance.getTime())
+            if (levelStats.SlowestTime > TimerMultiplierComponent.Instance.getTime())
             {
                 levelStats.SlowestTime = TimerMultiplierComponent.Instance.getTime();
             }

@@ -113,7 +113,7 @@ namespace Lordato.Utils
         /// </summary>
         public static void DoLostMultiLevelDialog()
         {
-            StoredStats.Level ourstat = LordatoGlobals.Stats.MultiLevels[MultiGlobals.MultiLevels[MultiGlobals.MultiIndex]];
+            StoredStats.Level ourstat = LordatoGlobals.Stats.MultiLevels[MultiGlobals.MultiLevels[MultiGlobals.MultiIndex] - 1];
             LordatoGlobals.WonLevel = LordatoGlobals.CurrentLevel;
 
             if (ourstat.HighScore < RequirementComponent.Instance.Score)
@@ -140,12 +140,12 @@ namespace Lordato.Utils
 
             ourstat.PointScoringGames++;
             ourstat.AvgScore = oldall / ourstat.PointScoringGames;
-            ourstat.Wins++;
-            if (ourstat.FastestTime > TimerMultiplierComponent.Instance.getTime())
+            ourstat.Losses++;
+            if (ourstat.FastestTime < TimerMultiplierComponent.Instance.getTime())
             {
                 ourstat.FastestTime = TimerMultiplierComponent.Instance.getTime();
             }
-            if (ourstat.SlowestTime < TimerMultiplierComponent.Instance.getTime())
+            if (ourstat.SlowestTime > TimerMultiplierComponent.Instance.getTime())
             {
                 ourstat.SlowestTime = TimerMultiplierComponent.Instance.getTime();
             }
@@ -163,7 +163,7 @@ namespace Lordato.Utils
             }
                 
             StoredStats.Level ourstat =
-                LordatoGlobals.Stats.MultiLevels[MultiGlobals.MultiLevels[MultiGlobals.MultiIndex]];
+                LordatoGlobals.Stats.MultiLevels[MultiGlobals.MultiLevels[MultiGlobals.MultiIndex] - 1];
             LordatoGlobals.WonLevel = LordatoGlobals.CurrentLevel;
 
             if (ourstat.HighScore < RequirementComponent.Instance.Score)
@@ -179,11 +179,11 @@ namespace Lordato.Utils
             ourstat.PointScoringGames++;
             ourstat.AvgScore = oldall / ourstat.PointScoringGames;
             ourstat.Wins++;
-            if (ourstat.FastestTime > TimerMultiplierComponent.Instance.getTime())
+            if (ourstat.FastestTime < TimerMultiplierComponent.Instance.getTime())
             {
                 ourstat.FastestTime = TimerMultiplierComponent.Instance.getTime();
             }
-            if (ourstat.SlowestTime < TimerMultiplierComponent.Instance.getTime())
+            if (ourstat.SlowestTime > TimerMultiplierComponent.Instance.getTime())
             {
                 ourstat.SlowestTime = TimerMultiplierComponent.Instance.getTime();
             }

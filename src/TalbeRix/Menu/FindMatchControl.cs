@@ -174,9 +174,9 @@ namespace TalbeRix.Menu
                 {
                     NetworkingGlobals.networkSession = NetworkSession.Join(NetworkingGlobals.availableSessions[NetworkingGlobals.selectedSessionIndex]);
                     HookSessionEvents();
-                    NetworkingGlobals.availableSessions.Dispose();
-                    NetworkingGlobals.availableSessions = null;
                 }
+                NetworkingGlobals.availableSessions.Dispose();
+                NetworkingGlobals.availableSessions = null;
             }
 
                 

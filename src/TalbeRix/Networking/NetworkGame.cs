@@ -179,6 +179,7 @@ namespace TalbeRix.Networking
                     }
                 }
 
+                NetworkGame.Instance._netWorker = null;
                 StartUtils.startMultiScreen(true);
                 
             }
