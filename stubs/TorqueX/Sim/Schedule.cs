@@ -1,0 +1,41 @@
+// Stand-in for the Torque X engine: events scheduled to fire after a delay, run by the process list's ticks.
+using System;
+using System.Collections.Generic;
+
+namespace GarageGames.Torque.Sim
+{
+    public delegate void ScheduledEventDelegate(object sender, ScheduledEventArguments args);
+
+    public partial class ScheduledEventArguments : EventArgs
+    {
+        public object DataToSend { get; set; }
+    }
+
+    public partial class ScheduledEvents
+    {
+        class Pending { public float DueMS; public ScheduledEventDelegate Callback; public object Data; }
+        readonly List<Pending> _pending = new List<Pending>();
+        float _nowMS;
+
+        /// <summary>Calls callback with data once delayMS milliseconds of ticks have passed.</summary>
+        public void Schedule(int delayMS, ScheduledEventDelegate callback, object data)
+        {
+            lock (_pending) _pending.Add(new Pending { DueMS = _nowMS + delayMS, Callback = callback, Data = data });
+        }
+
+        public void Advance(float dt)
+        {
+            List<Pending> due = new List<Pending>();
+            lock (_pending)
+            {
+                _nowMS += dt * 1000f;
+                foreach (Pending p in _pending) if (p.DueMS <= _nowMS) due.Add(p);
+                foreach (Pending p in due) _pending.Remove(p);
+            }
+            foreach (Pending p in due)
+                p.Callback(this, new ScheduledEventArguments { DataToSend = p.Data });
+        }
+
+        public void Clear() { lock (_pending) _pending.Clear(); }
+    }
+}
