@@ -38,17 +38,19 @@ namespace GarageGames.Torque.GUI
         public List<GUIControl> GetChildren() { lock (Children) return new List<GUIControl>(Children); }
 
         /// <summary>Moves a child to the back (drawn first).</summary>
-        public void PushObjectToBack(GUIControl ctrl)
+        public void PushObjectToBack(TorqueObject obj)
         {
-            if (ctrl == null) return;
+            GUIControl ctrl = obj as GUIControl;
+            if (ctrl == null || ctrl == this) return;
             if (ctrl.Folder != this) ctrl.Folder = this;
             lock (Children) { Children.Remove(ctrl); Children.Insert(0, ctrl); }
         }
 
         /// <summary>Moves a child to the front (drawn last).</summary>
-        public void BringObjectToFront(GUIControl ctrl)
+        public void BringObjectToFront(TorqueObject obj)
         {
-            if (ctrl == null) return;
+            GUIControl ctrl = obj as GUIControl;
+            if (ctrl == null || ctrl == this) return;
             if (ctrl.Folder != this) ctrl.Folder = this;
             lock (Children) { Children.Remove(ctrl); Children.Add(ctrl); }
         }
