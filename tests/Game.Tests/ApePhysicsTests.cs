@@ -1,0 +1,153 @@
+using System.Collections.Generic;
+using Ape.Physics;
+using GarageGames.Torque.Core;
+using GarageGames.Torque.Sim;
+using GarageGames.Torque.T2D;
+using Microsoft.Xna.Framework;
+using StarterGame2D.Ape.gameParticles;
+using Xunit;
+#if FARSEER_BRIDGE
+using GarageGames.Torque.FarseerEngine;
+using SaveTheCore;
+#endif
+
+namespace Game.Tests
+{
+    public class ApePhysicsTests
+    {
+        static void StartClean()
+        {
+            TorqueObjectDatabase.Instance.Clear();
+            ProcessList.Instance.Clear();
+            T2DSceneObject driver = new T2DSceneObject();
+            driver.Components.AddComponent(new ApeDriver());
+            TorqueObjectDatabase.Instance.Register(driver);
+        }
+
+        static T2DSceneObject Point(float x, float y, float radius, bool isFixed)
+        {
+            T2DSceneObject point = new T2DSceneObject { Position = new Vector2(x, y) };
+            point.Components.AddComponent(new CircleParticle { Radius = radius, IsFixed = isFixed });
+            TorqueObjectDatabase.Instance.Register(point);
+            return point;
+        }
+
+        static void Ticks(int n)
+        {
+            for (int i = 0; i < n; i++) ProcessList.Instance.Tick(ProcessList.TickSeconds);
+        }
+
+        [Fact]
+        public void OverlappingCirclesArePushedApart()
+        {
+            StartClean();
+            T2DSceneObject a = Point(0, 0, 2, false), b = Point(3, 0, 2, false);
+            Ticks(10);
+            Assert.True(Vector2.Distance(a.Position, b.Position) >= 3.99f);
+            Assert.True(a.Position.X < 0 && b.Position.X > 3);
+            Assert.Equal(0, a.Position.Y, 3);
+        }
+
+        [Fact]
+        public void FixedParticleStaysWhileTheFreeOneIsPushedOut()
+        {
+            StartClean();
+            T2DSceneObject wall = Point(0, 0, 2, true), ball = Point(3, 0, 2, false);
+            wall.Components.FindComponent<CircleParticle>().AdditionalForces = new Vector2(0, 500);
+            Ticks(10);
+            Assert.Equal(Vector2.Zero, wall.Position);
+            Assert.True(ball.Position.X >= 3.99f);
+        }
+
+        [Fact]
+        public void SpringPullsItsFreeEndBackToTheRestLength()
+        {
+            StartClean();
+            T2DSceneObject anchor = Point(0, 0, 1, true), end = Point(10, 0, 1, false);
+            T2DSceneObject spring = new T2DSceneObject { Size = new Vector2(4, 1) };
+            spring.Components.AddComponent(new SpringConstraint { Particle1 = anchor, Particle2 = end, Stiffness = .5f });
+            spring.Components.AddComponent(new SpringConstraintParticle());
+            TorqueObjectDatabase.Instance.Register(spring);
+
+            end.Components.FindComponent<CircleParticle>().setpx(16);
+            end.Components.FindComponent<CircleParticle>().setpy(8);
+            Ticks(120);
+            Assert.Equal(10, Vector2.Distance(anchor.Position, end.Position), 1);
+            Assert.Equal(Vector2.Zero, anchor.Position);
+            Assert.True(Vector2.Distance(spring.Position, end.Position * .5f) < .1f);
+        }
+
+        [Fact]
+        public void SoftBodyKeepsItsShapeThoughItsOwnPointsOverlap()
+        {
+            StartClean();
+            T2DSceneObject pointTemplate = new T2DSceneObject();
+            pointTemplate.Components.AddComponent(new CircleParticle { Radius = 2 });
+            T2DSceneObject springTemplate = new T2DSceneObject { Size = new Vector2(2, 1) };
+            springTemplate.Components.AddComponent(new SpringConstraint());
+            springTemplate.Components.AddComponent(new SpringConstraintParticle());
+            T2DSceneObject body = new T2DSceneObject { Size = new Vector2(4, 4) };
+            body.Components.AddComponent(new T2DLinkPointComponent());
+            body.LinkPoints.AddLinkPoint("LinkPoint1", new Vector2(-1, 0), 0);
+            body.LinkPoints.AddLinkPoint("LinkPoint2", new Vector2(1, 0), 0);
+            body.LinkPoints.AddLinkPoint("LinkPoint3", new Vector2(0, 1), 0);
+            body.Components.AddComponent(new PointedObjectParticle { PointTemplate = pointTemplate, SpringTemplate = springTemplate, NumberOfPoints = 3 });
+            TorqueObjectDatabase.Instance.Register(body);
+
+            Ticks(60);
+            List<Vector2> points = new List<Vector2>();
+            foreach (T2DSceneObject o in TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>())
+                if (o.Components.FindComponent<CircleParticle>() != null) points.Add(o.Position);
+            Assert.Equal(new[] { new Vector2(-2, 0), new Vector2(2, 0), new Vector2(0, 2) }, points);
+        }
+
+#if FARSEER_BRIDGE
+        // Needs the Farseer bridge (Balloon.cs and ControllablePiece.cs on the compile list): define
+        // FARSEER_BRIDGE, or drop the #if, once they build.
+        [Fact]
+        public void BalloonHangsItsRopeBetweenTheBalloonAndThePiece()
+        {
+            StartClean();
+            T2DSceneObject manager = new T2DSceneObject();
+            manager.Components.AddComponent(new FSPhysicsManagerComponent());
+            TorqueObjectDatabase.Instance.Register(manager);
+            manager.Name = "FSManager";
+
+            T2DAnimatedSprite piece = new T2DAnimatedSprite { Position = new Vector2(0, 50) };
+            piece.Components.AddComponent(new T2DLinkPointComponent());
+            piece.LinkPoints.AddLinkPoint("LinkPoint1", new Vector2(0, -1), 0);
+            piece.Components.AddComponent(new ControllablePiece());
+            TorqueObjectDatabase.Instance.Register(piece);
+
+            T2DSceneObject pointTemplate = new T2DSceneObject();
+            pointTemplate.Components.AddComponent(new CircleParticle { Radius = 1 });
+            T2DSceneObject springTemplate = new T2DSceneObject { Size = new Vector2(2, 1) };
+            springTemplate.Components.AddComponent(new SpringConstraint());
+            springTemplate.Components.AddComponent(new SpringConstraintParticle());
+
+            T2DSceneObject balloon = new T2DSceneObject { Position = new Vector2(0, 0) };
+            balloon.Components.AddComponent(new T2DLinkPointComponent());
+            balloon.LinkPoints.AddLinkPoint("LinkPoint1", new Vector2(0, 1), 0);
+            balloon.Components.AddComponent(new FSBodyComponent());
+            balloon.Components.AddComponent(new FSLinearSpringComponent());
+            balloon.Components.AddComponent(new Balloon { PointTemplate = pointTemplate, SpringTemplate = springTemplate });
+            TorqueObjectDatabase.Instance.Register(balloon);
+            Ticks(30);
+
+            Vector2 top = balloon.GetWorldLinkPosition(new Vector2(0, 1), balloon.Rotation, Vector2.Zero);
+            Vector2 bottom = piece.GetWorldLinkPosition(new Vector2(0, -1), piece.Rotation, Vector2.Zero);
+            List<Vector2> rope = new List<Vector2>();
+            foreach (T2DSceneObject o in TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>())
+                if (o.Components.FindComponent<CircleParticle>() != null) rope.Add(o.Position);
+            Assert.Equal(14, rope.Count);
+            Assert.Contains(rope, p => Vector2.Distance(p, top) < 2);
+            Assert.Contains(rope, p => Vector2.Distance(p, bottom) < 2);
+            float length = Vector2.Distance(top, bottom);
+            foreach (Vector2 p in rope)
+                Assert.True(Vector2.Distance(p, top) + Vector2.Distance(p, bottom) < length * 1.2f);
+            Assert.Equal(13, TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>()
+                .FindAll(o => o.Components.FindComponent<SpringConstraint>() != null).Count);
+        }
+#endif
+    }
+}
