@@ -373,7 +373,7 @@ namespace StarterGame2D.Ape.gameParticles
 			 // impulse becomes 0.7 of its gravity, replacing the default -13.
 			 T2DSceneObject manager = (TorqueObjectDatabase.Instance.FindObject("FSManager") as T2DSceneObject);
 			 FSPhysicsManagerComponent pm = manager.Components.FindComponent<FSPhysicsManagerComponent>();
-			 float grav = pm.Gravity;
+			 float grav = pm.Gravity.Y;
 
 			 impulse = grav*new Vector2(0,-.7f);
 
