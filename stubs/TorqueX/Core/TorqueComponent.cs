@@ -9,6 +9,8 @@ namespace GarageGames.Torque.Core
     {
         public TorqueObject Owner { get; internal set; }
 
+        /// <summary>Copies this component's settings to obj, a new component of the same type (Clone calls it). The base
+        /// copies nothing: each component copies its own settings, leaving out those it marks TorqueCloneIgnore.</summary>
         public virtual void CopyTo(TorqueComponent obj) { }
 
         protected virtual bool _OnRegister(TorqueObject owner) { Owner = owner; return true; }
@@ -18,10 +20,11 @@ namespace GarageGames.Torque.Core
 
         internal bool Registered;
 
+        internal void _DoRegisterInterfaces(TorqueObject owner) { Owner = owner; _RegisterInterfaces(owner); }
+
         internal bool _DoRegister(TorqueObject owner)
         {
             Owner = owner;
-            _RegisterInterfaces(owner);
             if (!_OnRegister(owner))
                 return false;
             Registered = true;
@@ -52,8 +55,9 @@ namespace GarageGames.Torque.Core
                 _list.Add(component);
             }
             component.Owner = _owner;
-            if (_owner.IsRegistered)
+            if (_owner.IsRegistered && !_owner.IsTemplate)
             {
+                component._DoRegisterInterfaces(_owner);
                 if (!component._DoRegister(_owner)) { RemoveComponent(component); return false; }
                 component._DoPostRegister();
             }

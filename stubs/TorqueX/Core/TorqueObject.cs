@@ -13,6 +13,7 @@ namespace GarageGames.Torque.Core
 
         public TorqueComponentContainer Components { get { return _components; } }
         public bool IsRegistered { get; internal set; }
+        internal bool Unregistering;
         public bool IsPersistent { get; set; }
         public bool IsTemplate { get; set; }
 
@@ -35,6 +36,7 @@ namespace GarageGames.Torque.Core
         public virtual void OnUnregister() { }
         protected virtual void _OnUnregister() { }
 
+        /// <summary>A new, unregistered object of the same type with this one's state and copies of its components.</summary>
         public virtual TorqueObject Clone()
         {
             TorqueObject obj = (TorqueObject)Activator.CreateInstance(GetType());

@@ -14,11 +14,19 @@ namespace GarageGames.Torque.Core
         internal readonly object Sync = new object();
         readonly List<TorqueObject> _objects = new List<TorqueObject>();
 
-        /// <summary>The scene graph that scene objects join when registered.</summary>
-        public T2DSceneGraph CurrentSceneGraph { get; set; }
+        T2DSceneGraph _sceneGraph;
 
-        /// <summary>Registers the object: the object's OnRegister, then per component Owner, _RegisterInterfaces and
-        /// _OnRegister (a false return fails the register), then each component's _PostRegister.</summary>
+        /// <summary>The scene graph that scene objects join when registered. No scene file is written, so one shared
+        /// graph stands for the loaded scenes: made on first use and kept in a folder, as a loaded scene's graph is.</summary>
+        public T2DSceneGraph CurrentSceneGraph
+        {
+            get { lock (Sync) { if (_sceneGraph == null) _sceneGraph = new T2DSceneGraph { Folder = new TorqueFolder() }; return _sceneGraph; } }
+            set { lock (Sync) _sceneGraph = value; }
+        }
+
+        /// <summary>Registers the object: the object's OnRegister, then per component Owner and _RegisterInterfaces,
+        /// then each component's _OnRegister (a false return fails the register), then each _PostRegister.
+        /// A template (IsTemplate) is only entered by name: its components are not registered and it does not act.</summary>
         public bool Register(TorqueObject obj)
         {
             if (obj == null) return false;
@@ -26,14 +34,18 @@ namespace GarageGames.Torque.Core
             {
                 if (obj.IsRegistered) return true;
                 _objects.Add(obj);
+                obj.IsRegistered = true;
+                obj.Unregistering = false;
             }
-            obj.IsRegistered = true;
+            if (obj.IsTemplate) return true;
             if (!obj.OnRegister())
             {
                 _Remove(obj);
                 return false;
             }
             List<TorqueComponent> comps = obj.Components.Snapshot();
+            foreach (TorqueComponent c in comps)
+                c._DoRegisterInterfaces(obj);
             foreach (TorqueComponent c in comps)
             {
                 if (!c._DoRegister(obj))
@@ -49,12 +61,15 @@ namespace GarageGames.Torque.Core
             return true;
         }
 
-        /// <summary>Unregisters the object: components' _OnUnregister, the object's own, then off the tick list.</summary>
+        /// <summary>Unregisters the object once: components' _OnUnregister, the object's own, then off the tick list.</summary>
         public void Unregister(TorqueObject obj)
         {
             if (obj == null) return;
             lock (Sync)
-                if (!obj.IsRegistered) return;
+            {
+                if (!obj.IsRegistered || obj.Unregistering) return;
+                obj.Unregistering = true;
+            }
             foreach (TorqueComponent c in obj.Components.Snapshot())
                 c._DoUnregister();
             obj._DoUnregister();
@@ -64,8 +79,10 @@ namespace GarageGames.Torque.Core
         void _Remove(TorqueObject obj)
         {
             lock (Sync)
+            {
                 _objects.Remove(obj);
-            obj.IsRegistered = false;
+                obj.IsRegistered = false;
+            }
             ProcessList.Instance.RemoveObject(obj);
         }
 

@@ -8,12 +8,10 @@ namespace GarageGames.Torque.Materials
     public partial class RenderMaterial
     {
         public string Name { get; set; }
-        public bool IsTranslucent { get; set; }
     }
 
     public partial class SimpleMaterial : RenderMaterial
     {
-        public string TextureFilename { get; set; }
         public bool IsColorBlended { get; set; }
     }
 

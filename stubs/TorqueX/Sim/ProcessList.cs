@@ -24,21 +24,19 @@ namespace GarageGames.Torque.Sim
         /// <summary>While true, tick objects that are IPauseable are skipped; all others still tick.</summary>
         public bool IsPaused { get; set; }
 
-        /// <summary>Total ticks run since the last Clear.</summary>
-        public long TickCount { get; private set; }
-
         /// <summary>Engine passes run each tick after the tick objects (scene objects move, follow mounts, animate).</summary>
         internal static event Action<float> EngineTick;
         /// <summary>Gives the move for a tick object's owner (the input system sets it); null when none.</summary>
         internal static Func<TorqueObject, Move> MoveFor;
 
+        /// <summary>Ticks the tick object each tick until its object is removed; adding it again changes nothing.</summary>
         public void AddTickCallback(TorqueObject obj, ITickObject tick)
         {
             if (tick == null) return;
             lock (_sync)
             {
                 foreach (Entry e in _entries)
-                    if (e.Tick == tick && e.Obj == obj) return;
+                    if (e.Tick == tick) return;
                 _entries.Add(new Entry { Obj = obj, Tick = tick });
             }
         }
@@ -49,6 +47,7 @@ namespace GarageGames.Torque.Sim
         /// <summary>Takes every tick callback of the object off the list.</summary>
         public void RemoveObject(TorqueObject obj)
         {
+            if (obj == null) return;
             lock (_sync)
                 _entries.RemoveAll(e => e.Obj == obj || e.Tick == (object)obj);
         }
@@ -92,7 +91,6 @@ namespace GarageGames.Torque.Sim
             foreach (ITickObject t in ticked)
                 t.InterpolateTick(0f);
             _ProcessDeletes();
-            TickCount++;
         }
 
         bool _StillListed(Entry e) { lock (_sync) return _entries.Contains(e); }
@@ -123,7 +121,6 @@ namespace GarageGames.Torque.Sim
             lock (_sync) { _entries.Clear(); _deletes.Clear(); }
             IsPaused = false;
             _accumulated = 0;
-            TickCount = 0;
         }
     }
 }

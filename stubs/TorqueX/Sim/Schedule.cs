@@ -13,9 +13,9 @@ namespace GarageGames.Torque.Sim
 
     public partial class ScheduledEvents
     {
-        class Pending { public float DueMS; public ScheduledEventDelegate Callback; public object Data; }
+        class Pending { public double DueMS; public ScheduledEventDelegate Callback; public object Data; }
         readonly List<Pending> _pending = new List<Pending>();
-        float _nowMS;
+        double _nowMS;
 
         /// <summary>Calls callback with data once delayMS milliseconds of ticks have passed.</summary>
         public void Schedule(int delayMS, ScheduledEventDelegate callback, object data)
@@ -23,6 +23,7 @@ namespace GarageGames.Torque.Sim
             lock (_pending) _pending.Add(new Pending { DueMS = _nowMS + delayMS, Callback = callback, Data = data });
         }
 
+        /// <summary>Moves the schedule's clock on by dt seconds and fires what has come due (the engine calls it each tick).</summary>
         public void Advance(float dt)
         {
             List<Pending> due = new List<Pending>();
@@ -35,7 +36,5 @@ namespace GarageGames.Torque.Sim
             foreach (Pending p in due)
                 p.Callback(this, new ScheduledEventArguments { DataToSend = p.Data });
         }
-
-        public void Clear() { lock (_pending) _pending.Clear(); }
     }
 }

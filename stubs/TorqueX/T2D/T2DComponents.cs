@@ -8,19 +8,17 @@ namespace GarageGames.Torque.T2D
 {
     public partial class T2DPhysicsComponent : TorqueComponent
     {
-        public T2DSceneObject SceneObject { get { return Owner as T2DSceneObject; } }
         public Vector2 Velocity { get; set; }
         /// <summary>Degrees per second.</summary>
         public float AngularVelocity { get; set; }
-        public float Mass { get; set; } = 1f;
-
-        public void ApplyImpulse(Vector2 impulse) { Velocity += impulse / (Mass > 0 ? Mass : 1f); }
+        /// <summary>Adds the impulse to the velocity (the stand-in's objects have unit mass).</summary>
+        public void ApplyImpulse(Vector2 impulse) { Velocity += impulse; }
 
         public override void CopyTo(TorqueComponent obj)
         {
             base.CopyTo(obj);
             T2DPhysicsComponent p = (T2DPhysicsComponent)obj;
-            p.Velocity = Velocity; p.AngularVelocity = AngularVelocity; p.Mass = Mass;
+            p.Velocity = Velocity; p.AngularVelocity = AngularVelocity;
         }
     }
 
@@ -32,17 +30,14 @@ namespace GarageGames.Torque.T2D
         /// <summary>Position in object space (-1..1 across the size), rotation in degrees.</summary>
         public void AddLinkPoint(string name, Vector2 position, float rotation)
         {
-            _points[name] = new LinkPoint { Position = position, Rotation = rotation };
+            lock (_points) _points[name] = new LinkPoint { Position = position, Rotation = rotation };
         }
-
-        public void RemoveLinkPoint(string name) { _points.Remove(name); }
-
-        public bool HasLinkPoint(string name) { return _points.ContainsKey(name); }
 
         public bool GetLinkPoint(string name, out Vector2 position, out float rotation)
         {
             LinkPoint p = new LinkPoint();
-            bool found = name != null && _points.TryGetValue(name, out p);
+            bool found;
+            lock (_points) found = name != null && _points.TryGetValue(name, out p);
             position = p.Position; rotation = p.Rotation;
             return found;
         }
@@ -51,7 +46,7 @@ namespace GarageGames.Torque.T2D
         {
             base.CopyTo(obj);
             T2DLinkPointComponent l = (T2DLinkPointComponent)obj;
-            foreach (KeyValuePair<string, LinkPoint> kv in _points) l._points[kv.Key] = kv.Value;
+            lock (_points) foreach (KeyValuePair<string, LinkPoint> kv in _points) l._points[kv.Key] = kv.Value;
         }
     }
 

@@ -8,17 +8,16 @@ namespace GarageGames.Torque.T2D
 {
     public partial class T2DSceneCamera : T2DSceneObject
     {
-        float _shakeMagnitude, _shakeTime;
+        float _shakeTime;
 
         public T2DSceneCamera() { Extent = new Vector2(100, 75); }
 
         /// <summary>The width and height of the world that the camera shows.</summary>
         public Vector2 Extent { get { return Size; } set { Size = value; } }
 
-        public bool IsShaking { get { return _shakeTime > 0; } }
-
-        public void StartShake(float magnitude, float time) { _shakeMagnitude = magnitude; _shakeTime = time; }
-        public void StopShake() { _shakeTime = 0; }
+        /// <summary>Shakes the drawn view by up to magnitude for time seconds. Nothing is drawn, so only the time runs
+        /// (the camera's Position, which views map through, stays put).</summary>
+        public void StartShake(float magnitude, float time) { _shakeTime = time; }
 
         protected override void _UpdateTick(float dt)
         {
@@ -32,7 +31,7 @@ namespace GarageGames.Torque.T2D
         public T2DSceneGraph() { }
 
         /// <summary>Registered scene objects that belong to this scene graph.</summary>
-        public List<T2DSceneObject> Objects
+        List<T2DSceneObject> Objects
         {
             get
             {

@@ -32,7 +32,6 @@ namespace GarageGames.Torque.T2D
         public bool Visible { get; set; }
         public float VisibilityLevel { get; set; }
         public bool FlipX { get; set; }
-        public bool FlipY { get; set; }
         public RenderMaterial Material { get; set; }
         public T2DSceneGraph SceneGraph { get; set; }
 
@@ -65,10 +64,8 @@ namespace GarageGames.Torque.T2D
         bool _ownedByMount;
 
         public T2DSceneObject MountedTo { get { return _mountedTo; } }
-        public bool IsMounted { get { return _mountedTo != null; } }
         public bool TrackMountRotation { get; set; }
         public bool InheritMountFlip { get; set; }
-        public bool InheritMountVisibility { get; set; }
 
         /// <summary>Mounts on the named link point of the mount ("" is its centre); owned objects die with the mount.</summary>
         public bool Mount(T2DSceneObject mount, string linkPointName, bool ownedByMount)
@@ -92,7 +89,7 @@ namespace GarageGames.Torque.T2D
             if (lp != null && !string.IsNullOrEmpty(_mountLink)) lp.GetLinkPoint(_mountLink, out local, out rot);
             Position = _mountedTo.GetWorldLinkPosition(local, _mountedTo.Rotation, Vector2.Zero);
             if (TrackMountRotation) Rotation = _mountedTo.Rotation;
-            if (InheritMountFlip) { FlipX = _mountedTo.FlipX; FlipY = _mountedTo.FlipY; }
+            if (InheritMountFlip) FlipX = _mountedTo.FlipX;
         }
         #endregion
 
@@ -118,7 +115,7 @@ namespace GarageGames.Torque.T2D
             T2DSceneObject o = obj as T2DSceneObject;
             if (o == null) return;
             o.Position = Position; o.Size = Size; o.Rotation = Rotation; o.Layer = Layer;
-            o.Visible = Visible; o.VisibilityLevel = VisibilityLevel; o.FlipX = FlipX; o.FlipY = FlipY;
+            o.Visible = Visible; o.VisibilityLevel = VisibilityLevel; o.FlipX = FlipX;
             o.Material = Material; o.SceneGraph = SceneGraph;
             o.TrackMountRotation = TrackMountRotation; o.InheritMountFlip = InheritMountFlip;
         }
@@ -134,8 +131,11 @@ namespace GarageGames.Torque.T2D
 
         static List<T2DSceneObject> _Snapshot() { lock (_live) return new List<T2DSceneObject>(_live); }
 
+        /// <summary>The engine pass of each tick, also while the process list is paused: the game pauses for its
+        /// explosions and win sequence and waits for their animations, and dialog boxes stay mounted.</summary>
         static void _UpdateAll(float dt)
         {
+            lock (_live) _live.RemoveAll(o => !o.IsRegistered);
             List<T2DSceneObject> all = _Snapshot();
             foreach (T2DSceneObject o in all)
                 if (o.IsRegistered) o._UpdateTick(dt);

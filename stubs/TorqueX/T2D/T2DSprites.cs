@@ -12,7 +12,7 @@ namespace GarageGames.Torque.T2D
     {
     }
 
-    /// <summary>An animation: frame count, how long it runs, whether it loops.</summary>
+    /// <summary>An animation: frame count, how long it runs, whether it loops (a scene file would set it).</summary>
     public partial class T2DAnimationData
     {
         public int FrameCount { get; set; } = 1;
@@ -23,54 +23,59 @@ namespace GarageGames.Torque.T2D
     public partial class T2DAnimatedSprite : T2DSceneObject
     {
         float _time;
-        bool _playing;
-        bool _endFired;
+        bool _playing, _loadPending;
 
-        public T2DAnimationData AnimationData { get; set; } = new T2DAnimationData();
+        /// <summary>The animation; null when none is loaded: then SetAnimationFrame shows any frame and nothing advances.</summary>
+        public T2DAnimationData AnimationData { get; set; }
         public bool PlayOnLoad { get; set; } = true;
         public uint CurrentFrame { get; private set; }
         public bool IsAnimationPlaying { get { return _playing; } }
+        /// <summary>Called once when an animation that does not loop reaches its last frame.</summary>
         public OnAnimationEndDelegate OnAnimationEnd { get; set; }
 
-        public void PlayAnimation() { _playing = true; _endFired = false; }
-        public void PlayAnimation(T2DAnimationData data) { AnimationData = data; _time = 0; CurrentFrame = 0; PlayAnimation(); }
-        public void PauseAnimation() { _playing = false; }
+        public void PlayAnimation() { _loadPending = false; _playing = true; _time = CurrentFrame * _FrameTime(); }
+        public void PlayAnimation(T2DAnimationData data) { AnimationData = data; CurrentFrame = 0; PlayAnimation(); }
+        public void PauseAnimation() { _loadPending = false; _playing = false; }
 
         /// <summary>Shows the given frame (and continues from it when playing).</summary>
         public void SetAnimationFrame(uint frame)
         {
-            int count = Math.Max(1, AnimationData.FrameCount);
-            CurrentFrame = (uint)Math.Min(frame, (uint)(count - 1));
-            _time = CurrentFrame * _FrameTime();
+            if (AnimationData != null) frame = Math.Min(frame, (uint)Math.Max(0, AnimationData.FrameCount - 1));
+            CurrentFrame = frame;
+            _time = frame * _FrameTime();
         }
 
         public void SetAnimationFrame(int frame) { SetAnimationFrame((uint)Math.Max(0, frame)); }
 
-        float _FrameTime() { return AnimationData.AnimationDuration / Math.Max(1, AnimationData.FrameCount); }
+        float _FrameTime() { return AnimationData == null ? 0f : AnimationData.AnimationDuration / Math.Max(1, AnimationData.FrameCount); }
 
+        /// <summary>Playing on load starts with the first engine update, so components may still set PlayOnLoad,
+        /// pause or pick a frame while they register.</summary>
         public override bool OnRegister()
         {
             if (!base.OnRegister()) return false;
-            if (PlayOnLoad) PlayAnimation();
+            _loadPending = true;
             return true;
         }
 
         protected override void _UpdateTick(float dt)
         {
             base._UpdateTick(dt);
-            if (!_playing) return;
+            if (_loadPending && PlayOnLoad) PlayAnimation();
+            _loadPending = false;
+            if (!_playing || AnimationData == null) return;
             int count = Math.Max(1, AnimationData.FrameCount);
             float ft = _FrameTime();
             _time += dt;
-            int frame = ft > 0 ? (int)(_time / ft) : count - 1;
+            int frame = ft > 0 ? (int)(_time / ft) : count;
             if (frame >= count)
             {
-                if (AnimationData.AnimationCycle) { _time %= ft * count; frame %= count; }
+                if (AnimationData.AnimationCycle && ft > 0) { _time %= ft * count; frame %= count; }
                 else
                 {
                     CurrentFrame = (uint)(count - 1);
                     _playing = false;
-                    if (!_endFired) { _endFired = true; if (OnAnimationEnd != null) OnAnimationEnd(); }
+                    if (OnAnimationEnd != null) OnAnimationEnd();
                     return;
                 }
             }
@@ -83,7 +88,6 @@ namespace GarageGames.Torque.T2D
             T2DAnimatedSprite s = obj as T2DAnimatedSprite;
             if (s == null) return;
             s.AnimationData = AnimationData; s.PlayOnLoad = PlayOnLoad; s.CurrentFrame = CurrentFrame;
-            s.OnAnimationEnd = OnAnimationEnd;
         }
     }
 
@@ -92,13 +96,11 @@ namespace GarageGames.Torque.T2D
         public float ScrollRateX { get; set; }
         public float ScrollRateY { get; set; }
         public float TextureOffsetX { get; set; }
-        public float TextureOffsetY { get; set; }
 
         protected override void _UpdateTick(float dt)
         {
             base._UpdateTick(dt);
             TextureOffsetX += ScrollRateX * dt;
-            TextureOffsetY += ScrollRateY * dt;
         }
 
         public override void CopyTo(TorqueObject obj)
@@ -106,7 +108,7 @@ namespace GarageGames.Torque.T2D
             base.CopyTo(obj);
             T2DScroller s = obj as T2DScroller;
             if (s == null) return;
-            s.ScrollRateX = ScrollRateX; s.ScrollRateY = ScrollRateY; s.TextureOffsetX = TextureOffsetX; s.TextureOffsetY = TextureOffsetY;
+            s.ScrollRateX = ScrollRateX; s.ScrollRateY = ScrollRateY; s.TextureOffsetX = TextureOffsetX;
         }
     }
 }
