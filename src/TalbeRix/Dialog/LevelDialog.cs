@@ -19,7 +19,7 @@ namespace TalbeRix.Dialog
         public static LevelDialog LoadFromXml(int index)
         {
             string path = "data\\dialog\\" + "LevelDialog" + index + ".xml";
-            Stream stream = File.Open(path, FileMode.Open, FileAccess.Read);
+            Stream stream = File.Open(path.Replace('\\', Path.DirectorySeparatorChar), FileMode.Open, FileAccess.Read);
             XmlSerializer ser = new XmlSerializer(typeof(LevelDialog));
             LevelDialog obj = (LevelDialog)ser.Deserialize(stream);
             stream.Close();
@@ -30,7 +30,7 @@ namespace TalbeRix.Dialog
         public static LevelDialog LoadFromXml(string dialog)
         {
             string path = "data\\dialog\\" + dialog + ".xml";
-            Stream stream = File.Open(path, FileMode.Open, FileAccess.Read);
+            Stream stream = File.Open(path.Replace('\\', Path.DirectorySeparatorChar), FileMode.Open, FileAccess.Read);
             XmlSerializer ser = new XmlSerializer(typeof(LevelDialog));
             LevelDialog obj = (LevelDialog)ser.Deserialize(stream);
             stream.Close();

@@ -40,7 +40,7 @@ namespace TalbeRix.Dialog
             //Open the file
             string file = @"data\dialog\LevelSelectText" + language + ".xml";
             Stream stream =
-                File.Open(file, FileMode.Open, FileAccess.Read);
+                File.Open(file.Replace('\\', Path.DirectorySeparatorChar), FileMode.Open, FileAccess.Read);
 
             XmlSerializer serializer = new XmlSerializer(typeof(LevelSelectDeserealizer));
 
@@ -59,7 +59,7 @@ namespace TalbeRix.Dialog
             //Open the file
             string file = @"data\dialog\ChallLevelSelectText" + language + ".xml";
             Stream stream =
-                File.Open(file, FileMode.Open, FileAccess.Read);
+                File.Open(file.Replace('\\', Path.DirectorySeparatorChar), FileMode.Open, FileAccess.Read);
 
             XmlSerializer serializer = new XmlSerializer(typeof(LevelSelectDeserealizer));
 

@@ -110,7 +110,7 @@ namespace TalbeRix.PauseGUI
         public static LoadingScreen LoadFromXml()
         {
             string path = @"data\dialog\LoadingScreen.xml";
-            Stream fileStream = File.Open(path, FileMode.Open, FileAccess.Read);
+            Stream fileStream = File.Open(path.Replace('\\', Path.DirectorySeparatorChar), FileMode.Open, FileAccess.Read);
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(LoadingScreen));
             LoadingScreen deserializedDialog = (LoadingScreen)xmlSerializer.Deserialize(fileStream);
             fileStream.Close();
