@@ -1,12 +1,24 @@
-// Stand-in for the Torque X engine: resources (fonts, textures) handed out by the ResourceManager.
+// Stand-in for the Torque X engine: resources (fonts) handed out by the ResourceManager. A resource is made when
+// first asked for and can be made (a font needs the graphics device), and kept from then on.
 using System;
 
 namespace GarageGames.Torque.Core
 {
     public partial class Resource<T> where T : class
     {
-        public Resource(T instance) { Instance = instance; }
-        public T Instance { get; private set; }
-        public bool IsNull { get { return Instance == null; } }
+        readonly Func<T> _maker;
+        T _instance;
+
+        internal Resource(Func<T> maker) { _maker = maker; }
+
+        /// <summary>The resource; null while it cannot be made yet.</summary>
+        public T Instance
+        {
+            get
+            {
+                if (_instance == null) lock (_maker) if (_instance == null) _instance = _maker();
+                return _instance;
+            }
+        }
     }
 }

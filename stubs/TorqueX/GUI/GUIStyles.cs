@@ -43,8 +43,7 @@ namespace GarageGames.Torque.GUI
     public partial class GUISplashStyle : GUIBitmapStyle
     {
         public string Bitmap { get; set; }
-        public float FadeInSec { get; set; } = 1f;
-        public float WaitSec { get; set; } = 2f;
-        public float FadeOutSec { get; set; } = 1f;
+        /// <summary>Seconds of fading in, holding and fading out.</summary>
+        public float FadeInSec = 1f, WaitSec = 1f, FadeOutSec = 1f;
     }
 }

@@ -1,5 +1,7 @@
-// Stand-in for the Torque X engine: the Xbox gamepad device and the ids of its input objects.
+// Stand-in for the Torque X engine: the Xbox gamepad device, the ids of its input objects and the reading of a
+// pad's state (MonoGame's GamePad by default; tests feed states through StateSource).
 using System;
+using Microsoft.Xna.Framework.Input;
 
 namespace GarageGames.Torque.Platform
 {
@@ -13,7 +15,48 @@ namespace GarageGames.Torque.Platform
             RightThumbX = 1048576, RightThumbY = 2097152,
         }
 
-        public XGamePadDevice(int playerIndex) { PlayerIndex = playerIndex; }
-        public int PlayerIndex { get; private set; }
+        // The XNA button of each button object, in bit order (Up = 1 ... Y = 8192).
+        static readonly Buttons[] _buttons =
+        {
+            Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight, Buttons.Start, Buttons.Back,
+            Buttons.LeftStick, Buttons.RightStick, Buttons.LeftShoulder, Buttons.RightShoulder,
+            Buttons.A, Buttons.B, Buttons.X, Buttons.Y,
+        };
+
+        static Func<int, GamePadState> _source;
+
+        /// <summary>Gives pad i's state each tick: MonoGame's GamePad.GetState unless set (null restores that).</summary>
+        public static Func<int, GamePadState> StateSource
+        {
+            get { return _source ?? (i => GamePad.GetState(i)); }
+            set { _source = value; }
+        }
+
+        internal XGamePadDevice(int playerIndex) { PlayerIndex = playerIndex; }
+        internal int PlayerIndex { get; private set; }
+        /// <summary>The button bits seen at the last poll.</summary>
+        internal int LastButtons;
+
+        internal static int ButtonBits(GamePadState state)
+        {
+            int bits = 0;
+            for (int i = 0; i < _buttons.Length; i++)
+                if (state.IsButtonDown(_buttons[i])) bits |= 1 << i;
+            return bits;
+        }
+
+        internal static float AxisValue(GamePadState state, int obj)
+        {
+            switch ((GamePadObjects)obj)
+            {
+                case GamePadObjects.LeftThumbX: return state.ThumbSticks.Left.X;
+                case GamePadObjects.LeftThumbY: return state.ThumbSticks.Left.Y;
+                case GamePadObjects.RightThumbX: return state.ThumbSticks.Right.X;
+                case GamePadObjects.RightThumbY: return state.ThumbSticks.Right.Y;
+                case GamePadObjects.LeftTrigger: return state.Triggers.Left;
+                case GamePadObjects.RightTrigger: return state.Triggers.Right;
+                default: return 0f;
+            }
+        }
     }
 }

@@ -114,8 +114,8 @@ namespace GarageGames.Torque.Sim
             }
         }
 
-        public void SetMoveManager(TorqueObject obj, MoveManager moveManager) { }
-        public void clearMoveManagers() { }
+        public void SetMoveManager(TorqueObject obj, MoveManager moveManager) { InputManager.Instance.SetMoveManager(obj, moveManager); }
+        public void clearMoveManagers() { InputManager.Instance.ClearMoveManagers(); }
 
         /// <summary>Empties the tick list and the pending deletes and unpauses (a fresh start; tests call it first).</summary>
         public void Clear()

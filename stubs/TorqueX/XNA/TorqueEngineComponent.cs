@@ -1,20 +1,26 @@
 // Stand-in for the Torque X engine: the engine component (time scale, the XACT audio device, the real-time schedule).
-// Minimal in this pass: opening SFXDevice from data/sound/ is part 3's work (it stays null until then).
 using System;
 using Microsoft.Xna.Framework.Audio;
+using GarageGames.Torque.Core;
 using GarageGames.Torque.Sim;
 
 namespace GarageGames.Torque.XNA
 {
     public partial class TorqueEngineComponent
     {
+        /// <summary>The XACT global settings file (placeholder art in data/sound/) that SFXDevice opens.</summary>
+        public const string SFXSettingsFile = @"data\sound\sound.xgs";
+
         static TorqueEngineComponent _instance;
         public static TorqueEngineComponent Instance
         {
             get { if (_instance == null) _instance = new TorqueEngineComponent(); return _instance; }
         }
 
-        public TorqueEngineComponent()
+        readonly object _sync = new object();
+        AudioEngine _sfx;
+
+        TorqueEngineComponent()
         {
             _instance = this;
             GameTimeScale = 1f;
@@ -25,7 +31,23 @@ namespace GarageGames.Torque.XNA
         /// <summary>Multiplies the time that the game loop hands to the process list.</summary>
         public float GameTimeScale { get; set; }
 
-        public AudioEngine SFXDevice { get; set; }
+        /// <summary>The XACT audio engine, opened from SFXSettingsFile when first asked for.</summary>
+        public AudioEngine SFXDevice
+        {
+            get
+            {
+                lock (_sync)
+                    return _sfx ?? (_sfx = new AudioEngine(ResourceManager.MapPath(SFXSettingsFile)));
+            }
+        }
+
+        /// <summary>Updates the audio engine, once it is open (the game loop calls it each frame).</summary>
+        internal void UpdateAudio()
+        {
+            AudioEngine sfx;
+            lock (_sync) sfx = _sfx;
+            if (sfx != null) sfx.Update();
+        }
 
         public ScheduledEvents RealTimeSchedule { get; private set; }
     }

@@ -1,6 +1,7 @@
-// Stand-in for the Torque X engine: the game base class (graphics device, engine, scene loaders; each Update runs
-// the process list by fixed ticks scaled by GameTimeScale; Draw only clears).
-// Minimal in this pass: the fuller loop (input polling, audio update) is part 3's work.
+// Stand-in for the Torque X engine: the game base class. It makes the graphics device (a 1280x720 back buffer),
+// holds the engine and the scene loaders; each Update updates the audio engine and runs the process list by fixed
+// ticks with the frame's time scaled by GameTimeScale (the process list also polls the gamepads and ticks the GUI);
+// Draw only clears. The engine's scene files are not written: loading one loads no objects.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -12,11 +13,15 @@ namespace GarageGames.Torque.XNA
 {
     public partial class TorqueGame : Game
     {
+        /// <summary>The game that was made last; its graphics device makes the placeholder fonts and sizes the canvas.</summary>
+        internal static TorqueGame Current;
+
         protected GraphicsDeviceManager _graphicsManager;
 
         public TorqueGame()
         {
-            _graphicsManager = new GraphicsDeviceManager(this);
+            Current = this;
+            _graphicsManager = new GraphicsDeviceManager(this) { PreferredBackBufferWidth = 1280, PreferredBackBufferHeight = 720 };
             Engine = TorqueEngineComponent.Instance;
             SceneLoader = new SceneLoader();
             AsyncSceneLoader = new AsyncSceneLoader { TorqueGameSceneLoader = SceneLoader };
@@ -29,6 +34,7 @@ namespace GarageGames.Torque.XNA
         protected override void Update(GameTime gameTime)
         {
             base.Update(gameTime);
+            Engine.UpdateAudio();
             ProcessList.Instance.AdvanceTime((float)gameTime.ElapsedGameTime.TotalSeconds * Engine.GameTimeScale);
         }
 
@@ -39,17 +45,17 @@ namespace GarageGames.Torque.XNA
         }
     }
 
-    /// <summary>Loads and unloads scene files. The engine's scene files are not written, so a missing file loads no
-    /// objects and is no error.</summary>
+    /// <summary>Loads and unloads scene files. The engine's scene files are not written, so a scene loads no objects
+    /// (a missing file is no error); the loader keeps the names of the loaded scenes.</summary>
     public partial class SceneLoader
     {
         readonly List<string> _loaded = new List<string>();
 
-        public IList<string> LoadedScenes { get { return _loaded.AsReadOnly(); } }
+        public IList<string> LoadedScenes { get { lock (_loaded) return _loaded.ToArray(); } }
 
-        public bool Load(string path) { if (path != null && !_loaded.Contains(path)) _loaded.Add(path); return true; }
-        public void Unload(string path) { _loaded.Remove(path); }
-        public void UnloadAllScenes() { _loaded.Clear(); }
+        public void Load(string path) { lock (_loaded) if (path != null && !_loaded.Contains(path)) _loaded.Add(path); }
+        public void Unload(string path) { lock (_loaded) _loaded.Remove(path); }
+        public void UnloadAllScenes() { lock (_loaded) _loaded.Clear(); }
     }
 
     /// <summary>Loads a scene and calls back on a later tick, never inside LoadScene.</summary>
@@ -62,6 +68,8 @@ namespace GarageGames.Torque.XNA
             public bool CompletedSynchronously { get { return false; } }
             public bool IsCompleted { get; set; }
         }
+
+        internal SceneLoader TorqueGameSceneLoader;
 
         public void LoadScene(string path, List<Assembly> assemblies, AsyncCallback callback, object state)
         {
@@ -76,7 +84,5 @@ namespace GarageGames.Torque.XNA
             };
             ProcessList.EngineTick += once;
         }
-
-        internal SceneLoader TorqueGameSceneLoader;
     }
 }
