@@ -6,10 +6,8 @@ using GarageGames.Torque.T2D;
 using Microsoft.Xna.Framework;
 using StarterGame2D.Ape.gameParticles;
 using Xunit;
-#if FARSEER_BRIDGE
 using GarageGames.Torque.FarseerEngine;
 using SaveTheCore;
-#endif
 
 namespace Game.Tests
 {
@@ -101,9 +99,6 @@ namespace Game.Tests
             Assert.Equal(new[] { new Vector2(-2, 0), new Vector2(2, 0), new Vector2(0, 2) }, points);
         }
 
-#if FARSEER_BRIDGE
-        // Needs the Farseer bridge (Balloon.cs and ControllablePiece.cs on the compile list): define
-        // FARSEER_BRIDGE, or drop the #if, once they build.
         [Fact]
         public void BalloonHangsItsRopeBetweenTheBalloonAndThePiece()
         {
@@ -148,6 +143,5 @@ namespace Game.Tests
             Assert.Equal(13, TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>()
                 .FindAll(o => o.Components.FindComponent<SpringConstraint>() != null).Count);
         }
-#endif
     }
 }

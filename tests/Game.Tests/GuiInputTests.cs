@@ -40,7 +40,6 @@ namespace Game.Tests
             Assert.True(longer < wide);
         }
 
-#if MENU_CONTROLLER // TalbeRix/Menu/MenuController.cs compiles once the Farseer stand-in's namespaces exist
         class MenuItem : TalbeRix.Menu.IMenuControllable
         {
             public readonly List<string> Calls = new List<string>();
@@ -97,6 +96,5 @@ namespace Game.Tests
                 LordatoGlobals.PlayerId = -1;
             }
         }
-#endif
     }
 }

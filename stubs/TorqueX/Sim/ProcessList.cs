@@ -24,6 +24,9 @@ namespace GarageGames.Torque.Sim
         /// <summary>While true, tick objects that are IPauseable are skipped; all others still tick.</summary>
         public bool IsPaused { get; set; }
 
+        /// <summary>How many ticks have run (never reset, so once-a-tick work can tell ticks apart).</summary>
+        public long TickCount { get; private set; }
+
         /// <summary>Engine passes run each tick after the tick objects (scene objects move, follow mounts, animate).</summary>
         internal static event Action<float> EngineTick;
         /// <summary>Gives the move for a tick object's owner (the input system sets it); null when none.</summary>
@@ -74,6 +77,7 @@ namespace GarageGames.Torque.Sim
         /// <summary>One tick: ProcessTick on every tick object, the engine passes, InterpolateTick, then deletes.</summary>
         public void Tick(float dt)
         {
+            TickCount++;
             List<Entry> snapshot;
             lock (_sync) snapshot = new List<Entry>(_entries);
             bool paused = IsPaused;
