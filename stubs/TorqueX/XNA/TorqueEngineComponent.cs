@@ -37,7 +37,7 @@ namespace GarageGames.Torque.XNA
             get
             {
                 lock (_sync)
-                    return _sfx ?? (_sfx = new AudioEngine(ResourceManager.MapPath(SFXSettingsFile)));
+                    return _sfx ?? (_sfx = new AudioEngine(SFXSettingsFile.Replace('\\', System.IO.Path.DirectorySeparatorChar)));
             }
         }
 
