@@ -14,8 +14,7 @@ namespace Game.Tests
     {
         static void StartClean()
         {
-            TorqueObjectDatabase.Instance.Clear();
-            ProcessList.Instance.Clear();
+            TheGame.StartClean();
             FSPhysicsSwitchboard.SimulatorInstance.Clear();
             BasicController.Instance = new BasicController();
             T2DSceneObject manager = new T2DSceneObject();
@@ -64,9 +63,6 @@ namespace Game.Tests
         public void CoreThatLandsOnAPieceWinsOnceItHasRested()
         {
             StartClean();
-            // The core's ticks read the game's time scale, as Main sets the game up (Run is left out).
-            typeof(StarterGame2D.Game).GetField("_myGame", BindingFlags.NonPublic | BindingFlags.Static)
-                .SetValue(null, new StarterGame2D.Game());
             ScoreComponent.Instance = new ScoreComponent();
             Box(new T2DSceneObject(), new Vector2(0, 100), new Vector2(400, 20), false, new FSGeomComponent());
             Box(new T2DAnimatedSprite(), new Vector2(0, 80), new Vector2(40, 20), true,

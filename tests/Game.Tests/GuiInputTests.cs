@@ -13,24 +13,12 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>One game (window and graphics device, under Xvfb) for the whole test process, made when first needed.</summary>
-    static class SharedGame
-    {
-        static TorqueGame _game;
-
-        public static void Start()
-        {
-            if (_game != null) return;
-            _game = new TorqueGame();
-            _game.RunOneFrame();
-        }
-    }
-
     public class GuiInputTests
     {
         [Fact]
         public void FontUtilsPicksALargerFontForAWiderBoxAndASmallerOneForALongerText()
         {
-            SharedGame.Start();
+            TheGame.StartClean();
             int narrow = FontUtils.getBestFont(100f, "Warhead");
             int wide = FontUtils.getBestFont(200f, "Warhead");
             int longer = FontUtils.getBestFont(200f, "Warhead, Medium Friction");
