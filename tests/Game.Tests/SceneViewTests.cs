@@ -1,6 +1,7 @@
-using GarageGames.Torque.GUI;
-using GarageGames.Torque.T2D;
+using GarageGames.Torque.Core;
+using Lordato;
 using Microsoft.Xna.Framework;
+using TalbeRix.Utils;
 using Xunit;
 
 namespace Game.Tests
@@ -8,15 +9,13 @@ namespace Game.Tests
     public class SceneViewTests
     {
         [Fact]
-        public void ToScreenCoordinatesMapsTheCameraCentreAndCornersToTheViewsPixels()
+        public void TheCampaignViewMapsTheCampaignCamerasCentreAndCornersToTheCanvasPixels()
         {
-            // Set up as StartUtils.campaignView sets up the CampaignView.
-            T2DSceneCamera cam = new T2DSceneCamera();
-            cam.Extent = new Vector2(128.0f, 72.0f);
-            cam.Position = new Vector2(0.0f, -350.0f);
-            T2DSceneView view = new T2DSceneView();
-            view.Size = GUICanvas.Instance.Area;
-            view.Camera = cam;
+            TheGame.StartClean();
+            StartUtils.campaignView();
+            CampaignView view = CampaignView.Instance;
+            Assert.Same(TorqueObjectDatabase.Instance.FindObject("CampaignCamera"), view.Camera);
+            Assert.Same(SuperView.Instance, view.Folder);
 
             Assert.Equal(new Vector2(640, 360), view.toScreenCoordinates(new Vector2(0, -350)));
             Assert.Equal(Vector2.Zero, view.toScreenCoordinates(new Vector2(-64, -386)));
