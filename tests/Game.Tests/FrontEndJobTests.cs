@@ -221,7 +221,12 @@ namespace Game.Tests
             Assert.Equal(new[] { "Level: 1", "Req's: Level 1 goal", "Challenge level 1." }, texts.Select(t => t.Text));
             Assert.Equal(new uint[] { 44, 44, 44, 1, 2, 3, 4 }, thumbs.Select(t => t.CurrentFrame));
 
-            Stick(new Vector2(1, 0), 180); // held right: the strip runs to the trial's last level and stops there
+            Ticks(15);
+            Tap(Buttons.DPadRight);
+            Tap(Buttons.DPadRight); // the second tap speeds the strip up for one level
+            Ticks(80);
+            Assert.Equal(3, FilmStripComponent.MiddleIndex);
+            Stick(new Vector2(1, 0), 180); // held right: the strip stops at the trial's last level
             Assert.Equal(4, FilmStripComponent.MiddleIndex);
             Assert.Equal(new[] { "Level: 4", "Req's: Level 4 goal", "Challenge level 4." }, texts.Select(t => t.Text));
             Assert.Equal(new uint[] { 1, 2, 3, 4, 44, 44, 44 }, thumbs.Select(t => t.CurrentFrame));

@@ -424,8 +424,10 @@ namespace Lordato.Menu
                if (moveSpeed > 1)
                {
                   moveSpeed--;
+                  bool wasMovingRight = _movingRight;
+                  _movingRight = _movingLeft = false;
 
-                  if (_movingRight)
+                  if (wasMovingRight)
                      startPushRight();
                   else
                      startPushLeft();
