@@ -165,7 +165,8 @@ namespace FarseerGames.FarseerPhysics
             }
             if (Vector2.DistanceSquared(Obj.Position, expected) > 1e-6f || Math.Abs(Obj.Rotation - expectedRot) > 1e-3f)
             {
-                Body.SetTransform(Obj.Position * S, MathHelper.ToRadians(Obj.Rotation));
+                // Where the game put it, less the engine pass's own move, which the body's step makes again.
+                Body.SetTransform((Obj.Position - expected + _pos) * S, MathHelper.ToRadians(Obj.Rotation - expectedRot + _rot));
                 Body.Awake = true;
                 if (!Dynamic) Remember();
             }

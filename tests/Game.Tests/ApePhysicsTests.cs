@@ -143,5 +143,115 @@ namespace Game.Tests
             Assert.Equal(13, TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>()
                 .FindAll(o => o.Components.FindComponent<SpringConstraint>() != null).Count);
         }
+
+        static T2DSceneObject Floor(float y)
+        {
+            T2DSceneObject floor = new T2DSceneObject { Position = new Vector2(0, y), Size = new Vector2(200, 4) };
+            floor.Components.AddComponent(new RectangleParticle { IsFixed = true });
+            TorqueObjectDatabase.Instance.Register(floor);
+            return floor;
+        }
+
+        static T2DSceneObject SpringTemplate()
+        {
+            T2DSceneObject spring = new T2DSceneObject { Size = new Vector2(2, 1) };
+            spring.Components.AddComponent(new SpringConstraint());
+            spring.Components.AddComponent(new SpringConstraintParticle());
+            return spring;
+        }
+
+        static List<T2DSceneObject> Having<T>() where T : TorqueComponent
+        {
+            return TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>().FindAll(o => o.Components.FindComponent<T>() != null);
+        }
+
+        [Fact]
+        public void SpinningWheelRollsAlongTheFloor()
+        {
+            StartClean();
+            Floor(10);
+            T2DSceneObject wheel = new T2DSceneObject { Position = new Vector2(0, 5) };
+            wheel.Components.AddComponent(new WheelParticle { Radius = 3, Traction = 1, AdditionalForces = new Vector2(0, 100) });
+            wheel.Components.AddComponent(new RimParticle { MaxTorque = 2 });
+            TorqueObjectDatabase.Instance.Register(wheel);
+            wheel.Physics.AngularVelocity = 2;
+            Ticks(120);
+            Assert.True(wheel.Position.X > 2);      // the rim's slip on the contact drives it along
+            Assert.Equal(5, wheel.Position.Y, 1);   // resting on the box, not through it
+        }
+
+        [Fact]
+        public void SpringIsPushedOffAPegMostAtItsNearerEnd()
+        {
+            StartClean();
+            T2DSceneObject a = Point(-10, 0, 1, false), b = Point(10, 0, 1, false);
+            T2DSceneObject spring = SpringTemplate();
+            spring.Components.FindComponent<SpringConstraint>().Particle1 = a;
+            spring.Components.FindComponent<SpringConstraint>().Particle2 = b;
+            TorqueObjectDatabase.Instance.Register(spring);
+            Point(-5, 2, 2, true);   // overlaps the spring a quarter along it, away from both ends
+            Ticks(10);
+            Assert.True(a.Position.Y < b.Position.Y && b.Position.Y < 0);
+            Assert.Equal(20, Vector2.Distance(a.Position, b.Position), 0);
+        }
+
+        [Fact]
+        public void PentagonFallsOntoTheFloorAsOneBody()
+        {
+            StartClean();
+            Floor(30);
+            T2DSceneObject pointTemplate = new T2DSceneObject();
+            pointTemplate.Components.AddComponent(new CircleParticle { Radius = 1, AdditionalForces = new Vector2(0, 100) });
+            T2DSceneObject body = new T2DSceneObject { Size = new Vector2(20, 20) };
+            body.Components.AddComponent(new T2DLinkPointComponent());
+            for (int i = 0; i < 5; i++)
+                body.LinkPoints.AddLinkPoint("LinkPoint" + (i + 1), T2DVectorUtil.VectorFromAngle(72 * i), 0);
+            body.Components.AddComponent(new PentagonParticle { PointTemplate = pointTemplate, SpringTemplate = SpringTemplate() });
+            TorqueObjectDatabase.Instance.Register(body);
+            List<T2DSceneObject> points = Having<CircleParticle>();
+            float side = Vector2.Distance(points[0].Position, points[1].Position);
+
+            Ticks(120);
+            Assert.Equal(10, Having<SpringConstraint>().Count);
+            Assert.Equal(new[] { 27f, 27f }, points.ConvertAll(p => p.Position.Y).FindAll(y => y > 20).ToArray());
+            for (int i = 0; i < 5; i++)
+                Assert.Equal(side, Vector2.Distance(points[i].Position, points[(i + 1) % 5].Position), 0);
+        }
+
+        [Fact]
+        public void Balloon2HoldsThePieceOnItsTetheredRope()
+        {
+            StartClean();
+            FSPhysicsSwitchboard.SimulatorInstance.Clear();
+            BasicController.Instance = new BasicController();
+            T2DSceneObject manager = new T2DSceneObject { Name = "FSManager" };
+            manager.Components.AddComponent(new FSPhysicsManagerComponent { Gravity = new Vector2(0, 20) });
+            TorqueObjectDatabase.Instance.Register(manager);
+            T2DAnimatedSprite piece = new T2DAnimatedSprite { Position = new Vector2(0, 50) };
+            piece.Components.AddComponent(new FSBodyComponent());
+            piece.Components.AddComponent(new ControllablePiece());
+            TorqueObjectDatabase.Instance.Register(piece);
+
+            // The scene's BalloonTemplate, cloned and registered as CassActive.selectA does.
+            T2DSceneObject pointTemplate = new T2DSceneObject();
+            pointTemplate.Components.AddComponent(new CircleParticle { Radius = 1 });
+            T2DSceneObject tether = pointTemplate.Clone() as T2DSceneObject;
+            tether.Components.AddComponent(new FSBodyComponent());
+            tether.Components.AddComponent(new FSLinearSpringComponent());
+            T2DSceneObject template = new T2DSceneObject { Size = new Vector2(9, 9) };
+            template.Components.AddComponent(new Balloon2 { PointTemplate = pointTemplate, SpringTemplate = SpringTemplate(), FSSpringToObject = tether });
+            T2DSceneObject balloon = template.Clone() as T2DSceneObject;
+            balloon.Position = piece.Position;
+            TorqueObjectDatabase.Instance.Register(balloon);
+
+            Ticks(120);   // a free piece falls 40 units in these 2 s
+            List<T2DSceneObject> rope = Having<CircleParticle>();
+            Assert.Equal(13, rope.Count);
+            Assert.Equal(12, Having<SpringConstraint>().Count);
+            Assert.InRange(piece.Position.Y, 50, 56);
+            Assert.True(Vector2.Distance(rope[12].Position, piece.Position) < 5);
+            Assert.True(Vector2.Distance(rope[0].Position - new Vector2(0, 3), balloon.Position) < .1f);   // a third of its height above the rope
+            Assert.InRange(rope[0].Position.Y, 0, 10);
+        }
     }
 }

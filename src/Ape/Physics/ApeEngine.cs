@@ -2,7 +2,8 @@
  * The particle engine that ApeDriver steps once per tick. A step accelerates the free particles by
  * their AdditionalForces and damps them, lets every constraint resolve, then finds the overlapping
  * collidable pairs by a separating axis test on the projections that CircleParticle and
- * RectangleParticle give, and hands each pair to CollisionResolver. Particles of one OwningDiagram,
+ * RectangleParticle give (a box takes its object's current size and rotation first), and hands
+ * each pair to CollisionResolver. Particles of one OwningDiagram,
  * and a spring and the particles it joins, do not collide. Particles and constraints whose objects
  * are no longer registered are dropped.
  */
@@ -67,6 +68,9 @@ namespace Ape.Physics
 
             foreach (AbstractConstraint c in constraints.ToArray())
                 c.resolve();
+            foreach (AbstractParticle p in ps)
+                if (p is RectangleParticle)
+                    fit((RectangleParticle)p);
 
             for (int i = 0; i < ps.Length; i++)
                 for (int j = i + 1; j < ps.Length; j++)
@@ -118,6 +122,19 @@ namespace Ape.Physics
             a.IsColliding = true;
             b.IsColliding = true;
             CollisionResolver.resolveParticleParticle(a, b, normal, depth);
+        }
+
+        /// <summary>
+        /// A box takes its object's current size and rotation: a spring's object is stretched by its
+        /// SpringConstraintParticle and turned along the spring.
+        /// </summary>
+        private static void fit(RectangleParticle r)
+        {
+            float t = MathHelper.ToRadians(r.SceneObject.Rotation);
+            r.Extents[0] = r.SceneObject.Size.X / 2;
+            r.Extents[1] = r.SceneObject.Size.Y / 2;
+            r.Axes[0] = new Vector2((float)System.Math.Cos(t), (float)System.Math.Sin(t));
+            r.Axes[1] = new Vector2(-r.Axes[0].Y, r.Axes[0].X);
         }
 
         private static Interval project(AbstractParticle p, Vector2 axis)
