@@ -5,7 +5,8 @@ namespace GarageGames.Torque.Core
 {
     public partial class TorqueBase
     {
-        public virtual string Name { get; set; }
+        /// <summary>Empty for an unnamed object (GhostBackground reads Name.IndexOf of every scene object).</summary>
+        public virtual string Name { get; set; } = "";
     }
 
     public partial class TorqueFolder : TorqueObject
