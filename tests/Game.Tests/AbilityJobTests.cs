@@ -27,6 +27,7 @@ namespace Game.Tests
     {
         GamePadState _pad;
         T2DSceneObject _ground;
+        T2DAnimatedSprite _icon;
 
         public AbilityJobTests()
         {
@@ -91,13 +92,14 @@ namespace Game.Tests
         {
             StartUtils.campaignView();
             Add(new T2DSceneObject { Name = "FSManager" }, 0, 0, 1, 1, new FSPhysicsManagerComponent());
+            Add(new T2DSceneObject(), 0, 0, 1, 1, new ApeDriver());
             foreach (string hint in new[] { "A169GUI", "B169GUI", "X169GUI", "Y169GUI", "A43GUI", "B43GUI", "X43GUI", "Y43GUI" })
                 Add(new T2DStaticSprite { Name = hint }, 0, 0, 8, 8);
             Add(new T2DSceneObject(), 0, 0, 1, 1, new BasicController());
             Add(new T2DAnimatedSprite(), -200, -130, 20, 20, new MainAvatar());
             Add(new T2DAnimatedSprite(), -170, -130, 10, 10, new CharacterSwapper { SwapButton = XGamePadDevice.GamePadObjects.B });
             Add(new T2DAnimatedSprite(), -150, -130, 10, 10, new CharacterSwapper { SwapButton = XGamePadDevice.GamePadObjects.Y });
-            Add(new T2DAnimatedSprite(), -40, -370, 8, 8, new AbilityIcon());
+            _icon = (T2DAnimatedSprite)Add(new T2DAnimatedSprite(), -40, -370, 8, 8, new AbilityIcon());
             Add(new T2DSceneObject(), -20, -370, 30, 6, new AbilityDescription());
             Add(new T2DSceneObject(), 20, -370, 30, 6, new PassiveAbilityDescription());
             _ground = Add(new T2DSceneObject(), 0, 100, 800, 20, new FSGeomComponent());
@@ -172,6 +174,7 @@ namespace Game.Tests
             Assert.Equal(CharacterNames.Steve, MainAvatar.Instance.MainAvatarName);
             Assert.Equal(CharacterNames.John, CharacterSwapper.CharSwapperY.NextCharacter);
             Assert.Contains("Warhead", HudTexts());
+            Assert.Equal(CharacterFrameIndexes2[CharacterNames.Steve], _icon.CurrentFrame);
             Assert.DoesNotContain("Balloon", HudTexts());
 
             Press(Buttons.X);
@@ -187,6 +190,155 @@ namespace Game.Tests
             Assert.Equal(CharacterNames.Steve, MainAvatar.Instance.MainAvatarName);
             Assert.Equal(2, RequirementComponent.Instance.NumPowersYouCanUse);
             Assert.IsType<ControllablePiece>(BasicController.Instance.ControlledItem);
+        }
+
+        static T2DSceneObject Registered<T>() where T : class
+        {
+            return TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>().SingleOrDefault(o => o.Components.FindComponent<T>() != null);
+        }
+
+        [Fact]
+        public void CassandraTiesABalloonToTheNearestPieceWithARope()
+        {
+            T2DSceneObject point = Template(new T2DSceneObject(), 0, 0, 2, 2, new CircleParticle { Radius = 1 });
+            T2DSceneObject spring = Template(new T2DSceneObject(), 0, 0, 2, 1, new SpringConstraint(), new SpringConstraintParticle());
+            T2DSceneObject balloonTemplate = Template(new T2DSceneObject(), 0, 0, 16, 20, Link(0, 1), new FSBodyComponent(),
+                new FSLinearSpringComponent(), new Balloon { PointTemplate = point, SpringTemplate = spring });
+            Level(CharacterNames.Cassandra, CharacterNames.John, CharacterNames.Steve, new[] { new Vector2(-100, 80), new Vector2(100, 80) },
+                Active(CharacterNames.Cassandra, 0, 0, new CassActive { BalloonTemplate = balloonTemplate }));
+            int made = LordatoGlobals.Stats.BalloonsCreated;
+
+            Press(Buttons.X);
+            Stick(1, 0, 0.4f);        // nearer the right-hand piece
+            Press(Buttons.A);
+            Run(0.5f);
+            T2DSceneObject balloon = Registered<Balloon>(), piece = ControllablePiece.Pieces.Single(p => p.SceneObject.Position.X > 0).SceneObject;
+            Assert.Equal(made + 1, LordatoGlobals.Stats.BalloonsCreated);
+            Assert.Equal(1, RequirementComponent.Instance.NumPowersYouCanUse);
+            Assert.False(ActiveAbility.IsActive);
+            Assert.InRange(balloon.Position.X, 90, 110);
+            Assert.True(balloon.Position.Y < piece.Position.Y - 20);
+
+            Vector2 top = balloon.GetWorldLinkPosition(new Vector2(0, 1), balloon.Rotation, Vector2.Zero);
+            Vector2 bottom = piece.GetWorldLinkPosition(new Vector2(0, -1), piece.Rotation, Vector2.Zero);
+            List<Vector2> rope = TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>()
+                .Where(o => o.Components.FindComponent<CircleParticle>() != null).Select(o => o.Position).ToList();
+            Assert.Equal(14, rope.Count);
+            Assert.Contains(rope, p => Vector2.Distance(p, top) < 2);
+            Assert.Contains(rope, p => Vector2.Distance(p, bottom) < 2);
+            Assert.All(rope, p => Assert.True(Vector2.Distance(p, top) + Vector2.Distance(p, bottom) < Vector2.Distance(top, bottom) * 1.2f));
+            Assert.Equal(13, TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>().Count(o => o.Components.FindComponent<SpringConstraint>() != null));
+        }
+
+        [Fact]
+        public void JohnsFistFliesInFromTheCursorsSideAndKnocksThePieceAway()
+        {
+            T2DSceneObject right = Template(new T2DSceneObject(), 0, 0, 20, 16, new FSBodyComponent(),
+                new FSGeomComponent { OnCollision = JohnActive.OnCollisionDelegateFistCollision }, new LifetimeComponent { LifeTime = 3 });
+            right.Physics.Velocity = new Vector2(-400, 0);
+            Level(CharacterNames.John, CharacterNames.Cassandra, CharacterNames.Steve, new[] { new Vector2(0, 80) },
+                Active(CharacterNames.John, 60, 70, new JohnActive { RightFistTemplate = right, LeftFistTemplate = new T2DSceneObject { IsTemplate = true } }));
+            int caps = LordatoGlobals.Stats.BottleCaps;
+
+            Press(Buttons.X);
+            Press(Buttons.A);
+            T2DSceneObject fist = Registered<LifetimeComponent>();
+            Assert.Equal(caps + 1, LordatoGlobals.Stats.BottleCaps);
+            Assert.True(fist.Position.X > 250);         // from the right edge of the world, at the cursor's height
+            Assert.True(fist.Physics.Velocity.X < -300); // faster than the body's usual speed limit
+            Assert.False(ActiveAbility.IsActive);
+
+            Run(1f);
+            Assert.True(ControllablePiece.Pieces[0].SceneObject.Position.X < -5);
+            Assert.True(fist.Components.FindComponent<LifetimeComponent>().LifeTime <= 0.5f);
+        }
+
+        [Fact]
+        public void StevesExplosionThrowsThePiecesAwayFromTheCursor()
+        {
+            T2DAnimatedSprite explosion = (T2DAnimatedSprite)Template(new T2DAnimatedSprite(), 0, 0, 30, 30, new LifetimeComponent { LifeTime = 1 });
+            Level(CharacterNames.Steve, CharacterNames.Cassandra, CharacterNames.John, new[] { new Vector2(-40, 80), new Vector2(40, 80) },
+                Active(CharacterNames.Steve, 0, 40, new SteveActive { ExplosionSprite = explosion }));
+            int explosions = LordatoGlobals.Stats.Explosions;
+
+            Press(Buttons.X);
+            Press(Buttons.A);
+            Assert.Equal(new Vector2(0, 40), Registered<LifetimeComponent>().Position);
+            Assert.Equal(explosions + 1, LordatoGlobals.Stats.Explosions);
+            Assert.Equal(1, RequirementComponent.Instance.NumPowersYouCanUse);
+            Assert.True(ControllablePiece.Pieces.Single(p => p.SceneObject.Position.X < 0).SceneObject.Position.X < -41);
+            Assert.True(ControllablePiece.Pieces.Single(p => p.SceneObject.Position.X > 0).SceneObject.Position.X > 41);
+        }
+
+        [Fact]
+        public void TheScientistLeavesABlackHoleWhereTheCursorWasSteered()
+        {
+            T2DAnimatedSprite blackHole = (T2DAnimatedSprite)Template(new T2DAnimatedSprite(), 0, 0, 30, 30, new LifetimeComponent { LifeTime = 5 });
+            Level(CharacterNames.Scientist, CharacterNames.Cassandra, CharacterNames.John, new[] { new Vector2(0, 80) },
+                Active(CharacterNames.Scientist, 0, 0, new ScientistActive { BlackHole = blackHole }));
+            int holes = LordatoGlobals.Stats.BlackHoles;
+
+            Press(Buttons.X);
+            T2DSceneObject cursor = Cursor();
+            Stick(-1, 0, 0.4f);
+            Vector2 at = cursor.Position;
+            Press(Buttons.A);
+            Assert.InRange(at.X, -65, -55);
+            Assert.Equal(at, Registered<LifetimeComponent>().Position);
+            Assert.Equal(holes + 1, LordatoGlobals.Stats.BlackHoles);
+            Assert.Equal(1, RequirementComponent.Instance.NumPowersYouCanUse);
+            Assert.False(cursor.IsRegistered);
+        }
+
+        [Fact]
+        public void CaptiveZeroTurnsGravityToTheSpinnersFacingForASecond()
+        {
+            Level(CharacterNames.CaptiveZero, CharacterNames.Cassandra, CharacterNames.John, new[] { new Vector2(0, 80) },
+                Active(CharacterNames.CaptiveZero, 30, 30, new CaptiveZeroActive()));
+            FSPhysicsManagerComponent manager = TorqueObjectDatabase.Instance.FindObject("FSManager").Components.FindComponent<FSPhysicsManagerComponent>();
+            int spins = LordatoGlobals.Stats.GravitySpinner;
+
+            Press(Buttons.X);
+            T2DSceneObject cursor = Cursor();
+            Press(Buttons.A);
+            Assert.Equal(Vector2.Zero, cursor.Position);
+            Assert.InRange(cursor.Rotation % 360, 60, 120);   // spun about a quarter turn at 360 degrees a second
+            Vector2 facing = T2DVectorUtil.VectorFromAngle(cursor.Rotation) * Character.LowGravity;
+            Assert.True(Vector2.Distance(facing, manager.Gravity) < 0.01f);
+            Assert.Equal(spins + 1, LordatoGlobals.Stats.GravitySpinner);
+            Assert.IsType<ControllablePiece>(BasicController.Instance.ControlledItem);
+
+            Run(1f);
+            Assert.True(Vector2.Distance(new Vector2(0, Character.LowGravity), manager.Gravity) < 0.01f);
+            Assert.False(cursor.IsRegistered);
+            Assert.False(ActiveAbility.IsActive);
+        }
+
+        [Fact]
+        public void GertrudesWispSlowsTimeAndReinsInTheNearestPiece()
+        {
+            T2DSceneObject wave = Template(new T2DSceneObject(), 0, 0, 4, 4, new LifetimeComponent { LifeTime = 0.2f });
+            T2DSceneObject beam = Add(new T2DSceneObject(), 0, 0, 4, 10);
+            Level(CharacterNames.Gertrude, CharacterNames.Cassandra, CharacterNames.John, new[] { new Vector2(0, 80) },
+                Active(CharacterNames.Gertrude, 0, 45, new PelverenActive
+                {
+                    BeamObject = beam, EndCapBase = Template(new T2DSceneObject(), 0, 0, 4, 4), WaveFrequency = new Vector2(0.1f, 0.2f),
+                    LeftWave = wave, RightWave = wave, CenterWave = wave, MiddleParticle = wave,
+                }));
+            int slowDowns = LordatoGlobals.Stats.TimeSlowDowns;
+            T2DSceneObject piece = ControllablePiece.Pieces[0].SceneObject;
+
+            piece.Physics.Velocity = new Vector2(150, 0);
+            Press(Buttons.X);
+            Assert.Equal(0.35f, StarterGame2D.Game.Instance.Engine.GameTimeScale);
+            Assert.Equal(slowDowns + 1, LordatoGlobals.Stats.TimeSlowDowns);
+            Assert.Equal(1, RequirementComponent.Instance.NumPowersYouCanUse);
+            Assert.InRange(Math.Abs(piece.Physics.Velocity.X), 0, 45);
+            Assert.Contains(TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>(), o => o.Components.FindComponent<LifetimeComponent>() != null);  // its waves
+
+            Run(12 * 0.35f);                                  // 5 to 12 seconds of real time
+            Assert.False(ActiveAbility.IsActive);
+            Assert.Equal(1f, StarterGame2D.Game.Instance.Engine.GameTimeScale);
         }
     }
 }

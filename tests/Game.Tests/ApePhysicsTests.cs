@@ -6,8 +6,6 @@ using GarageGames.Torque.T2D;
 using Microsoft.Xna.Framework;
 using StarterGame2D.Ape.gameParticles;
 using Xunit;
-using GarageGames.Torque.FarseerEngine;
-using SaveTheCore;
 
 namespace Game.Tests
 {
@@ -97,51 +95,6 @@ namespace Game.Tests
             foreach (T2DSceneObject o in TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>())
                 if (o.Components.FindComponent<CircleParticle>() != null) points.Add(o.Position);
             Assert.Equal(new[] { new Vector2(-2, 0), new Vector2(2, 0), new Vector2(0, 2) }, points);
-        }
-
-        [Fact]
-        public void BalloonHangsItsRopeBetweenTheBalloonAndThePiece()
-        {
-            StartClean();
-            T2DSceneObject manager = new T2DSceneObject();
-            manager.Components.AddComponent(new FSPhysicsManagerComponent());
-            TorqueObjectDatabase.Instance.Register(manager);
-            manager.Name = "FSManager";
-
-            T2DAnimatedSprite piece = new T2DAnimatedSprite { Position = new Vector2(0, 50) };
-            piece.Components.AddComponent(new T2DLinkPointComponent());
-            piece.LinkPoints.AddLinkPoint("LinkPoint1", new Vector2(0, -1), 0);
-            piece.Components.AddComponent(new ControllablePiece());
-            TorqueObjectDatabase.Instance.Register(piece);
-
-            T2DSceneObject pointTemplate = new T2DSceneObject();
-            pointTemplate.Components.AddComponent(new CircleParticle { Radius = 1 });
-            T2DSceneObject springTemplate = new T2DSceneObject { Size = new Vector2(2, 1) };
-            springTemplate.Components.AddComponent(new SpringConstraint());
-            springTemplate.Components.AddComponent(new SpringConstraintParticle());
-
-            T2DSceneObject balloon = new T2DSceneObject { Position = new Vector2(0, 0) };
-            balloon.Components.AddComponent(new T2DLinkPointComponent());
-            balloon.LinkPoints.AddLinkPoint("LinkPoint1", new Vector2(0, 1), 0);
-            balloon.Components.AddComponent(new FSBodyComponent());
-            balloon.Components.AddComponent(new FSLinearSpringComponent());
-            balloon.Components.AddComponent(new Balloon { PointTemplate = pointTemplate, SpringTemplate = springTemplate });
-            TorqueObjectDatabase.Instance.Register(balloon);
-            Ticks(30);
-
-            Vector2 top = balloon.GetWorldLinkPosition(new Vector2(0, 1), balloon.Rotation, Vector2.Zero);
-            Vector2 bottom = piece.GetWorldLinkPosition(new Vector2(0, -1), piece.Rotation, Vector2.Zero);
-            List<Vector2> rope = new List<Vector2>();
-            foreach (T2DSceneObject o in TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>())
-                if (o.Components.FindComponent<CircleParticle>() != null) rope.Add(o.Position);
-            Assert.Equal(14, rope.Count);
-            Assert.Contains(rope, p => Vector2.Distance(p, top) < 2);
-            Assert.Contains(rope, p => Vector2.Distance(p, bottom) < 2);
-            float length = Vector2.Distance(top, bottom);
-            foreach (Vector2 p in rope)
-                Assert.True(Vector2.Distance(p, top) + Vector2.Distance(p, bottom) < length * 1.2f);
-            Assert.Equal(13, TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>()
-                .FindAll(o => o.Components.FindComponent<SpringConstraint>() != null).Count);
         }
     }
 }

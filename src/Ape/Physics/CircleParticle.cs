@@ -53,7 +53,7 @@ namespace Ape.Physics
         #region ITickObject Members
         public override void ProcessTick(GarageGames.Torque.Sim.Move move, float dt)
         {
-            SceneObject.Physics.Velocity = (SceneObject.Position - _prev) * (1f / dt);
+            SceneObject.Physics.Velocity = IsFixed ? Vector2.Zero : (SceneObject.Position - _prev) * (1f / dt);
             _prev = SceneObject.Position;
         }
         #endregion
