@@ -26,7 +26,6 @@ namespace Game.Tests
     public class AbilityJobTests : IDisposable
     {
         GamePadState _pad;
-        T2DSceneObject _ground;
         T2DAnimatedSprite _icon;
 
         public AbilityJobTests()
@@ -58,19 +57,26 @@ namespace Game.Tests
             StarterGame2D.Game.Instance.Engine.GameTimeScale = 1;
         }
 
-        static T2DSceneObject Add(T2DSceneObject obj, float x, float y, float w, float h, params TorqueComponent[] components)
+        /// <summary>A scene object with its place, size and components, not yet registered.</summary>
+        internal static T2DSceneObject Make(T2DSceneObject obj, float x, float y, float w, float h, params TorqueComponent[] components)
         {
             obj.Position = new Vector2(x, y);
             obj.Size = new Vector2(w, h);
             foreach (TorqueComponent c in components) obj.Components.AddComponent(c);
-            if (!obj.IsTemplate || obj.Name != null) Assert.True(TorqueObjectDatabase.Instance.Register(obj));
             return obj;
         }
 
+        internal static T2DSceneObject Add(T2DSceneObject obj, float x, float y, float w, float h, params TorqueComponent[] components)
+        {
+            Assert.True(TorqueObjectDatabase.Instance.Register(Make(obj, x, y, w, h, components)));
+            return obj;
+        }
+
+        /// <summary>A template that the game clones through a property (the scene does not register it).</summary>
         static T2DSceneObject Template(T2DSceneObject obj, float x, float y, float w, float h, params TorqueComponent[] components)
         {
             obj.IsTemplate = true;
-            return Add(obj, x, y, w, h, components);
+            return Make(obj, x, y, w, h, components);
         }
 
         static T2DLinkPointComponent Link(float x, float y)
@@ -86,9 +92,22 @@ namespace Game.Tests
             return Add(new T2DAnimatedSprite(), x, y, 20, 20, Link(0, -1), new FSBodyComponent(), new FSGeomComponent(), new ControllablePiece());
         }
 
-        /// <summary>A level as its scene holds it, in the order the notes give, then the level-loaded callback.
-        /// The templates are the scene's templates, registered by name.</summary>
-        RequirementComponent Level(CharacterNames avatar, CharacterNames bAlly, CharacterNames yAlly, Vector2[] pieces, params T2DSceneObject[] templates)
+        /// <summary>A level's rules: the avatar and allies set by the level, both swaps on, two powers, a challenge.</summary>
+        internal static RequirementComponent Requirement(CharacterNames avatar, CharacterNames bAlly, CharacterNames yAlly)
+        {
+            return new RequirementComponent
+            {
+                AvatarSelectionEnum = RequirementComponent.AvatarSelectionType.AvatarsAutoSet,
+                RequiredAvatar = avatar, RequiredBAlly = bAlly, RequiredYAlly = yAlly,
+                SwapBEnabled = true, SwapYEnabled = true, NumPowersYouCanUse = 2,
+                GameTypeEnum = RequirementComponent.GameType.Challenge,
+            };
+        }
+
+        /// <summary>A level as its scene holds it, in the order the notes give: the named objects the game looks up,
+        /// the player's controller, the HUD, the ground and pieces, the level's own objects (sceneObjects: named
+        /// templates, the round dialog, ...), then its rules; then the level-loaded callback.</summary>
+        internal void Level(RequirementComponent level, Vector2[] pieces, params T2DSceneObject[] sceneObjects)
         {
             StartUtils.campaignView();
             Add(new T2DSceneObject { Name = "FSManager" }, 0, 0, 1, 1, new FSPhysicsManagerComponent());
@@ -102,38 +121,28 @@ namespace Game.Tests
             _icon = (T2DAnimatedSprite)Add(new T2DAnimatedSprite(), -40, -370, 8, 8, new AbilityIcon());
             Add(new T2DSceneObject(), -20, -370, 30, 6, new AbilityDescription());
             Add(new T2DSceneObject(), 20, -370, 30, 6, new PassiveAbilityDescription());
-            _ground = Add(new T2DSceneObject(), 0, 100, 800, 20, new FSGeomComponent());
-            foreach (T2DSceneObject t in templates) Template(t, t.Position.X, t.Position.Y, t.Size.X, t.Size.Y);
+            Add(new T2DSceneObject(), 0, 100, 800, 20, new FSGeomComponent());
             foreach (Vector2 p in pieces) Piece(p.X, p.Y);
-            RequirementComponent level = new RequirementComponent
-            {
-                AvatarSelectionEnum = RequirementComponent.AvatarSelectionType.AvatarsAutoSet,
-                RequiredAvatar = avatar, RequiredBAlly = bAlly, RequiredYAlly = yAlly,
-                SwapBEnabled = true, SwapYEnabled = true, NumPowersYouCanUse = 2,
-                GameTypeEnum = RequirementComponent.GameType.Challenge,
-            };
+            foreach (T2DSceneObject o in sceneObjects) Assert.True(TorqueObjectDatabase.Instance.Register(o));
             Add(new T2DSceneObject(), 0, 0, 1, 1, level);
             LordatoGlobals.PlayingGame = true;   // as the level's core piece sets it on register
             StartUtils.startGameOnePlayer(null);
             Run(0.5f);                           // BasicController takes no input for its first half second
-            return level;
         }
 
         /// <summary>The "&lt;Char&gt;ActiveTemplate" that X clones for the character: the cursor, starting at (x, y).</summary>
         static T2DSceneObject Active(CharacterNames character, float x, float y, ActiveAbility ability)
         {
-            T2DSceneObject t = new T2DSceneObject { Name = nameToActiveTemplate[character], Position = new Vector2(x, y) };
-            t.Components.AddComponent(ability);
-            return t;
+            return Template(new T2DSceneObject { Name = nameToActiveTemplate[character] }, x, y, 10, 10, ability);
         }
 
-        static void Run(float seconds)
+        internal static void Run(float seconds)
         {
             for (int i = 0; i < (int)Math.Round(seconds / ProcessList.TickSeconds); i++) ProcessList.Instance.Tick(ProcessList.TickSeconds);
         }
 
         /// <summary>Presses and releases a button, then waits out BasicController's 0.2 s cooldown.</summary>
-        void Press(Buttons button)
+        internal void Press(Buttons button)
         {
             _pad = new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, button);
             Run(ProcessList.TickSeconds);
@@ -162,7 +171,7 @@ namespace Game.Tests
         [Fact]
         public void XUsesTheAvatarsAbilityAndBAndYSwapInTheAllies()
         {
-            Level(CharacterNames.Cassandra, CharacterNames.John, CharacterNames.Steve, new[] { new Vector2(0, 80) },
+            Level(Requirement(CharacterNames.Cassandra, CharacterNames.John, CharacterNames.Steve), new[] { new Vector2(0, 80) },
                 Active(CharacterNames.Steve, 0, 20, new SteveActive { ExplosionSprite = new T2DAnimatedSprite { IsTemplate = true } }));
             Assert.Contains("Balloon", HudTexts());
             Assert.Contains("Med Friction", HudTexts());
@@ -204,7 +213,7 @@ namespace Game.Tests
             T2DSceneObject spring = Template(new T2DSceneObject(), 0, 0, 2, 1, new SpringConstraint(), new SpringConstraintParticle());
             T2DSceneObject balloonTemplate = Template(new T2DSceneObject(), 0, 0, 16, 20, Link(0, 1), new FSBodyComponent(),
                 new FSLinearSpringComponent(), new Balloon { PointTemplate = point, SpringTemplate = spring });
-            Level(CharacterNames.Cassandra, CharacterNames.John, CharacterNames.Steve, new[] { new Vector2(-100, 80), new Vector2(100, 80) },
+            Level(Requirement(CharacterNames.Cassandra, CharacterNames.John, CharacterNames.Steve), new[] { new Vector2(-100, 80), new Vector2(100, 80) },
                 Active(CharacterNames.Cassandra, 0, 0, new CassActive { BalloonTemplate = balloonTemplate }));
             int made = LordatoGlobals.Stats.BalloonsCreated;
 
@@ -236,7 +245,7 @@ namespace Game.Tests
             T2DSceneObject right = Template(new T2DSceneObject(), 0, 0, 20, 16, new FSBodyComponent(),
                 new FSGeomComponent { OnCollision = JohnActive.OnCollisionDelegateFistCollision }, new LifetimeComponent { LifeTime = 3 });
             right.Physics.Velocity = new Vector2(-400, 0);
-            Level(CharacterNames.John, CharacterNames.Cassandra, CharacterNames.Steve, new[] { new Vector2(0, 80) },
+            Level(Requirement(CharacterNames.John, CharacterNames.Cassandra, CharacterNames.Steve), new[] { new Vector2(0, 80) },
                 Active(CharacterNames.John, 60, 70, new JohnActive { RightFistTemplate = right, LeftFistTemplate = new T2DSceneObject { IsTemplate = true } }));
             int caps = LordatoGlobals.Stats.BottleCaps;
 
@@ -257,7 +266,7 @@ namespace Game.Tests
         public void StevesExplosionThrowsThePiecesAwayFromTheCursor()
         {
             T2DAnimatedSprite explosion = (T2DAnimatedSprite)Template(new T2DAnimatedSprite(), 0, 0, 30, 30, new LifetimeComponent { LifeTime = 1 });
-            Level(CharacterNames.Steve, CharacterNames.Cassandra, CharacterNames.John, new[] { new Vector2(-40, 80), new Vector2(40, 80) },
+            Level(Requirement(CharacterNames.Steve, CharacterNames.Cassandra, CharacterNames.John), new[] { new Vector2(-40, 80), new Vector2(40, 80) },
                 Active(CharacterNames.Steve, 0, 40, new SteveActive { ExplosionSprite = explosion }));
             int explosions = LordatoGlobals.Stats.Explosions;
 
@@ -274,7 +283,7 @@ namespace Game.Tests
         public void TheScientistLeavesABlackHoleWhereTheCursorWasSteered()
         {
             T2DAnimatedSprite blackHole = (T2DAnimatedSprite)Template(new T2DAnimatedSprite(), 0, 0, 30, 30, new LifetimeComponent { LifeTime = 5 });
-            Level(CharacterNames.Scientist, CharacterNames.Cassandra, CharacterNames.John, new[] { new Vector2(0, 80) },
+            Level(Requirement(CharacterNames.Scientist, CharacterNames.Cassandra, CharacterNames.John), new[] { new Vector2(0, 80) },
                 Active(CharacterNames.Scientist, 0, 0, new ScientistActive { BlackHole = blackHole }));
             int holes = LordatoGlobals.Stats.BlackHoles;
 
@@ -293,7 +302,7 @@ namespace Game.Tests
         [Fact]
         public void CaptiveZeroTurnsGravityToTheSpinnersFacingForASecond()
         {
-            Level(CharacterNames.CaptiveZero, CharacterNames.Cassandra, CharacterNames.John, new[] { new Vector2(0, 80) },
+            Level(Requirement(CharacterNames.CaptiveZero, CharacterNames.Cassandra, CharacterNames.John), new[] { new Vector2(0, 80) },
                 Active(CharacterNames.CaptiveZero, 30, 30, new CaptiveZeroActive()));
             FSPhysicsManagerComponent manager = TorqueObjectDatabase.Instance.FindObject("FSManager").Components.FindComponent<FSPhysicsManagerComponent>();
             int spins = LordatoGlobals.Stats.GravitySpinner;
@@ -319,7 +328,7 @@ namespace Game.Tests
         {
             T2DSceneObject wave = Template(new T2DSceneObject(), 0, 0, 4, 4, new LifetimeComponent { LifeTime = 0.2f });
             T2DSceneObject beam = Add(new T2DSceneObject(), 0, 0, 4, 10);
-            Level(CharacterNames.Gertrude, CharacterNames.Cassandra, CharacterNames.John, new[] { new Vector2(0, 80) },
+            Level(Requirement(CharacterNames.Gertrude, CharacterNames.Cassandra, CharacterNames.John), new[] { new Vector2(0, 80) },
                 Active(CharacterNames.Gertrude, 0, 45, new PelverenActive
                 {
                     BeamObject = beam, EndCapBase = Template(new T2DSceneObject(), 0, 0, 4, 4), WaveFrequency = new Vector2(0.1f, 0.2f),

@@ -179,6 +179,7 @@ namespace Lordato.GUI
 
         public void roundStarted()
         {
+            _currentReqsText = _currentReqs.Components.FindComponent<InSceneTextElement>();
             if (RequirementComponent.Instance.LevelRequirements == RequirementComponent.Requirements.MaxPoints)
             {
                 _currentReqsText.Text = "Required Score: " + RequirementComponent.Instance.ValueToSatisfy;
