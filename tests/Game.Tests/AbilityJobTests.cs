@@ -35,14 +35,7 @@ namespace Game.Tests
             InputManager.Instance.Clear();
             PlayerManager.Instance.Clear();
             foreach (GUIControl c in CampaignView.Instance.GetChildren()) c.Folder = null;
-            BasicController.Instance = null;
-            MainAvatar.Instance = null;
-            RequirementComponent.Instance = null;
-            CharacterSwapper.CharSwapperB = CharacterSwapper.CharSwapperY = null;
-            ControllablePiece.Pieces.Clear();
-            ControllablePiece.firstLocatoin = null;
-            ControllablePiece.RedWisp = null;
-            ActiveAbility.IsActive = false;
+            ResetLevelGlobals();
             LordatoGlobals.PlayerId = 0;
             XGamePadDevice.StateSource = i => i == 0 ? _pad : new GamePadState();
         }
@@ -51,10 +44,24 @@ namespace Game.Tests
         {
             foreach (TorqueObject o in TorqueObjectDatabase.Instance.FindObjects<TorqueObject>())
                 TorqueObjectDatabase.Instance.Unregister(o);
+            ResetLevelGlobals();
             XGamePadDevice.StateSource = null;
             LordatoGlobals.PlayerId = -1;
             LordatoGlobals.PlayingGame = false;
             StarterGame2D.Game.Instance.Engine.GameTimeScale = 1;
+        }
+
+        static void ResetLevelGlobals()
+        {
+            BasicController.Instance = null;
+            MainAvatar.Instance = null;
+            RequirementComponent.Instance = null;
+            CharacterSwapper.CharSwapperB = CharacterSwapper.CharSwapperY = null;
+            ControllablePiece.Pieces.Clear();
+            ControllablePiece.firstLocatoin = null;
+            ControllablePiece.RedWisp = null;
+            ActiveAbility.IsActive = false;
+            TalbeRix.Globals.Globals.currentScene = "";
         }
 
         /// <summary>A scene object with its place, size and components, not yet registered.</summary>

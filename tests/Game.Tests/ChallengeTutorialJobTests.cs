@@ -1,11 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.T2D;
 using Lordato;
 using Lordato.Globals;
 using Lordato.GUI;
 using Lordato.Storage;
-using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using SaveTheCore;
@@ -22,7 +23,6 @@ namespace Game.Tests
 
         public ChallengeTutorialJobTests()
         {
-            TalbeRix.Globals.Globals.currentScene = "";
             CampaignGlobals.inCampaign = false;
             LordatoGlobals.InTutorial = false;
         }
@@ -31,20 +31,19 @@ namespace Game.Tests
         {
             _game.Dispose();
             LordatoGlobals.InTutorial = false;
+            LordatoGlobals.CurrentLevel = 1;
+            LordatoGlobals.NumLevels = 15;
         }
 
+        /// <summary>The clock, the score and the round dialog (found by name), then the level's other objects.</summary>
         static T2DSceneObject[] Hud(params T2DSceneObject[] more)
         {
-            T2DSceneObject[] hud =
+            return new[]
             {
                 AbilityJobTests.Make(new T2DSceneObject(), 100, -370, 20, 6, new TimerMultiplierComponent()),
                 AbilityJobTests.Make(new T2DSceneObject(), 60, -370, 20, 6, new ScoreComponent()),
                 AbilityJobTests.Make(new T2DAnimatedSprite { Name = "CampaignRoundDialog" }, -600, 0, 40, 20, new CampaignRoundDialogue()),
-            };
-            T2DSceneObject[] all = new T2DSceneObject[hud.Length + more.Length];
-            hud.CopyTo(all, 0);
-            more.CopyTo(all, hud.Length);
-            return all;
+            }.Concat(more).ToArray();
         }
 
         /// <summary>The texts that the element shows over the given seconds.</summary>
