@@ -352,7 +352,7 @@ namespace Game.Tests
             Assert.InRange(Math.Abs(piece.Physics.Velocity.X), 0, 45);
             Assert.Contains(TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>(), o => o.Components.FindComponent<LifetimeComponent>() != null);  // its waves
 
-            Run(12 * 0.35f);                                  // 5 to 12 seconds of real time
+            Run(12 * 0.35f);     // the wisp counts ticks at 1/0.35 of their length: 12 s, its longest slow-down
             Assert.False(ActiveAbility.IsActive);
             Assert.Equal(1f, StarterGame2D.Game.Instance.Engine.GameTimeScale);
         }
