@@ -235,7 +235,6 @@ namespace Lordato
             int lastWon = LordatoGlobals.WonLevel;
             String name = LordatoGlobals.CurrentLevel.ToString();
            
-            if (TimerMultiplierComponent.Instance != null) TimerMultiplierComponent.Instance.resetClock();
             
             base._OnUnregister();
 

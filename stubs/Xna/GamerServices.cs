@@ -88,8 +88,8 @@ namespace Microsoft.Xna.Framework.GamerServices
         /// <summary>Always true for this unpaid copy; the setter is internal, for the tests only.</summary>
         public static bool IsTrialMode { get; internal set; } = true;
 
-        /// <summary>No Guide overlay is ever shown.</summary>
-        public static bool IsVisible { get { return false; } }
+        /// <summary>No Guide overlay is shown here; the setter is internal, for the tests to open and close it.</summary>
+        public static bool IsVisible { get; internal set; }
 
         /// <summary>Signs one local profile in on the first free pad (none when all four are taken).</summary>
         public static void ShowSignIn(int paneCount, bool onlineOnly)

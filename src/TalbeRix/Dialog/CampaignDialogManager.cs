@@ -49,7 +49,7 @@ namespace TalbeRix.Dialog
                         return;
                     if (Game.gameOver)
                         return;
-                    if (!_campaignDialogManager.IsRegistered)
+                    if (_campaignDialogManager == null || !_campaignDialogManager.IsRegistered)
                         return;
                     if (QuitUtils.quiting)
                         return;
@@ -60,11 +60,12 @@ namespace TalbeRix.Dialog
                         return;
                     if (Game.gameOver)
                         return;
-                    if (!_campaignDialogManager.IsRegistered)
+                    CampaignDialogManager cdm = _campaignDialogManager;
+                    if (cdm == null || !cdm.IsRegistered)
                         return;
                     if (QuitUtils.quiting)
                         return;
-                    _campaignDialogManager.ProcessTick(null, 0.0f);
+                    cdm.ProcessTick(null, 0.0f);
                     Thread.Sleep(250);
                 }
             }

@@ -1,7 +1,7 @@
 // Stand-in for the Torque X engine: the game base class. It makes the graphics device (a 1280x720 back buffer),
 // holds the engine and the scene loaders; each Update updates the audio engine and runs the process list by fixed
 // ticks with the frame's time scaled by GameTimeScale (the process list also polls the gamepads and ticks the GUI);
-// Draw only clears. The engine's scene files are not written: loading one loads no objects.
+// Draw only clears. The engine's scene files are not written: loading one loads no objects (or what a test gives, SceneContent.cs).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -53,9 +53,13 @@ namespace GarageGames.Torque.XNA
 
         public IList<string> LoadedScenes { get { lock (_loaded) return _loaded.ToArray(); } }
 
-        public void Load(string path) { lock (_loaded) if (path != null && !_loaded.Contains(path)) _loaded.Add(path); }
-        public void Unload(string path) { lock (_loaded) _loaded.Remove(path); }
-        public void UnloadAllScenes() { lock (_loaded) _loaded.Clear(); }
+        public void Load(string path)
+        {
+            lock (_loaded) { if (path == null || _loaded.Contains(path)) return; _loaded.Add(path); }
+            _LoadContent(path);
+        }
+        public void Unload(string path) { lock (_loaded) _loaded.Remove(path); _UnloadContent(path); }
+        public void UnloadAllScenes() { lock (_loaded) _loaded.Clear(); _UnloadContent(null); }
     }
 
     /// <summary>Loads a scene and calls back on a later tick, never inside LoadScene.</summary>
