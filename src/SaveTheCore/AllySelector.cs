@@ -198,6 +198,7 @@ namespace SaveTheCore
                     {
                         enterState(SelectionState.Dormant);
                         LevelLoader.Instance.ReadyToLoad = true;
+                        finishedPickingCharacters();
                         SoundManager.Instance.PlaySound("effects", "Select");
                     }
                     break;

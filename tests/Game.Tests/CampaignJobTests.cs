@@ -50,6 +50,7 @@ namespace Game.Tests
             public Vector2 Core = new Vector2(0, 40);
             public RequirementComponent.AvatarSelectionType Pick = RequirementComponent.AvatarSelectionType.AvatarsAutoSet;
             public int Powers;
+            public LevelStyleComponent.MusicStyles Music = LevelStyleComponent.MusicStyles.OtherMusic;
         }
 
         static void StartClean()
@@ -162,6 +163,7 @@ namespace Game.Tests
             Add(new T2DSceneObject(), gui + new Vector2(0, 30), new Vector2(60, 8), Links(2), new InGameReqDescriptions
             {
                 Is169Obj = true,
+                Dialog = "",
                 DialogSnippet1 = Text(gui + new Vector2(0, 28), new Vector2(60, 4)),
                 DialogSnippet2 = Text(gui + new Vector2(0, 32), new Vector2(60, 4)),
             });
@@ -188,11 +190,16 @@ namespace Game.Tests
             Add(new T2DSceneObject(), new Vector2(0, 100), new Vector2(400, 20), new FSGeomComponent());
             for (int i = 0; i < spec.Pieces; i++)
                 Add(new T2DAnimatedSprite(), new Vector2(60 * i, 80), new Vector2(30, 20),
-                    new FSBodyComponent(), new FSGeomComponent(), new ControllablePiece { FirstPiece = i == 0 });
+                    new FSBodyComponent(), new FSGeomComponent(), new ControllablePiece
+                    {
+                        FirstPiece = i == 0, SmallExplosionEnum = LordatoGlobals.AnimationTemplates.SmallExplosionTemplate,
+                        BigExplosionEnum = LordatoGlobals.AnimationTemplates.BigExplosionTemplate, WinExplosionEnum = LordatoGlobals.AnimationTemplates.WinExplosion,
+                    });
             Add(new T2DAnimatedSprite(), spec.Core, new Vector2(20, 20), new FSBodyComponent(),
-                new FSGeomComponent { OnCollision = CorePieceComponent.OnCollisionDelegateWinZone }, new CorePieceComponent());
+                new FSGeomComponent { OnCollision = CorePieceComponent.OnCollisionDelegateWinZone },
+                new CorePieceComponent { BigExplosionEnum = LordatoGlobals.AnimationTemplates.BigExplosionTemplate, WinExplosionEnum = LordatoGlobals.AnimationTemplates.WinExplosion });
             Add(new T2DSceneObject(), new Vector2(0, -60), new Vector2(6, 6), new Lordato.particles.RedWisp());
-            Add(new T2DSceneObject(), Vector2.Zero, Vector2.One, new LevelStyleComponent { MusicStyle = LevelStyleComponent.MusicStyles.OtherMusic, GameType = LevelStyleComponent.GameTypes.Campaign });
+            Add(new T2DSceneObject(), Vector2.Zero, Vector2.One, new LevelStyleComponent { MusicStyle = spec.Music, GameType = LevelStyleComponent.GameTypes.Campaign });
             Add(new T2DSceneObject(), Vector2.Zero, Vector2.One, new RequirementComponent
             {
                 GameTypeEnum = RequirementComponent.GameType.Campaign,
@@ -210,6 +217,16 @@ namespace Game.Tests
         // ---- playing ----
 
         static void Ticks(int n) { for (int i = 0; i < n; i++) ProcessList.Instance.Tick(ProcessList.TickSeconds); }
+
+        /// <summary>Ticks (game time only) until the condition holds.</summary>
+        static void Run(Func<bool> done, int maxTicks = 1200)
+        {
+            for (int i = 0; !done(); i++)
+            {
+                Assert.True(i < maxTicks, "not reached in " + maxTicks + " ticks");
+                ProcessList.Instance.Tick(ProcessList.TickSeconds);
+            }
+        }
 
         /// <summary>Runs the game's frames (the audio engine, then the process list at the frame's time) until the
         /// condition holds: voice lines and music take real time.</summary>
@@ -231,6 +248,13 @@ namespace Game.Tests
             Ticks(1);
             _pad = new GamePadState();
             Ticks(1);
+        }
+
+        /// <summary>One step of a menu-like item: the stick pushed for one tick once the cooldown is over.</summary>
+        static void Nudge(Vector2 direction)
+        {
+            Ticks(15);
+            Stick(direction, 1);
         }
 
         static void Stick(Vector2 direction, int ticks)
@@ -292,9 +316,8 @@ namespace Game.Tests
                 StartCampaignAt(1);
                 Assert.Equal("Level 1 goal", RequirementText());
                 Assert.True(ProcessList.Instance.IsPaused);
-                Ticks(1);
+                TickUntil(() => CampaignDialogComponent.TopDialog != null);
                 T2DSceneObject box = CampaignDialogComponent.TopDialog;
-                Assert.NotNull(box);
                 Assert.Contains("Gertrude", TextsOn(box));
                 Assert.Contains("Level 1, line 1.", TextsOn(box));
 
@@ -318,7 +341,7 @@ namespace Game.Tests
                 Assert.IsType<ControllablePiece>(BasicController.Instance.ControlledItem);
 
                 // The core lands on the first piece and rests; the win sequence blows up the two pieces left.
-                TickUntil(() => RoundDialog.Position == LordatoGlobals.onScreenGUI, 10f);
+                Run(() => RoundDialog.Position == LordatoGlobals.onScreenGUI);
                 Assert.Empty(LivePieces());
                 Assert.Equal(1000 + 100 + 200, ScoreComponent.Instance.Score);
                 StoredStats.Level record = LordatoGlobals.Stats.CampLevels[0];
@@ -334,6 +357,278 @@ namespace Game.Tests
                 TickUntil(() => CampaignDialogComponent.TopDialog != null);
                 Assert.Contains("Level 2, line 1.", TextsOn(CampaignDialogComponent.TopDialog));
                 Assert.Equal(3, LivePieces().Count);
+            }
+            finally { EndClean(); }
+        }
+
+        [Fact]
+        public void LostCampaignLevelIsRecordedRestartsAndThenTheAvatarAndAlliesArePicked()
+        {
+            StartClean();
+            try
+            {
+                // The overlay's avatar is set, as after an earlier level: a first level whose rules ask for the pick
+                // finds no avatar when its physics are set (StartUtils.initPhysicsProperties).
+                Scene(Overlay, () => { BuildOverlay(); MainAvatar.Instance.MainAvatarName = CharacterNames.Gertrude; });
+                LevelSpec spec = new LevelSpec { Core = new Vector2(300, -150), Pick = RequirementComponent.AvatarSelectionType.CanSelectAvatar };
+                Scene(Level(1), () => BuildLevel(spec));
+                StartCampaignAt(1);
+                TickUntil(() => Conversation == null);
+
+                // The core has nothing under it: it falls out of the level, explodes and the round is lost.
+                Run(() => RoundDialog.Position == LordatoGlobals.onScreenGUI);
+                Assert.Equal(2u, ((T2DAnimatedSprite)RoundDialog).CurrentFrame);   // restart
+                StoredStats.Level record = LordatoGlobals.Stats.CampLevels[0];
+                Assert.Equal(1, record.Losses);
+                Assert.Equal(0, record.Wins);
+                Assert.Equal(0, record.PointScoringGames);   // a loss at the starting 1000 points is no scoring game
+                Assert.InRange(record.FastestLost, 50f, 57f);
+                Assert.Equal(record.FastestLost, record.SlowestLosss);
+                Assert.Equal(record.FastestLost, LordatoGlobals.Stats.ShortestGameLost);
+
+                List<T2DSceneObject> lost = LivePieces();
+                Press(Buttons.A);
+                Assert.False(ProcessList.Instance.IsPaused);
+                Assert.All(lost, p => Assert.False(p.IsRegistered));
+                Assert.Equal(3, LivePieces().Count);
+                Assert.IsType<AvatarSelector>(BasicController.Instance.ControlledItem);
+                Assert.Equal(CharacterNames.Cassandra, MainAvatar.Instance.MainAvatarName);
+
+                Nudge(new Vector2(0, -1));                  // down: the Scientist
+                Press(Buttons.A);
+                Press(Buttons.A);                           // confirmed: the first ally, from the Steve
+                Assert.IsType<AllySelector>(BasicController.Instance.ControlledItem);
+                Assert.Equal(CharacterNames.Steve, CharacterSwapper.CharSwapperB.NextCharacter);
+                Nudge(new Vector2(1, 0));                   // right, past the avatar: Captive Zero
+                Press(Buttons.A);                           // the second ally, from John
+                Press(Buttons.A);
+                Press(Buttons.A);                           // confirmed: play goes on with the first piece
+                Ticks(15);
+
+                Assert.Equal(CharacterNames.Scientist, MainAvatar.Instance.MainAvatarName);
+                Assert.Equal(CharacterNames.CaptiveZero, CharacterSwapper.CharSwapperB.NextCharacter);
+                Assert.Equal(CharacterNames.John, CharacterSwapper.CharSwapperY.NextCharacter);
+                Assert.Equal(LordatoGlobals.offScreen, AllySelector.Instance.SceneObject.Position);
+                Assert.Equal(LordatoGlobals.offScreen, AvatarSelector.Instance.SceneObject.Position);
+                Assert.IsType<ControllablePiece>(BasicController.Instance.ControlledItem);
+            }
+            finally { EndClean(); }
+        }
+
+        [Fact]
+        public void WinAndLossRecordsKeepTheFastestAndSlowestTimesAndAverageOnlyScoringRounds()
+        {
+            StartClean();
+            try
+            {
+                CampaignGlobals.inCampaign = true;
+                BuildOverlay();
+                Add(new T2DSceneObject(), Vector2.Zero, Vector2.One, new RequirementComponent
+                {
+                    GameTypeEnum = RequirementComponent.GameType.Campaign,
+                    LevelRequirements = RequirementComponent.Requirements.MaxPoints,
+                    ValueToSatisfy = 1100,
+                    AvatarSelectionEnum = RequirementComponent.AvatarSelectionType.AvatarsAutoSet,
+                    RequiredAvatar = CharacterNames.John, RequiredBAlly = CharacterNames.Steve, RequiredYAlly = CharacterNames.Gertrude,
+                });
+                // Rounds: seconds played and points, as each round ends (a win above 1100 points).
+                foreach (int[] round in new[] { new[] { 10, 1500 }, new[] { 30, 1200 }, new[] { 5, 1050 }, new[] { 20, 1000 } })
+                {
+                    TimerMultiplierComponent.Instance.resetClock();
+                    Ticks(round[0] * 60);
+                    RequirementComponent.Instance.Score = ScoreComponent.Instance.Score = round[1];
+                    RequirementComponent.Instance.determineWinLose();
+                    Assert.Same(RoundDialog.Components.FindComponent<CampaignRoundDialogue>(), BasicController.Instance.ControlledItem);
+                }
+
+                StoredStats.Level record = LordatoGlobals.Stats.CampLevels[0];
+                Assert.Equal(2, record.Wins);
+                Assert.Equal(2, record.Losses);
+                Assert.Equal(1500, record.HighScore);
+                Assert.Equal(3, record.PointScoringGames);
+                Assert.Equal((1500 + 1200 + 1050) / 3, record.AvgScore);
+                Assert.Equal(50f, record.FastestTime, 1);      // seconds left on the clock
+                Assert.Equal(30f, record.SlowestTime, 1);
+                Assert.Equal(55f, record.FastestLost, 1);
+                Assert.Equal(40f, record.SlowestLosss, 1);
+                Assert.Equal(55f, LordatoGlobals.Stats.ShortestGame, 1);
+                Assert.Equal(50f, LordatoGlobals.Stats.ShortestGameWon, 1);
+                Assert.Equal(55f, LordatoGlobals.Stats.ShortestGameLost, 1);
+                Assert.Equal(30f, LordatoGlobals.Stats.LongestGameWon, 1);
+                Assert.Equal(1500f, LordatoGlobals.Stats.HighestScoringCampaign);
+            }
+            finally { EndClean(); }
+        }
+
+        [Fact]
+        public void LastLevelQuitsToTheTitleInTrialAndEndsWithTheEndingConversationAndCredits()
+        {
+            StartClean();
+            try
+            {
+                Scene(Overlay, BuildOverlay);
+                Scene(Level(1), () => BuildLevel(new LevelSpec()));
+                Scene(Level(12), () => BuildLevel(new LevelSpec()));
+
+                // Trial: one campaign level; continuing after it quits to the title.
+                StartCampaignAt(1);
+                TickUntil(() => Conversation == null);
+                Run(() => RoundDialog.Position == LordatoGlobals.onScreenGUI);
+                Press(Buttons.A);
+                Assert.Equal(@"data\levels\titleMenuTrial.txscene", TalbeRix.Globals.Globals.currentScene);
+                Assert.Null(BasicController.Instance);
+
+                // The full game: winning level 12 plays the ending conversation, then the credits.
+                StartClean();
+                Guide.IsTrialMode = false;
+                LordatoGlobals.CampaignStuff = true;
+                Scene(Overlay, BuildOverlay);
+                Scene(Level(12), () => BuildLevel(new LevelSpec()));
+                StartCampaignAt(12);
+                TickUntil(() => Conversation == null);
+                Run(() => Conversation != null);
+                Assert.Equal(1, LordatoGlobals.Stats.CampLevels[11].Wins);
+                Assert.NotEqual(LordatoGlobals.onScreenGUI, RoundDialog.Position);
+                TickUntil(() => CampaignDialogComponent.TopDialog != null);
+                Assert.Contains("End of the campaign, line 1.", TextsOn(CampaignDialogComponent.TopDialog));
+                TickUntil(() => Conversation == null);
+                Ticks(4);
+                Assert.Equal(@"data\levels\credits.txscene", TalbeRix.Globals.Globals.currentScene);
+            }
+            finally { EndClean(); }
+        }
+
+        // ---- job 9: quit prompt ----
+
+        [Fact]
+        public void BackOpensTheQuitPromptAResumesAndStartQuitsToTheTitle()
+        {
+            StartClean();
+            try
+            {
+                Scene(Overlay, BuildOverlay);
+                Scene(Level(1), () => BuildLevel(new LevelSpec()));
+                StartCampaignAt(1);
+                TickUntil(() => Conversation == null);
+                Ticks(30);
+                ControllablePiece piece = (ControllablePiece)BasicController.Instance.ControlledItem;
+                T2DSceneObject prompt = TorqueObjectDatabase.Instance.FindObject<T2DSceneObject>("QuitOrContinue");
+
+                Press(Buttons.Back);
+                Assert.Equal(LordatoGlobals.onScreenGUI, prompt.Position);
+                Assert.True(ProcessList.Instance.IsPaused);
+                Assert.False(LordatoGlobals.PlayingGame);
+                float time = TimerMultiplierComponent.Instance.getTime();
+                Ticks(30);
+                Assert.Equal(time, TimerMultiplierComponent.Instance.getTime());
+
+                Press(Buttons.A);
+                Assert.Equal(LordatoGlobals.offScreen, prompt.Position);
+                Assert.False(ProcessList.Instance.IsPaused);
+                Assert.True(LordatoGlobals.PlayingGame);
+                Assert.Same(piece, BasicController.Instance.ControlledItem);
+
+                Press(Buttons.Back);
+                Press(Buttons.Start);
+                Assert.Null(BasicController.Instance);
+                Assert.Equal(@"data\levels\titleMenuTrial.txscene", TalbeRix.Globals.Globals.currentScene);
+                Assert.Same(MenuView.Instance, GUICanvas.Instance.ContentControl);
+                Ticks(1);
+                Assert.False(prompt.IsRegistered);
+                Assert.False(piece.SceneObject.IsRegistered);
+            }
+            finally { EndClean(); }
+        }
+
+        // ---- job 10: pausing ----
+
+        [Fact]
+        public void ConversationPausesTheLevelAndTheGuideStopsTheGameClock()
+        {
+            StartClean();
+            try
+            {
+                Scene(Overlay, BuildOverlay);
+                Scene(Level(1), () => BuildLevel(new LevelSpec()));
+                StartCampaignAt(1);
+                T2DSceneObject core = TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>().Single(o => o.Components.FindComponent<CorePieceComponent>() != null);
+                Vector2 corePosition = core.Position;
+                TickUntil(() =>
+                {
+                    if (Conversation == null) return true;
+                    Assert.True(ProcessList.Instance.IsPaused);
+                    Assert.Equal(60f, TimerMultiplierComponent.Instance.getTime());
+                    Assert.Equal(corePosition, core.Position);
+                    return false;
+                });
+                Assert.False(ProcessList.Instance.IsPaused);
+                Ticks(30);
+                Assert.Equal(59.5f, TimerMultiplierComponent.Instance.getTime(), 2);
+                Assert.True(core.Position.Y > corePosition.Y);
+
+                // The Guide: its watcher thread stops the game's time and starts it again when it closes.
+                Guide.IsVisible = true;
+                SpinWait.SpinUntil(() => StarterGame2D.Game.Instance.Engine.GameTimeScale == 0f, 1000);
+                Assert.Equal(0f, StarterGame2D.Game.Instance.Engine.GameTimeScale);
+                long ticks = ProcessList.Instance.TickCount;
+                for (int i = 0; i < 5; i++) TheGame.Instance.Tick();
+                Assert.Equal(ticks, ProcessList.Instance.TickCount);
+                Guide.IsVisible = false;
+                SpinWait.SpinUntil(() => StarterGame2D.Game.Instance.Engine.GameTimeScale == 1f, 1000);
+                Assert.Equal(1f, StarterGame2D.Game.Instance.Engine.GameTimeScale);
+                for (int i = 0; i < 5; i++) TheGame.Instance.Tick();
+                Assert.True(ProcessList.Instance.TickCount > ticks);
+            }
+            finally { EndClean(); }
+        }
+
+        // ---- job 12: music and voice ----
+
+        static Cue MusicCue()
+        {
+            object player = typeof(MusicManager).GetField("_musicPlayer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MusicManager.Instance);
+            return (Cue)player.GetType().GetField("CurrentPlaying").GetValue(player);
+        }
+
+        static bool MusicOn()
+        {
+            object player = typeof(MusicManager).GetField("_musicPlayer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MusicManager.Instance);
+            return (bool)player.GetType().GetField("ShouldBePlayingMusic").GetValue(player);
+        }
+
+        static float MusicVolume()
+        {
+            AudioCategory c = TorqueEngineComponent.Instance.SFXDevice.GetCategory("Music");
+            return ((float[])typeof(AudioCategory).GetField("_volume", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c))[0];
+        }
+
+        [Fact]
+        public void LevelMusicPlaysAfterTheConversationDucksUnderAVoiceLineAndGivesWayToTheWinTheme()
+        {
+            StartClean();
+            try
+            {
+                Scene(Overlay, BuildOverlay);
+                Scene(Level(1), () => BuildLevel(new LevelSpec { Pieces = 4, Powers = 1, Music = LevelStyleComponent.MusicStyles.Ambient }));
+                StartCampaignAt(1);
+                TickUntil(() => Conversation == null || MusicOn());
+                Assert.Null(Conversation);
+                TickUntil(() => MusicCue() != null && MusicCue().Name == "ambient1" && MusicCue().IsPlaying, 2f);
+
+                // Cassandra's ability speaks: the music is at half volume until her line is over.
+                Ticks(30);
+                Press(Buttons.X);
+                Assert.IsType<CassActive>(BasicController.Instance.ControlledItem);
+                Assert.Equal(LordatoGlobals.Stats.MusicVolume / 2f, MusicVolume());
+                TickUntil(() => MusicVolume() == LordatoGlobals.Stats.MusicVolume, 2f);
+                Press(Buttons.B);
+
+                // The core rests on the pieces: with four pieces and the core, the win plays Cassandra's theme 5,
+                // and the level's music comes back after it.
+                Run(() => TorqueObjectDatabase.Instance.FindObject("CampaignWinSequence") != null);
+                Ticks(1);
+                Assert.Equal("CassandraTheme5", MusicCue().Name);
+                TickUntil(() => MusicCue() != null && MusicCue().Name == "ambient1", 2f);
             }
             finally { EndClean(); }
         }
