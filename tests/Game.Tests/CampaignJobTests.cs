@@ -53,13 +53,20 @@ namespace Game.Tests
             public LevelStyleComponent.MusicStyles Music = LevelStyleComponent.MusicStyles.OtherMusic;
         }
 
-        static void StartClean()
+        /// <summary>Unregisters what the last test left (its listeners and threads go with it) and unloads its scenes.</summary>
+        static void UnregisterAll()
         {
-            foreach (TorqueObject o in TorqueObjectDatabase.Instance.FindObjects<TorqueObject>())
-                try { TorqueObjectDatabase.Instance.Unregister(o); } catch (Exception) { }
-            TheGame.StartClean();
             StarterGame2D.Game.Instance.SceneLoader.Content.Clear();
             StarterGame2D.Game.Instance.SceneLoader.UnloadAllScenes();
+            foreach (TorqueObject o in TorqueObjectDatabase.Instance.FindObjects<TorqueObject>())
+                try { TorqueObjectDatabase.Instance.Unregister(o); } catch (Exception) { }
+        }
+
+        static void StartClean()
+        {
+            TheGame.Instance.ToString();
+            UnregisterAll();
+            TheGame.StartClean();
             FSPhysicsSwitchboard.SimulatorInstance.Clear();
             InputManager.Instance.Clear();
             PlayerManager.Instance.Clear();
@@ -93,6 +100,7 @@ namespace Game.Tests
 
         static void EndClean()
         {
+            UnregisterAll();
             XGamePadDevice.StateSource = null;
             Guide.IsVisible = false;
             Guide.IsTrialMode = true;
@@ -119,7 +127,7 @@ namespace Game.Tests
             return Add(obj, obj.Position, obj.Size, components);
         }
 
-        /// <summary>Link points LinkPoint1..n down the object's left half, the last ones at its corners.</summary>
+        /// <summary>Link points LinkPoint1..n, one under the other.</summary>
         static T2DLinkPointComponent Links(int n)
         {
             T2DLinkPointComponent links = new T2DLinkPointComponent();
@@ -138,8 +146,7 @@ namespace Game.Tests
         {
             Vector2 gui = LordatoGlobals.onScreenGUI, off = LordatoGlobals.offScreen;
             Add(new T2DSceneObject(), Vector2.Zero, new Vector2(4, 4), new BasicController());
-            MainAvatar avatar = new MainAvatar();
-            Add(new T2DAnimatedSprite(), gui + new Vector2(-56, -28), new Vector2(12, 12), avatar);
+            Add(new T2DAnimatedSprite(), gui + new Vector2(-56, -28), new Vector2(12, 12), new MainAvatar());
             Add(new T2DAnimatedSprite(), gui + new Vector2(-44, -28), new Vector2(8, 8), new CharacterSwapper { SwapButton = XGamePadDevice.GamePadObjects.B });
             Add(new T2DAnimatedSprite(), gui + new Vector2(-36, -28), new Vector2(8, 8), new CharacterSwapper { SwapButton = XGamePadDevice.GamePadObjects.Y });
             foreach (string hint in new[] { "A169GUI", "B169GUI", "X169GUI", "Y169GUI" })
@@ -396,13 +403,13 @@ namespace Game.Tests
 
                 Nudge(new Vector2(0, -1));                  // down: the Scientist
                 Press(Buttons.A);
-                Press(Buttons.A);                           // confirmed: the first ally, from the Steve
+                Press(Buttons.A);                           // avatar confirmed; the B ally starts at Steve
                 Assert.IsType<AllySelector>(BasicController.Instance.ControlledItem);
                 Assert.Equal(CharacterNames.Steve, CharacterSwapper.CharSwapperB.NextCharacter);
                 Nudge(new Vector2(1, 0));                   // right, past the avatar: Captive Zero
-                Press(Buttons.A);                           // the second ally, from John
+                Press(Buttons.A);                           // the Y ally starts at John
                 Press(Buttons.A);
-                Press(Buttons.A);                           // confirmed: play goes on with the first piece
+                Press(Buttons.A);                           // allies confirmed: play goes on with the first piece
                 Ticks(15);
 
                 Assert.Equal(CharacterNames.Scientist, MainAvatar.Instance.MainAvatarName);
