@@ -129,6 +129,17 @@ namespace Microsoft.Xna.Framework.Net
             }
         }
 
+        /// <summary>This machine leaves the session; once the host has left, no search finds it (the game never
+        /// calls it: the tests end their sessions with it).</summary>
+        public void Dispose()
+        {
+            lock (sync)
+            {
+                link.Machines.Remove(this);
+                if (IsHost || link.Machines.Count == 0) links.Remove(link);
+            }
+        }
+
         /// <summary>Packets are delivered as they are sent; Update raises the GamerJoined events.</summary>
         public void Update()
         {

@@ -1,0 +1,118 @@
+using System.Linq;
+using GarageGames.Torque.Sim;
+using GarageGames.Torque.T2D;
+using Lordato.Globals;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Net;
+using TalbeRix;
+using TalbeRix.Menu;
+using TalbeRix.Utils;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The GamerServices and Net stand-ins (issue 7) as the game's own code uses them.</summary>
+    public class GamerServicesAndNetTests
+    {
+        [Fact]
+        public void SigningOutThePlayersPadMakesTheSignInInvalid()
+        {
+            Versus.Start();
+            try
+            {
+                LordatoGlobals.PlayerId = 1;
+                SignedInGamer.SignOut(PlayerIndex.One);
+                Assert.False(LordatoGlobals.SignInNotValid);
+                SignedInGamer.SignOut(PlayerIndex.Two);
+                Assert.True(LordatoGlobals.SignInNotValid);
+            }
+            finally { Versus.End(); }
+        }
+
+        [Fact]
+        public void TrialModeCapsTheCampaignAndChallengeLevels()
+        {
+            TheGame.StartClean();
+            int[] Levels()
+            {
+                TalbeRix.Globals.Globals.currentScene = "";
+                StartUtils.startLevelSelectScreen2();
+                int campaign = LordatoGlobals.NumLevels;
+                TalbeRix.Globals.Globals.currentScene = "";
+                StartUtils.startChallengeLevelSelectScreen2();
+                return new[] { campaign, LordatoGlobals.NumLevels };
+            }
+            try
+            {
+                Assert.Equal(new[] { 1, 4 }, Levels());
+                Guide.IsTrialMode = false;
+                Assert.Equal(new[] { 12, 42 }, Levels());
+            }
+            finally { Guide.IsTrialMode = true; }
+        }
+
+        /// <summary>Versus lobby (job 14), played twice in one run: multiplayer menu, host, the other machine
+        /// finds and joins, both gamertags shown, both ready, both sessions Playing and the match worker running.</summary>
+        [Fact]
+        public void HostedLobbyIsJoinedReadiedAndStartsTheMatchTwice()
+        {
+            Versus.Start();
+            MultiGlobals.theirLoadingOverlay = true;   // the other machine never leaves its overlay here
+            NetworkSession other = null;
+            try
+            {
+                for (int match = 0; match < 2; match++)
+                {
+                    T2DAnimatedSprite button = Versus.Sprite("MultiButton", new MutltiButton());
+                    Versus.Tick(20);
+                    Versus.Press(Buttons.DPadRight);
+                    Versus.Tick(20);
+                    Versus.Press(Buttons.DPadRight);
+                    Versus.Tick(20);
+                    Versus.Press(Buttons.A);
+                    Assert.Equal(@"data\levels\hostmatchLobby.txscene", TalbeRix.Globals.Globals.currentScene);
+
+                    T2DAnimatedSprite ready = Versus.Sprite("ReadyButton", new ReadyBtnControl());
+                    T2DAnimatedSprite host = Versus.Sprite("HostButton", new HostMatchControl { ReadyButton = ready });
+                    ready.Components.FindComponent<ReadyBtnControl>().WaitButton = host;
+                    Versus.Tick();
+                    Assert.Equal(new[] { "Player", "" }, Versus.LobbyTags());
+
+                    AvailableNetworkSessionCollection found = NetworkSession.Find(NetworkSessionType.SystemLink, 1, null);
+                    Assert.Single(found);
+                    other = NetworkSession.Join(found[0]);
+                    Versus.Tick();
+                    Assert.Equal(new[] { "Player", "Player 2" }, Versus.LobbyTags());
+                    Assert.True(ready.Visible);
+
+                    Versus.Tick(20);
+                    Versus.Press(Buttons.A);
+                    Assert.Equal(1u, ready.CurrentFrame);
+                    Assert.Equal(NetworkSessionState.Lobby, other.SessionState);
+                    other.LocalGamers[0].IsReady = true;
+                    Versus.Tick();
+                    Assert.Equal(NetworkSessionState.Playing, NetworkingGlobals.networkSession.SessionState);
+                    Assert.Equal(NetworkSessionState.Playing, other.SessionState);
+
+                    PacketReader packet = new PacketReader();
+                    NetworkGamer sender;
+                    Versus.Until(() => other.LocalGamers[0].IsDataAvailable, 2);
+                    other.LocalGamers[0].ReceiveData(packet, out sender);
+                    Assert.Equal("Player", sender.Gamertag);
+                    Assert.Contains(packet.ReadString(), new[] { "LoadingOverlayState", "StartPickingCharWaitState" });
+
+                    NetworkSession mine = NetworkingGlobals.networkSession;
+                    NetworkingGlobals.networkSession = null;   // as the finish panel's Back does
+                    Versus.JoinWorker();
+                    Assert.Equal(@"data\levels\multiMenu.txscene", TalbeRix.Globals.Globals.currentScene);
+                    Versus.EndSessions(mine, other);
+                    button.MarkForDelete = ready.MarkForDelete = host.MarkForDelete = true;   // the scene's unload
+                    Versus.Tick();
+                }
+            }
+            finally { Versus.End(other); }
+        }
+    }
+}
