@@ -9,11 +9,20 @@ using GarageGames.Torque.GUI;
 using GarageGames.Torque.Platform;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;
+using GarageGames.Torque.FarseerEngine;
+using Lordato;
 using Lordato.Globals;
+using Lordato.GUI;
+using Lordato.Managers.TauntNetworking;
+using Lordato.Menu;
+using Lordato.MultiStuff;
+using Lordato.Storage;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
+using SaveTheCore;
+using StarterGame2D;
 using TalbeRix;
 using TalbeRix.Menu;
 using TalbeRix.Networking;
@@ -111,7 +120,336 @@ namespace Game.Tests
         }
     }
 
+    /// <summary>The other machine of a match, here the host: a session of its own in the same System Link. It reads
+    /// this machine's packets and writes its own in the layout of NetworkGame's states (state name, then payload),
+    /// since the game keeps one current session, one match worker and one set of match globals per process.</summary>
+    class Peer
+    {
+        public readonly NetworkSession Session = NetworkSession.Create(NetworkSessionType.SystemLink, 1, 8, 2, null);
+        readonly PacketReader r = new PacketReader();
+        readonly PacketWriter w = new PacketWriter();
+        public Action<PacketWriter> Send;
+        public string State = "";
+        public bool Confirmed, Finished;
+        public uint[] Avatars;
+        public int[] Levels, Stats;
+        public int Score;
+        public Vector2? Camera;
+        public readonly List<string> Pieces = new List<string>(), Fireballs = new List<string>(), Taunts = new List<string>();
+        // what the host's PlayingGameState writes; the taunts and explosions go out once
+        public bool Loading = true;
+        public Vector2? Piece, Explosion;
+        public string Taunt;
+
+        public void Pump()
+        {
+            LocalNetworkGamer me = Session.LocalGamers[0];
+            NetworkGamer from;
+            while (me.IsDataAvailable)
+            {
+                me.ReceiveData(r, out from);
+                if (!from.IsLocal) Read();
+            }
+            if (Send == null) return;
+            Send(w);
+            me.SendData(w, SendDataOptions.ReliableInOrder);
+        }
+
+        void Read()
+        {
+            State = r.ReadString();
+            switch (State)
+            {
+                case "PickingCharState":
+                    Avatars = new[] { r.ReadUInt32(), r.ReadUInt32(), r.ReadUInt32() };
+                    Confirmed = r.ReadBoolean(); r.ReadSingle(); break;
+                case "ConfirmingCharState": Confirmed = r.ReadBoolean(); r.ReadSingle(); break;
+                case "PickingLevelState":
+                    r.ReadInt32(); Levels = new[] { r.ReadInt32(), r.ReadInt32() }; r.ReadBoolean(); r.ReadSingle();
+                    Stats = new[] { r.ReadInt32(), r.ReadInt32(), r.ReadInt32(), r.ReadInt32() }; break;
+                case "ConfirmingLevelState":
+                    Levels = new[] { r.ReadInt32(), r.ReadInt32() }; Confirmed = r.ReadBoolean(); r.ReadSingle(); r.ReadBoolean(); break;
+                case "PlayingGameState":
+                    Pieces.Clear();
+                    for (int n = r.ReadInt32(); n > 0; n--)
+                    {
+                        r.ReadString(); string template = r.ReadString(); Vector2 at = r.ReadVector2();
+                        r.ReadSingle(); r.ReadVector2(); r.ReadUInt32();
+                        Pieces.Add(template + at);
+                    }
+                    r.ReadBoolean(); r.ReadInt32(); Finished = r.ReadBoolean();
+                    if (r.ReadBoolean()) Camera = r.ReadVector2();
+                    for (int n = r.ReadInt32(); n > 0; n--) { Fireballs.Add(r.ReadString()); r.ReadVector2(); r.ReadVector2(); }
+                    for (int n = r.ReadInt32(); n > 0; n--) Taunts.Add(r.ReadString());
+                    Score = r.ReadInt32(); break;
+                case "WaitingForEndOfGameState":
+                case "EndOfGameState":
+                    Finished = r.ReadBoolean(); Stats = new[] { r.ReadInt32(), r.ReadInt32(), r.ReadInt32(), r.ReadInt32() };
+                    if (State == "EndOfGameState") break;
+                    Score = r.ReadInt32();
+                    for (int n = r.ReadInt32(); n > 0; n--) Taunts.Add(r.ReadString());
+                    break;
+            }
+        }
+
+        public void Playing(PacketWriter w)
+        {
+            w.Write("PlayingGameState");
+            w.Write(Piece.HasValue ? 1 : 0);
+            if (Piece.HasValue)
+            {
+                w.Write("host1"); w.Write("NetYPieceTemplate"); w.Write(Piece.Value); w.Write(30f); w.Write(new Vector2(9, 9)); w.Write(2u);
+            }
+            w.Write(Loading); w.Write(0); w.Write(false);
+            w.Write(true); w.Write(new Vector2(800, -20));
+            w.Write(Explosion.HasValue ? 1 : 0);
+            if (Explosion.HasValue) { w.Write("BigExplosionTemplate"); w.Write(Explosion.Value); w.Write(Vector2.Zero); }
+            w.Write(Taunt != null ? 1 : 0);
+            if (Taunt != null) w.Write(Taunt);
+            w.Write(2500);
+            Explosion = null; Taunt = null;
+        }
+    }
+
     public class VersusJobTests
     {
+        static T2DSceneObject Box(string name, Vector2 position, bool body, params TorqueComponent[] components)
+        {
+            T2DAnimatedSprite box = new T2DAnimatedSprite { Name = name, Position = position, Size = new Vector2(20, 20) };
+            if (body) box.Components.AddComponent(new FSBodyComponent());
+            box.Components.AddComponent(new FSGeomComponent());
+            foreach (TorqueComponent c in components) box.Components.AddComponent(c);
+            TorqueObjectDatabase.Instance.Register(box);
+            return box;
+        }
+
+        static T2DAnimatedSprite Template(string name, params TorqueComponent[] components)
+        {
+            T2DAnimatedSprite t = new T2DAnimatedSprite { Name = name, IsTemplate = true,
+                AnimationData = new T2DAnimationData { FrameCount = 3, AnimationDuration = 0.2f, AnimationCycle = false } };
+            foreach (TorqueComponent c in components) t.Components.AddComponent(c);
+            TorqueObjectDatabase.Instance.Register(t);
+            return t;
+        }
+
+        /// <summary>What the scene MultiOverlay.txscene would hold: the controller, avatar and ally pickers with the
+        /// opponent's picks, the level strip with the four level indicators, the in-level level icons, score, timer and
+        /// the opponent's score, the physics manager, the explosion, piece and end-message templates.</summary>
+        static List<T2DAnimatedSprite> Overlay()
+        {
+            T2DSceneObject controller = new T2DSceneObject();
+            controller.Components.AddComponent(new BasicController());
+            TorqueObjectDatabase.Instance.Register(controller);
+            T2DSceneObject manager = new T2DSceneObject { Name = "FSManager" };
+            manager.Components.AddComponent(new FSPhysicsManagerComponent());
+            TorqueObjectDatabase.Instance.Register(manager);
+            Versus.Sprite("MainAvatar", new MainAvatar());
+            Versus.Sprite("SwapB", new CharacterSwapper { SwapButton = XGamePadDevice.GamePadObjects.B });
+            Versus.Sprite("SwapY", new CharacterSwapper { SwapButton = XGamePadDevice.GamePadObjects.Y });
+            foreach (string name in new[] { "theirAvatar", "TheirFirstAlly", "theirSecondAlly", "A169GUI", "B169GUI", "X169GUI", "Y169GUI" })
+                Versus.Sprite(name);
+            Versus.Sprite("AvatarSelector", new AvatarSelector { AvatarSelectorObj = Versus.Sprite("a1"),
+                AvatarSelectorMessage = Versus.Sprite("a2"), ConfirmMessage = Versus.Sprite("a3") });
+            Versus.Sprite("AllySelector", new AllySelector { FirstAllySelector = Versus.Sprite("b1"), SecondAllySelector = Versus.Sprite("b2"),
+                FirstAllySelectorMessage = Versus.Sprite("b3"), SecondAllySelectorMessage = Versus.Sprite("b4"), ConfirmMessage = Versus.Sprite("b5") });
+            FilmStripComponent strip = new FilmStripComponent { FilmStripEnum = FilmStripComponent.FilmStripType.MultiLevelSelector,
+                LevelSelectConfirmSign = Versus.Sprite("c1"), SelectionIndicator = Versus.Sprite("c2") };
+            PropertyInfo[] images = typeof(FilmStripComponent).GetProperties().Where(p => p.Name.StartsWith("LevelImage")).ToArray();
+            for (int i = 0; i < 7; i++)
+                images[i].SetValue(strip, Versus.Sprite("level" + i, new levSelPrevImageComponent { currentLevel = i + 1 }));
+            T2DScroller scroller = new T2DScroller { Size = new Vector2(100, 20) };
+            scroller.Components.AddComponent(strip);
+            TorqueObjectDatabase.Instance.Register(scroller);
+            foreach (string side in new[] { "our", "their" })
+                for (int i = 1; i <= 2; i++)
+                    Versus.Sprite(side + "LevelIndicator" + i, new MultiLevelIdentifierComponent {
+                        Identifier = (MultiLevelIdentifierComponent.LevelIdentifier)Enum.Parse(typeof(MultiLevelIdentifierComponent.LevelIdentifier), (side == "our" ? "Our" : "Their") + "Level" + i) });
+            Versus.Sprite("Score", new ScoreComponent());
+            Versus.Sprite("Timer", new TimerMultiplierComponent());
+            Versus.Sprite("TheirScore", new TheirStatComponent { StatType = TheirStatComponent.TheirStatType.Score });
+            Template("BigExplosionTemplate");
+            Template("WinExplosion");
+            Template("NetYPieceTemplate", new NetworkedPiece());
+            Template("EndGameMessageDialog", new MultiFinishGameMessage());
+            return Enumerable.Range(0, 4).Select(i => Versus.Sprite("icon" + i,
+                new InGameLevelIdentifier { Identifier = (InGameLevelIdentifier.LevelIdentifier)i })).ToList();
+        }
+
+        /// <summary>What a MultiLvl scene would hold: the level's rules, the core (on ground, or with nothing under it)
+        /// and one of our pieces that the other machine mirrors.</summary>
+        static List<T2DSceneObject> Level(bool ground)
+        {
+            T2DSceneObject rules = Versus.Sprite("Rules", new MultiRequirmentComponent {
+                GameTypeEnum = RequirementComponent.GameType.MultiPlayerNet,
+                AvatarSelectionEnum = RequirementComponent.AvatarSelectionType.AvatarAlreadySelected });
+            List<T2DSceneObject> level = new List<T2DSceneObject> { rules };
+            if (ground)
+                level.Add(Box("Ground", new Vector2(0, 100), false));
+            level.Add(Box("Core", new Vector2(0, 40), true, new CorePieceComponent {
+                BigExplosionTemplate = (T2DSceneObject)TorqueObjectDatabase.Instance.FindObject("BigExplosionTemplate") }));
+            level[level.Count - 1].Components.FindComponent<FSGeomComponent>().OnCollision = CorePieceComponent.OnCollisionDelegateWinZone;
+            level.Add(Versus.Sprite("OurPiece", new NetworkSavvyPiece { TemplateNameEnum = NetworkSavvyPiece.NetworkPieceTemplateNames.NetYPieceTemplate }));
+            level[level.Count - 1].Position = new Vector2(-50, -60);
+            return level;
+        }
+
+        /// <summary>Versus match (job 15), this machine the guest: it searches before the host exists and joins it
+        /// later; character pick with a back-out from the confirm, level pick, four rounds (the first, on level 42,
+        /// lost) with pieces, camera, explosions, taunts and score mirrored both ways, the end message with both
+        /// sides' stats, and Back to the multiplayer menu. The match flags are as a first match of the run left them.</summary>
+        [Fact]
+        public void VersusMatchIsPlayedWithTheOtherMachineToTheEndMessage()
+        {
+            Versus.Start();
+            MultiGlobals.WeFinishedPlaying = MultiGlobals.TheyFinishedPlaying = true;
+            MultiGlobals.wereLoadingLevel = MultiGlobals.theirLoadingLevel = false;
+            MultiGlobals.WeConfirmedCharPicked = MultiGlobals.WeConfirmedLevelPicked = false;
+            MultiGlobals.TheirMultiIndex = 0;
+            LordatoGlobals.CampaignStuff = false;
+            ControllablePiece.firstLocatoin = null;
+            TauntNetworking.Taunt played = TauntNetworking.Taunt.nameAndTauntToTaunt.Count > 0 ? null : new TauntNetworking.Taunt();
+            Peer host = null;
+            try
+            {
+                T2DAnimatedSprite ready = Versus.Sprite("ReadyButton", new ReadyBtnControl());
+                T2DAnimatedSprite find = Versus.Sprite("FindButton", new FindMatchControl { ReadyButton = ready });
+                ready.Components.FindComponent<ReadyBtnControl>().WaitButton = find;
+                Versus.Tick(20);
+                Assert.Null(NetworkingGlobals.networkSession);
+                host = new Peer();
+                host.Send = w => { w.Write("LoadingOverlayState"); w.Write(true); };
+                Versus.Tick();
+                Assert.False(NetworkingGlobals.networkSession.IsHost);
+                Assert.Equal(new[] { "Player 2", "Player" }, new[] { LobbyTag(true), LobbyTag(false) });
+                Versus.Tick(20);
+                Versus.Press(Buttons.A);
+                host.Session.LocalGamers[0].IsReady = true;
+                Assert.True(host.Session.IsEveryoneReady);
+                host.Session.StartGame();
+                host.Pump();
+                Versus.Tick();
+                Assert.True(MultiGlobals.wereLoadingOverlay == false && ProcessList.Instance.IsPaused);
+
+                List<T2DAnimatedSprite> icons = Overlay();
+                host.Send = w => { w.Write("StartPickingCharWaitState"); w.Write(false); };
+                Versus.Until(() => host.State == "PickingCharState", 3, host.Pump);
+                host.Send = w => { w.Write("PickingCharState"); w.Write(4u); w.Write(5u); w.Write(0u); w.Write(false); w.Write(0f); };
+                Versus.Tick(30);   // the controller's first cooldown
+                PressA(4);         // avatar, confirm it, first and second ally: the host sees them
+                uint[] picks = new[] { "MainAvatar", "SwapY", "SwapB" }.Select(n => ((T2DAnimatedSprite)TorqueObjectDatabase.Instance.FindObject(n)).CurrentFrame).ToArray();
+                Assert.Equal(new uint[] { 1, 2, 3 }, picks);   // Cassandra, John, Steve
+                Versus.Until(() => host.Avatars.SequenceEqual(picks), 2, host.Pump);
+                Assert.Equal(4u, ((T2DAnimatedSprite)TorqueObjectDatabase.Instance.FindObject("theirAvatar")).CurrentFrame);
+                PressA(1);
+                Versus.Until(() => host.State == "ConfirmingCharState" && host.Confirmed, 2, host.Pump);
+                Versus.Until(() => MultiGlobals.WeCofirmCharLock <= 0, 4, host.Pump);   // the host takes its time
+                Versus.Press(Buttons.B);
+                Versus.Until(() => host.State == "PickingCharState" && !host.Confirmed, 2, host.Pump);
+                PressA(5);         // the pick starts again at the avatar (one to the left: Gertrude)
+                Assert.Equal(Characters.CharacterNames.Gertrude, MainAvatar.Instance.MainAvatarName);
+                host.Send = w => { w.Write("ConfirmingCharState"); w.Write(true); w.Write(1f); };
+
+                Versus.Until(() => host.State == "PickingLevelState", 2, host.Pump);
+                host.Send = w =>
+                {
+                    w.Write("PickingLevelState"); w.Write(0); w.Write(42); w.Write(7); w.Write(true); w.Write(1f);
+                    w.Write(2); w.Write(5); w.Write(0); w.Write(777);
+                };
+                PressA(1);
+                Versus.Tick(15);
+                Versus.Pad = new GamePadState(new Vector2(-1, 0), Vector2.Zero, 0, 0, new Buttons[0]);
+                Versus.Tick();
+                Versus.Pad = new GamePadState();
+                Versus.Tick(70);   // the strip moves one level on
+                PressA(2);
+                Versus.Until(() => host.State == "ConfirmingLevelState", 2, host.Pump);
+                Assert.Equal(new[] { 4, 3 }, host.Levels);
+                Assert.Equal(42u, ((T2DAnimatedSprite)TorqueObjectDatabase.Instance.FindObject("theirLevelIndicator1")).CurrentFrame);
+                host.Send = w => { w.Write("ConfirmingLevelState"); w.Write(42); w.Write(7); w.Write(true); w.Write(1f); w.Write(true); };
+
+                host.Taunt = "SteveWin";
+                host.Piece = new Vector2(730, 5);
+                host.Explosion = new Vector2(10, 20);
+                List<T2DSceneObject> level = null;
+                for (int round = 0; round < 4; round++)
+                {
+                    Versus.Until(() => host.State == "StartPlayingGameWaitState" && MultiGlobals.MultiIndex == round, 4, host.Pump);
+                    host.Send = host.Playing;
+                    if (level != null) foreach (T2DSceneObject o in level) o.MarkForDelete = true;   // the last level's unload
+                    level = Level(round > 0);
+                    host.Loading = false;
+                    Versus.Until(() => host.State == "PlayingGameState" && host.Pieces.Count == 1, 2, host.Pump);
+                    if (round == 0)
+                    {
+                        Assert.Equal(new uint[] { 42, 7, 4, 3 }, icons.Select(i => i.CurrentFrame));
+                        Assert.Equal("NetYPieceTemplate" + new Vector2(650, -60), host.Pieces[0]);
+                        Assert.Contains("PelverenMissionStart", host.Taunts);
+                        Assert.NotNull(TauntNetworking.Taunt.nameAndTauntToTaunt["SteveWin"].audio);
+                        T2DSceneObject theirs = TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>()
+                            .Find(o => !o.IsTemplate && o.Components.FindComponent<NetworkedPiece>() != null);
+                        Assert.Equal(new Vector2(730, 5), theirs.Position);
+                        Assert.Contains(TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>(), o => o.Position == new Vector2(710, 20));
+                        Assert.Equal(new Vector2(800, -20), ((T2DSceneCamera)TorqueObjectDatabase.Instance.FindObject("theirCam")).Position);
+                        Assert.Equal(((T2DSceneCamera)TorqueObjectDatabase.Instance.FindObject("ourCam")).Position + new Vector2(700, 0), host.Camera);
+                        Assert.Equal(2500, TheirStatComponent.Score.NumPoints);
+                        host.Piece = null;
+                        Versus.Until(() => !theirs.IsRegistered, 2, host.Pump);
+                    }
+                    host.Loading = true;
+                    Versus.Until(() => MultiGlobals.MultiIndex == round + 1, 10, host.Pump);
+                }
+
+                StoredStats.Level lost = LordatoGlobals.Stats.MultiLevels[41];
+                Assert.Equal(new[] { 1, 0 }, new[] { lost.Losses, lost.Wins });
+                Assert.True(lost.FastestTime > 0f);   // the time record moved from its start value
+                Assert.Equal(new[] { 1, 1, 1 }, new[] { 6, 3, 2 }.Select(i => LordatoGlobals.Stats.MultiLevels[i].Wins));
+                Assert.Contains("BigExplosionTemplate", host.Fireballs);
+                Assert.Contains(host.Taunts, t => t == "PelverenPanic" || t == "PelverenDisoriented");
+                int wins = LordatoGlobals.Stats.MultiWins;
+                Versus.Until(() => PanelSays("Please Wait."), 3, host.Pump);
+                Versus.Until(() => host.State == "WaitingForEndOfGameState", 2, host.Pump);
+                Assert.Equal(3000, host.Score);   // the last round's points and taunt reach the host too
+                Assert.Contains(host.Taunts, t => t == "PelverenBigWin" || t == "PelverenWin");
+                host.Send = w => { w.Write("EndOfGameState"); w.Write(true); w.Write(2); w.Write(5); w.Write(0); w.Write(777); };
+                Versus.Until(() => PanelSays("You Won!"), 3, host.Pump);
+                Assert.True(PanelSays("Player's Multi-Player Stats.") && PanelSays("Wins: 5") && PanelSays("Average score: 777"));
+                Assert.Equal(wins + 1, LordatoGlobals.Stats.MultiWins);
+                Versus.Until(() => host.State == "EndOfGameState" && host.Finished && host.Stats[1] == wins + 1, 2, host.Pump);
+
+                Versus.Press(Buttons.Back);
+                Assert.Null(NetworkingGlobals.networkSession);
+                Versus.JoinWorker();
+                Assert.True(MultiGlobals.sessionTerminated);
+                Assert.Equal(@"data\levels\multiMenu.txscene", TalbeRix.Globals.Globals.currentScene);
+            }
+            finally { Versus.End(host == null ? null : host.Session); }
+        }
+
+        static void PressA(int times)
+        {
+            for (int i = 0; i < times; i++)
+            {
+                Versus.Tick(15);
+                Versus.Press(Buttons.A);
+            }
+        }
+
+        static string LobbyTag(bool local)
+        {
+            return local ? LobbyDisplayTag("LocalPlayerGamertag") : LobbyDisplayTag("NonLocalPlayerGamertag");
+        }
+
+        static string LobbyDisplayTag(string property)
+        {
+            Type lobby = typeof(MultiGlobals).Assembly.GetType("GarageGames.Torque.PlatformerDemo.LobbyDisplayGUI");
+            object display = lobby.GetProperty("Instance").GetValue(null);
+            return (string)lobby.GetProperty(property).GetValue(display);
+        }
+
+        static bool PanelSays(string text)
+        {
+            return TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>()
+                .Exists(o => o.Components.FindComponent<InSceneTextElement>() != null && o.Components.FindComponent<InSceneTextElement>().Text == text);
+        }
     }
 }

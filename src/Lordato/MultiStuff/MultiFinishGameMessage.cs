@@ -322,6 +322,7 @@ namespace Lordato.MultiStuff
 
             }
 
+            TalbeRix.Menu.MenuController.Instance.kill();
             TalbeRix.Menu.MenuController.Instance.Controllable = this;
             ProcessList.Instance.AddTickCallback(owner, this);
 

@@ -744,12 +744,16 @@ namespace TalbeRix.Networking
                     MultiGlobals.TheyFinishedPlaying = NetworkingGlobals.packetReader.ReadBoolean();
 
                     StatNetworking.Instance.read();
+                    ScoreNetworking.Instance.read();
+                    TauntNetworking.Instance.read();
                 }
 
                 public override void write()
                 {
                     NetworkingGlobals.packetWriter.Write((bool)MultiGlobals.WeFinishedPlaying);
                     StatNetworking.Instance.write();
+                    ScoreNetworking.Instance.write();
+                    TauntNetworking.Instance.write();
                 }
 
                 public override void Update()

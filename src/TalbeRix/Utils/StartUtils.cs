@@ -252,6 +252,7 @@ namespace TalbeRix.Utils
                 ScoreComponent.Instance.Score = 0;
             }
             MultiGlobals.wereLoadingOverlay = true;
+            MultiGlobals.WeFinishedPlaying = MultiGlobals.TheyFinishedPlaying = false;
             NetworkGame.Instance.init();
             
             Game.Instance.load(@"data\levels\MultiOverlay.txscene");
