@@ -60,6 +60,7 @@ namespace Game.Tests
         {
             Versus.Start();
             MultiGlobals.theirLoadingOverlay = true;   // the other machine never leaves its overlay here
+            string[] tags = Gamer.SignedInGamers.Select(g => g.Gamertag).ToArray();   // this machine's, the other's
             NetworkSession other = null;
             try
             {
@@ -78,13 +79,13 @@ namespace Game.Tests
                     T2DAnimatedSprite host = Versus.Sprite("HostButton", new HostMatchControl { ReadyButton = ready });
                     ready.Components.FindComponent<ReadyBtnControl>().WaitButton = host;
                     Versus.Tick();
-                    Assert.Equal(new[] { "Player", "" }, Versus.LobbyTags());
+                    Assert.Equal(new[] { tags[0], "" }, Versus.LobbyTags());
 
                     AvailableNetworkSessionCollection found = NetworkSession.Find(NetworkSessionType.SystemLink, 1, null);
                     Assert.Single(found);
                     other = NetworkSession.Join(found[0]);
                     Versus.Tick();
-                    Assert.Equal(new[] { "Player", "Player 2" }, Versus.LobbyTags());
+                    Assert.Equal(tags, Versus.LobbyTags());
                     Assert.True(ready.Visible);
 
                     Versus.Tick(20);
@@ -100,7 +101,7 @@ namespace Game.Tests
                     NetworkGamer sender;
                     Versus.Until(() => other.LocalGamers[0].IsDataAvailable, 2);
                     other.LocalGamers[0].ReceiveData(packet, out sender);
-                    Assert.Equal("Player", sender.Gamertag);
+                    Assert.Equal(tags[0], sender.Gamertag);
                     Assert.Contains(packet.ReadString(), new[] { "LoadingOverlayState", "StartPickingCharWaitState" });
 
                     NetworkSession mine = NetworkingGlobals.networkSession;

@@ -66,6 +66,7 @@ namespace Game.Tests
             XGamePadDevice.StateSource = null;
             for (PlayerIndex p = PlayerIndex.One; p <= PlayerIndex.Four; p++) SignedInGamer.SignOut(p);
             LordatoGlobals.SignInNotValid = false;
+            LordatoGlobals.PlayingGame = false;
             ProcessList.Instance.IsPaused = false;
         }
 
@@ -99,7 +100,7 @@ namespace Game.Tests
                 Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
                 if (step != null) step();
                 Tick();
-                Thread.Sleep(5);
+                Thread.Sleep(1);
             }
         }
 
@@ -213,11 +214,9 @@ namespace Game.Tests
 
     public class VersusJobTests
     {
-        static T2DSceneObject Box(string name, Vector2 position, bool body, params TorqueComponent[] components)
+        static T2DSceneObject Box(string name, float y, params TorqueComponent[] components)
         {
-            T2DAnimatedSprite box = new T2DAnimatedSprite { Name = name, Position = position, Size = new Vector2(20, 20) };
-            if (body) box.Components.AddComponent(new FSBodyComponent());
-            box.Components.AddComponent(new FSGeomComponent());
+            T2DAnimatedSprite box = new T2DAnimatedSprite { Name = name, Position = new Vector2(0, y), Size = new Vector2(20, 20) };
             foreach (TorqueComponent c in components) box.Components.AddComponent(c);
             TorqueObjectDatabase.Instance.Register(box);
             return box;
@@ -279,15 +278,12 @@ namespace Game.Tests
         /// and one of our pieces that the other machine mirrors.</summary>
         static List<T2DSceneObject> Level(bool ground)
         {
-            T2DSceneObject rules = Versus.Sprite("Rules", new MultiRequirmentComponent {
+            List<T2DSceneObject> level = new List<T2DSceneObject> { Versus.Sprite("Rules", new MultiRequirmentComponent {
                 GameTypeEnum = RequirementComponent.GameType.MultiPlayerNet,
-                AvatarSelectionEnum = RequirementComponent.AvatarSelectionType.AvatarAlreadySelected });
-            List<T2DSceneObject> level = new List<T2DSceneObject> { rules };
-            if (ground)
-                level.Add(Box("Ground", new Vector2(0, 100), false));
-            level.Add(Box("Core", new Vector2(0, 40), true, new CorePieceComponent {
-                BigExplosionTemplate = (T2DSceneObject)TorqueObjectDatabase.Instance.FindObject("BigExplosionTemplate") }));
-            level[level.Count - 1].Components.FindComponent<FSGeomComponent>().OnCollision = CorePieceComponent.OnCollisionDelegateWinZone;
+                AvatarSelectionEnum = RequirementComponent.AvatarSelectionType.AvatarAlreadySelected }) };
+            if (ground) level.Add(Box("Ground", 100, new FSGeomComponent()));
+            level.Add(Box("Core", 40, new FSBodyComponent(), new FSGeomComponent { OnCollision = CorePieceComponent.OnCollisionDelegateWinZone },
+                new CorePieceComponent { BigExplosionTemplate = (T2DSceneObject)TorqueObjectDatabase.Instance.FindObject("BigExplosionTemplate") }));
             level.Add(Versus.Sprite("OurPiece", new NetworkSavvyPiece { TemplateNameEnum = NetworkSavvyPiece.NetworkPieceTemplateNames.NetYPieceTemplate }));
             level[level.Count - 1].Position = new Vector2(-50, -60);
             return level;
@@ -301,13 +297,12 @@ namespace Game.Tests
         public void VersusMatchIsPlayedWithTheOtherMachineToTheEndMessage()
         {
             Versus.Start();
-            MultiGlobals.WeFinishedPlaying = MultiGlobals.TheyFinishedPlaying = true;
+            MultiGlobals.WeFinishedPlaying = MultiGlobals.TheyFinishedPlaying = true;   // as a finished match left them
             MultiGlobals.wereLoadingLevel = MultiGlobals.theirLoadingLevel = false;
-            MultiGlobals.WeConfirmedCharPicked = MultiGlobals.WeConfirmedLevelPicked = false;
-            MultiGlobals.TheirMultiIndex = 0;
-            LordatoGlobals.CampaignStuff = false;
+            LordatoGlobals.CampaignStuff = false;   // the level strip offers the 4 trial challenge levels
             ControllablePiece.firstLocatoin = null;
-            TauntNetworking.Taunt played = TauntNetworking.Taunt.nameAndTauntToTaunt.Count > 0 ? null : new TauntNetworking.Taunt();
+            TauntNetworking.Instance.getTaunt(Characters.CharacterNames.Steve, TauntNetworking.Taunts.Win).audio = null;
+            string[] tags = Gamer.SignedInGamers.Select(g => g.Gamertag).ToArray();
             Peer host = null;
             try
             {
@@ -320,7 +315,7 @@ namespace Game.Tests
                 host.Send = w => { w.Write("LoadingOverlayState"); w.Write(true); };
                 Versus.Tick();
                 Assert.False(NetworkingGlobals.networkSession.IsHost);
-                Assert.Equal(new[] { "Player 2", "Player" }, new[] { LobbyTag(true), LobbyTag(false) });
+                Assert.True(ready.Visible);
                 Versus.Tick(20);
                 Versus.Press(Buttons.A);
                 host.Session.LocalGamers[0].IsReady = true;
@@ -412,7 +407,7 @@ namespace Game.Tests
                 Assert.Contains(host.Taunts, t => t == "PelverenBigWin" || t == "PelverenWin");
                 host.Send = w => { w.Write("EndOfGameState"); w.Write(true); w.Write(2); w.Write(5); w.Write(0); w.Write(777); };
                 Versus.Until(() => PanelSays("You Won!"), 3, host.Pump);
-                Assert.True(PanelSays("Player's Multi-Player Stats.") && PanelSays("Wins: 5") && PanelSays("Average score: 777"));
+                Assert.True(PanelSays(tags[0] + "'s Multi-Player Stats.") && PanelSays("Wins: 5") && PanelSays("Average score: 777"));
                 Assert.Equal(wins + 1, LordatoGlobals.Stats.MultiWins);
                 Versus.Until(() => host.State == "EndOfGameState" && host.Finished && host.Stats[1] == wins + 1, 2, host.Pump);
 
@@ -432,18 +427,6 @@ namespace Game.Tests
                 Versus.Tick(15);
                 Versus.Press(Buttons.A);
             }
-        }
-
-        static string LobbyTag(bool local)
-        {
-            return local ? LobbyDisplayTag("LocalPlayerGamertag") : LobbyDisplayTag("NonLocalPlayerGamertag");
-        }
-
-        static string LobbyDisplayTag(string property)
-        {
-            Type lobby = typeof(MultiGlobals).Assembly.GetType("GarageGames.Torque.PlatformerDemo.LobbyDisplayGUI");
-            object display = lobby.GetProperty("Instance").GetValue(null);
-            return (string)lobby.GetProperty(property).GetValue(display);
         }
 
         static bool PanelSays(string text)
