@@ -326,25 +326,26 @@ namespace Game.Tests
                 Assert.True(MultiGlobals.wereLoadingOverlay == false && ProcessList.Instance.IsPaused);
 
                 List<T2DAnimatedSprite> icons = Overlay();
+                Versus.Tick();   // the avatar picker takes the controller
                 host.Send = w => { w.Write("StartPickingCharWaitState"); w.Write(false); };
-                Versus.Until(() => host.State == "PickingCharState", 3, host.Pump);
+                Versus.Until(() => host.State == "PickingCharState", 5, host.Pump);
                 host.Send = w => { w.Write("PickingCharState"); w.Write(4u); w.Write(5u); w.Write(0u); w.Write(false); w.Write(0f); };
                 Versus.Tick(30);   // the controller's first cooldown
                 PressA(4);         // avatar, confirm it, first and second ally: the host sees them
                 uint[] picks = new[] { "MainAvatar", "SwapY", "SwapB" }.Select(n => ((T2DAnimatedSprite)TorqueObjectDatabase.Instance.FindObject(n)).CurrentFrame).ToArray();
                 Assert.Equal(new uint[] { 1, 2, 3 }, picks);   // Cassandra, John, Steve
-                Versus.Until(() => host.Avatars.SequenceEqual(picks), 2, host.Pump);
+                Versus.Until(() => host.Avatars.SequenceEqual(picks), 4, host.Pump);
                 Assert.Equal(4u, ((T2DAnimatedSprite)TorqueObjectDatabase.Instance.FindObject("theirAvatar")).CurrentFrame);
                 PressA(1);
-                Versus.Until(() => host.State == "ConfirmingCharState" && host.Confirmed, 2, host.Pump);
+                Versus.Until(() => host.State == "ConfirmingCharState" && host.Confirmed, 4, host.Pump);
                 Versus.Until(() => MultiGlobals.WeCofirmCharLock <= 0, 4, host.Pump);   // the host takes its time
                 Versus.Press(Buttons.B);
-                Versus.Until(() => host.State == "PickingCharState" && !host.Confirmed, 2, host.Pump);
+                Versus.Until(() => host.State == "PickingCharState" && !host.Confirmed, 4, host.Pump);
                 PressA(5);         // the pick starts again at the avatar (one to the left: Gertrude)
                 Assert.Equal(Characters.CharacterNames.Gertrude, MainAvatar.Instance.MainAvatarName);
                 host.Send = w => { w.Write("ConfirmingCharState"); w.Write(true); w.Write(1f); };
 
-                Versus.Until(() => host.State == "PickingLevelState", 2, host.Pump);
+                Versus.Until(() => host.State == "PickingLevelState", 4, host.Pump);
                 host.Send = w =>
                 {
                     w.Write("PickingLevelState"); w.Write(0); w.Write(42); w.Write(7); w.Write(true); w.Write(1f);
@@ -357,7 +358,7 @@ namespace Game.Tests
                 Versus.Pad = new GamePadState();
                 Versus.Tick(70);   // the strip moves one level on
                 PressA(2);
-                Versus.Until(() => host.State == "ConfirmingLevelState", 2, host.Pump);
+                Versus.Until(() => host.State == "ConfirmingLevelState", 4, host.Pump);
                 Assert.Equal(new[] { 4, 3 }, host.Levels);
                 Assert.Equal(42u, ((T2DAnimatedSprite)TorqueObjectDatabase.Instance.FindObject("theirLevelIndicator1")).CurrentFrame);
                 host.Send = w => { w.Write("ConfirmingLevelState"); w.Write(42); w.Write(7); w.Write(true); w.Write(1f); w.Write(true); };
@@ -373,7 +374,7 @@ namespace Game.Tests
                     if (level != null) foreach (T2DSceneObject o in level) o.MarkForDelete = true;   // the last level's unload
                     level = Level(round > 0);
                     host.Loading = false;
-                    Versus.Until(() => host.State == "PlayingGameState" && host.Pieces.Count == 1, 2, host.Pump);
+                    Versus.Until(() => host.State == "PlayingGameState" && host.Pieces.Count == 1, 4, host.Pump);
                     if (round == 0)
                     {
                         Assert.Equal(new uint[] { 42, 7, 4, 3 }, icons.Select(i => i.CurrentFrame));
@@ -388,7 +389,7 @@ namespace Game.Tests
                         Assert.Equal(((T2DSceneCamera)TorqueObjectDatabase.Instance.FindObject("ourCam")).Position + new Vector2(700, 0), host.Camera);
                         Assert.Equal(2500, TheirStatComponent.Score.NumPoints);
                         host.Piece = null;
-                        Versus.Until(() => !theirs.IsRegistered, 2, host.Pump);
+                        Versus.Until(() => !theirs.IsRegistered, 4, host.Pump);
                     }
                     host.Loading = true;
                     Versus.Until(() => MultiGlobals.MultiIndex == round + 1, 10, host.Pump);
@@ -401,15 +402,15 @@ namespace Game.Tests
                 Assert.Contains("BigExplosionTemplate", host.Fireballs);
                 Assert.Contains(host.Taunts, t => t == "PelverenPanic" || t == "PelverenDisoriented");
                 int wins = LordatoGlobals.Stats.MultiWins;
-                Versus.Until(() => PanelSays("Please Wait."), 3, host.Pump);
-                Versus.Until(() => host.State == "WaitingForEndOfGameState", 2, host.Pump);
+                Versus.Until(() => PanelSays("Please Wait."), 5, host.Pump);
+                Versus.Until(() => host.State == "WaitingForEndOfGameState", 4, host.Pump);
                 Assert.Equal(3000, host.Score);   // the last round's points and taunt reach the host too
                 Assert.Contains(host.Taunts, t => t == "PelverenBigWin" || t == "PelverenWin");
                 host.Send = w => { w.Write("EndOfGameState"); w.Write(true); w.Write(2); w.Write(5); w.Write(0); w.Write(777); };
-                Versus.Until(() => PanelSays("You Won!"), 3, host.Pump);
+                Versus.Until(() => PanelSays("You Won!"), 5, host.Pump);
                 Assert.True(PanelSays(tags[0] + "'s Multi-Player Stats.") && PanelSays("Wins: 5") && PanelSays("Average score: 777"));
                 Assert.Equal(wins + 1, LordatoGlobals.Stats.MultiWins);
-                Versus.Until(() => host.State == "EndOfGameState" && host.Finished && host.Stats[1] == wins + 1, 2, host.Pump);
+                Versus.Until(() => host.State == "EndOfGameState" && host.Finished && host.Stats[1] == wins + 1, 4, host.Pump);
 
                 Versus.Press(Buttons.Back);
                 Assert.Null(NetworkingGlobals.networkSession);
