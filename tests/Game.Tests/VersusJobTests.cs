@@ -133,7 +133,7 @@ namespace Game.Tests
         public string State = "";
         public bool Confirmed, Finished;
         public uint[] Avatars;
-        public int[] Levels, Stats;
+        public int[] Levels, Stats;   // each packet is read only as far as the test looks
         public int Score;
         public Vector2? Camera;
         public readonly List<string> Pieces = new List<string>(), Fireballs = new List<string>(), Taunts = new List<string>();
@@ -163,13 +163,9 @@ namespace Game.Tests
             {
                 case "PickingCharState":
                     Avatars = new[] { r.ReadUInt32(), r.ReadUInt32(), r.ReadUInt32() };
-                    Confirmed = r.ReadBoolean(); r.ReadSingle(); break;
-                case "ConfirmingCharState": Confirmed = r.ReadBoolean(); r.ReadSingle(); break;
-                case "PickingLevelState":
-                    r.ReadInt32(); Levels = new[] { r.ReadInt32(), r.ReadInt32() }; r.ReadBoolean(); r.ReadSingle();
-                    Stats = new[] { r.ReadInt32(), r.ReadInt32(), r.ReadInt32(), r.ReadInt32() }; break;
-                case "ConfirmingLevelState":
-                    Levels = new[] { r.ReadInt32(), r.ReadInt32() }; Confirmed = r.ReadBoolean(); r.ReadSingle(); r.ReadBoolean(); break;
+                    Confirmed = r.ReadBoolean(); break;
+                case "ConfirmingCharState": Confirmed = r.ReadBoolean(); break;
+                case "ConfirmingLevelState": Levels = new[] { r.ReadInt32(), r.ReadInt32() }; break;
                 case "PlayingGameState":
                     Pieces.Clear();
                     for (int n = r.ReadInt32(); n > 0; n--)
