@@ -85,6 +85,7 @@ namespace StarterGame2D
         {
             _myGame = new Game();
             _myGame.Run();           
+            gameOver = true;
         }
 
         public static bool gameOver
