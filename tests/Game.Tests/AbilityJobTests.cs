@@ -25,28 +25,21 @@ namespace Game.Tests
     /// (the named objects the game looks up, the ability templates it clones) and plays it through the pad.</summary>
     public class AbilityJobTests : IDisposable
     {
-        GamePadState _pad;
         T2DAnimatedSprite _icon;
 
         public AbilityJobTests()
         {
-            TheGame.StartClean();
+            TheGame.StartWithPad();
             FSPhysicsSwitchboard.SimulatorInstance.Clear();
-            InputManager.Instance.Clear();
-            PlayerManager.Instance.Clear();
             foreach (GUIControl c in CampaignView.Instance.GetChildren()) c.Folder = null;
             ResetLevelGlobals();
-            LordatoGlobals.PlayerId = 0;
-            XGamePadDevice.StateSource = i => i == 0 ? _pad : new GamePadState();
         }
 
         public void Dispose()
         {
-            foreach (TorqueObject o in TorqueObjectDatabase.Instance.FindObjects<TorqueObject>())
-                TorqueObjectDatabase.Instance.Unregister(o);
+            TheGame.UnregisterAll();
             ResetLevelGlobals();
-            XGamePadDevice.StateSource = null;
-            LordatoGlobals.PlayerId = -1;
+            TheGame.EndWithPad();
             LordatoGlobals.PlayingGame = false;
             StarterGame2D.Game.Instance.Engine.GameTimeScale = 1;
         }
@@ -143,27 +136,14 @@ namespace Game.Tests
             return Template(new T2DSceneObject { Name = nameToActiveTemplate[character] }, x, y, 10, 10, ability);
         }
 
-        internal static void Run(float seconds)
-        {
-            for (int i = 0; i < (int)Math.Round(seconds / ProcessList.TickSeconds); i++) ProcessList.Instance.Tick(ProcessList.TickSeconds);
-        }
+        static int TicksIn(float seconds) { return (int)Math.Round(seconds / ProcessList.TickSeconds); }
+
+        internal static void Run(float seconds) { TheGame.Ticks(TicksIn(seconds)); }
 
         /// <summary>Presses and releases a button, then waits out BasicController's 0.2 s cooldown.</summary>
-        internal void Press(Buttons button)
-        {
-            _pad = new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, button);
-            Run(ProcessList.TickSeconds);
-            _pad = new GamePadState();
-            Run(0.25f);
-        }
+        internal void Press(Buttons button) { Pad.Tap(button, TicksIn(0.25f)); }
 
-        void Stick(float x, float y, float seconds)
-        {
-            _pad = new GamePadState(new Vector2(x, y), Vector2.Zero, 0, 0, new Buttons[0]);
-            Run(seconds);
-            _pad = new GamePadState();
-            Run(ProcessList.TickSeconds);
-        }
+        void Stick(float x, float y, float seconds) { Pad.Stick(new Vector2(x, y), TicksIn(seconds), 1); }
 
         static List<string> HudTexts()
         {

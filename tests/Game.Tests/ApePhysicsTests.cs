@@ -30,17 +30,12 @@ namespace Game.Tests
             return point;
         }
 
-        static void Ticks(int n)
-        {
-            for (int i = 0; i < n; i++) ProcessList.Instance.Tick(ProcessList.TickSeconds);
-        }
-
         [Fact]
         public void OverlappingCirclesArePushedApart()
         {
             StartClean();
             T2DSceneObject a = Point(0, 0, 2, false), b = Point(3, 0, 2, false);
-            Ticks(10);
+            TheGame.Ticks(10);
             Assert.True(Vector2.Distance(a.Position, b.Position) >= 3.99f);
             Assert.True(a.Position.X < 0 && b.Position.X > 3);
             Assert.Equal(0, a.Position.Y, 3);
@@ -52,7 +47,7 @@ namespace Game.Tests
             StartClean();
             T2DSceneObject wall = Point(0, 0, 2, true), ball = Point(3, 0, 2, false);
             wall.Components.FindComponent<CircleParticle>().AdditionalForces = new Vector2(0, 500);
-            Ticks(10);
+            TheGame.Ticks(10);
             Assert.Equal(Vector2.Zero, wall.Position);
             Assert.True(ball.Position.X >= 3.99f);
         }
@@ -69,7 +64,7 @@ namespace Game.Tests
 
             end.Components.FindComponent<CircleParticle>().setpx(16);
             end.Components.FindComponent<CircleParticle>().setpy(8);
-            Ticks(120);
+            TheGame.Ticks(120);
             Assert.Equal(10, Vector2.Distance(anchor.Position, end.Position), 1);
             Assert.Equal(Vector2.Zero, anchor.Position);
             Assert.True(Vector2.Distance(spring.Position, end.Position * .5f) < .1f);
@@ -92,7 +87,7 @@ namespace Game.Tests
             body.Components.AddComponent(new PointedObjectParticle { PointTemplate = pointTemplate, SpringTemplate = springTemplate, NumberOfPoints = 3 });
             TorqueObjectDatabase.Instance.Register(body);
 
-            Ticks(60);
+            TheGame.Ticks(60);
             List<Vector2> points = new List<Vector2>();
             foreach (T2DSceneObject o in TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>())
                 if (o.Components.FindComponent<CircleParticle>() != null) points.Add(o.Position);
@@ -130,7 +125,7 @@ namespace Game.Tests
             wheel.Components.AddComponent(new RimParticle { MaxTorque = 2 });
             TorqueObjectDatabase.Instance.Register(wheel);
             wheel.Physics.AngularVelocity = 2;
-            Ticks(120);
+            TheGame.Ticks(120);
             Assert.True(wheel.Position.X > 2);      // the rim's slip on the contact drives it along
             Assert.Equal(5, wheel.Position.Y, 1);   // resting on the box, not through it
         }
@@ -145,7 +140,7 @@ namespace Game.Tests
             spring.Components.FindComponent<SpringConstraint>().Particle2 = b;
             TorqueObjectDatabase.Instance.Register(spring);
             Point(-5, 2, 2, true);   // overlaps the spring a quarter along it, away from both ends
-            Ticks(10);
+            TheGame.Ticks(10);
             Assert.True(a.Position.Y < b.Position.Y && b.Position.Y < 0);
             Assert.Equal(20, Vector2.Distance(a.Position, b.Position), 0);
         }
@@ -166,7 +161,7 @@ namespace Game.Tests
             List<T2DSceneObject> points = Having<CircleParticle>();
             float side = Vector2.Distance(points[0].Position, points[1].Position);
 
-            Ticks(120);
+            TheGame.Ticks(120);
             Assert.Equal(10, Having<SpringConstraint>().Count);
             Assert.Equal(new[] { 27f, 27f }, points.ConvertAll(p => p.Position.Y).FindAll(y => y > 20).ToArray());
             for (int i = 0; i < 5; i++)
@@ -199,7 +194,7 @@ namespace Game.Tests
             balloon.Position = piece.Position;
             TorqueObjectDatabase.Instance.Register(balloon);
 
-            Ticks(120);   // a free piece falls 40 units in these 2 s
+            TheGame.Ticks(120);   // a free piece falls 40 units in these 2 s
             List<T2DSceneObject> rope = Having<CircleParticle>();
             Assert.Equal(13, rope.Count);
             Assert.Equal(12, Having<SpringConstraint>().Count);

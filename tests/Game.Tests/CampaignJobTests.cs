@@ -41,8 +41,6 @@ namespace Game.Tests
         const string Overlay = @"data\levels\CampaignOverlay.txscene";
         static string Level(int n) { return @"data\levels\CampLvl" + n + ".txscene"; }
 
-        static GamePadState _pad;
-
         /// <summary>What a campaign level's scene holds besides its pieces (a row on the ground, the first under the core).</summary>
         class LevelSpec
         {
@@ -58,23 +56,19 @@ namespace Game.Tests
         {
             StarterGame2D.Game.Instance.SceneLoader.Content.Clear();
             StarterGame2D.Game.Instance.SceneLoader.UnloadAllScenes();
-            foreach (TorqueObject o in TorqueObjectDatabase.Instance.FindObjects<TorqueObject>())
-                try { TorqueObjectDatabase.Instance.Unregister(o); } catch (Exception) { }
+            TheGame.UnregisterAll();
         }
 
         static void StartClean()
         {
             TheGame.Instance.ToString();
             UnregisterAll();
-            TheGame.StartClean();
+            TheGame.StartWithPad();
             FSPhysicsSwitchboard.SimulatorInstance.Clear();
-            InputManager.Instance.Clear();
-            PlayerManager.Instance.Clear();
             TalbeRix.Globals.Globals.currentScene = "";
             StarterGame2D.Game.Instance.Engine.GameTimeScale = 1f;
             LordatoGlobals.Stats = new StoredStats();
             StoredStats.firstTimeInit(LordatoGlobals.Stats);
-            LordatoGlobals.PlayerId = 0;
             LordatoGlobals.SignInNotValid = false;
             LordatoGlobals.PlayingGame = false;
             LordatoGlobals.InTutorial = false;
@@ -91,8 +85,6 @@ namespace Game.Tests
             typeof(CampaignRoundDialogue).GetField("parityOfRestart", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
             MusicManager.Instance.PlayMusic(false);
             if (LoadingScreen.Instance.GUI == null) LoadingScreen.Instance.init();
-            _pad = new GamePadState();
-            XGamePadDevice.StateSource = i => i == 0 ? _pad : new GamePadState();
             // The campaign level select reads the level text and sets the number of levels (StartUtils.startLevelSelectScreen).
             LevelSelectDeserealizer.Instance.doCampaign();
             LordatoGlobals.CampaignStuff = true;
@@ -101,10 +93,9 @@ namespace Game.Tests
         static void EndClean()
         {
             UnregisterAll();
-            XGamePadDevice.StateSource = null;
+            TheGame.EndWithPad();
             Guide.IsVisible = false;
             Guide.IsTrialMode = true;
-            LordatoGlobals.PlayerId = -1;
             CampaignGlobals.inCampaign = false;
             MusicManager.Instance.PlayMusic(false);
         }
@@ -223,8 +214,6 @@ namespace Game.Tests
 
         // ---- playing ----
 
-        static void Ticks(int n) { for (int i = 0; i < n; i++) ProcessList.Instance.Tick(ProcessList.TickSeconds); }
-
         /// <summary>Ticks (game time only) until the condition holds.</summary>
         static void Run(Func<bool> done, int maxTicks = 1200)
         {
@@ -250,26 +239,15 @@ namespace Game.Tests
         /// <summary>Presses and releases a button once the controller's input cooldown is over.</summary>
         static void Press(Buttons button)
         {
-            Ticks(15);
-            _pad = new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, button);
-            Ticks(1);
-            _pad = new GamePadState();
-            Ticks(1);
+            TheGame.Ticks(15);
+            Pad.Tap(button, 1);
         }
 
         /// <summary>One step of a menu-like item: the stick pushed for one tick once the cooldown is over.</summary>
         static void Nudge(Vector2 direction)
         {
-            Ticks(15);
-            Stick(direction, 1);
-        }
-
-        static void Stick(Vector2 direction, int ticks)
-        {
-            _pad = new GamePadState(direction, Vector2.Zero, 0, 0, new Buttons[0]);
-            Ticks(ticks);
-            _pad = new GamePadState();
-            Ticks(1);
+            TheGame.Ticks(15);
+            Pad.Stick(direction, 1, 1);
         }
 
         static CampaignDialogManager Conversation { get { return TorqueObjectDatabase.Instance.FindObjects<CampaignDialogManager>().FirstOrDefault(); } }
@@ -294,7 +272,7 @@ namespace Game.Tests
         static void StartCampaignAt(int level)
         {
             StartUtils.startCampiagnAtLevel(level);
-            Ticks(4);
+            TheGame.Ticks(4);
             Assert.NotNull(Conversation);
         }
 
@@ -331,13 +309,13 @@ namespace Game.Tests
                 TickUntil(() => Conversation == null);
                 Assert.False(box.IsRegistered);
                 Assert.False(ProcessList.Instance.IsPaused);
-                Ticks(30);   // the controller takes the first piece once its input cooldown is over
+                TheGame.Ticks(30);   // the controller takes the first piece once its input cooldown is over
                 ControllablePiece first = BasicController.Instance.ControlledItem as ControllablePiece;
                 Assert.True(first != null, "" + BasicController.Instance.ControlledItem);
                 Assert.Equal(0f, first.SceneObject.Position.X, 0);
 
                 // Steer the wisp right until the next piece is the one controlled, and destroy it.
-                Stick(new Vector2(1, 0), 10);
+                Pad.Stick(new Vector2(1, 0), 10, 1);
                 ControllablePiece second = BasicController.Instance.ControlledItem as ControllablePiece;
                 Assert.NotSame(first, second);
                 Assert.True(ControllablePiece.RedWisp.Position.X > 20);
@@ -410,7 +388,7 @@ namespace Game.Tests
                 Press(Buttons.A);                           // the Y ally starts at John
                 Press(Buttons.A);
                 Press(Buttons.A);                           // allies confirmed: play goes on with the first piece
-                Ticks(15);
+                TheGame.Ticks(15);
 
                 Assert.Equal(CharacterNames.Scientist, MainAvatar.Instance.MainAvatarName);
                 Assert.Equal(CharacterNames.CaptiveZero, CharacterSwapper.CharSwapperB.NextCharacter);
@@ -442,7 +420,7 @@ namespace Game.Tests
                 foreach (int[] round in new[] { new[] { 10, 1500 }, new[] { 30, 1200 }, new[] { 5, 1050 }, new[] { 20, 1000 } })
                 {
                     TimerMultiplierComponent.Instance.resetClock();
-                    Ticks(round[0] * 60);
+                    TheGame.Ticks(round[0] * 60);
                     RequirementComponent.Instance.Score = ScoreComponent.Instance.Score = round[1];
                     RequirementComponent.Instance.determineWinLose();
                     Assert.Same(RoundDialog.Components.FindComponent<CampaignRoundDialogue>(), BasicController.Instance.ControlledItem);
@@ -499,7 +477,7 @@ namespace Game.Tests
                 TickUntil(() => CampaignDialogComponent.TopDialog != null);
                 Assert.Contains("End of the campaign, line 1.", TextsOn(CampaignDialogComponent.TopDialog));
                 TickUntil(() => Conversation == null);
-                Ticks(4);
+                TheGame.Ticks(4);
                 Assert.Equal(@"data\levels\credits.txscene", TalbeRix.Globals.Globals.currentScene);
             }
             finally { EndClean(); }
@@ -517,7 +495,7 @@ namespace Game.Tests
                 Scene(Level(1), () => BuildLevel(new LevelSpec()));
                 StartCampaignAt(1);
                 TickUntil(() => Conversation == null);
-                Ticks(30);
+                TheGame.Ticks(30);
                 ControllablePiece piece = (ControllablePiece)BasicController.Instance.ControlledItem;
                 T2DSceneObject prompt = TorqueObjectDatabase.Instance.FindObject<T2DSceneObject>("QuitOrContinue");
 
@@ -526,7 +504,7 @@ namespace Game.Tests
                 Assert.True(ProcessList.Instance.IsPaused);
                 Assert.False(LordatoGlobals.PlayingGame);
                 float time = TimerMultiplierComponent.Instance.getTime();
-                Ticks(30);
+                TheGame.Ticks(30);
                 Assert.Equal(time, TimerMultiplierComponent.Instance.getTime());
 
                 Press(Buttons.A);
@@ -540,7 +518,7 @@ namespace Game.Tests
                 Assert.Null(BasicController.Instance);
                 Assert.Equal(@"data\levels\titleMenuTrial.txscene", TalbeRix.Globals.Globals.currentScene);
                 Assert.Same(MenuView.Instance, GUICanvas.Instance.ContentControl);
-                Ticks(1);
+                TheGame.Ticks(1);
                 Assert.False(prompt.IsRegistered);
                 Assert.False(piece.SceneObject.IsRegistered);
             }
@@ -569,7 +547,7 @@ namespace Game.Tests
                     return false;
                 });
                 Assert.False(ProcessList.Instance.IsPaused);
-                Ticks(30);
+                TheGame.Ticks(30);
                 Assert.Equal(59.5f, TimerMultiplierComponent.Instance.getTime(), 2);
                 Assert.True(core.Position.Y > corePosition.Y);
 
@@ -623,7 +601,7 @@ namespace Game.Tests
                 TickUntil(() => MusicCue() != null && MusicCue().Name == "ambient1" && MusicCue().IsPlaying, 2f);
 
                 // Cassandra's ability speaks: the music is at half volume until her line is over.
-                Ticks(30);
+                TheGame.Ticks(30);
                 Press(Buttons.X);
                 Assert.IsType<CassActive>(BasicController.Instance.ControlledItem);
                 Assert.Equal(LordatoGlobals.Stats.MusicVolume / 2f, MusicVolume());
@@ -633,7 +611,7 @@ namespace Game.Tests
                 // The core rests on the pieces: with four pieces and the core, the win plays Cassandra's theme 5,
                 // and the level's music comes back after it.
                 Run(() => TorqueObjectDatabase.Instance.FindObject("CampaignWinSequence") != null);
-                Ticks(1);
+                TheGame.Ticks(1);
                 Assert.Equal("CassandraTheme5", MusicCue().Name);
                 TickUntil(() => MusicCue() != null && MusicCue().Name == "ambient1", 2f);
             }

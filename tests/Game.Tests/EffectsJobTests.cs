@@ -43,11 +43,6 @@ namespace Game.Tests
             return Register(piece, more);
         }
 
-        static void Ticks(int n)
-        {
-            for (int i = 0; i < n; i++) ProcessList.Instance.Tick(ProcessList.TickSeconds);
-        }
-
         [Fact]
         public void DestroyedPieceRisesAsAGhostFromAnEmitPoint()
         {
@@ -58,14 +53,14 @@ namespace Game.Tests
                 AngularVelocityRange = new Vector2(.25f, 1.25f), GhostSmallRect = ghost });
             Register(new T2DSceneObject { Name = "GhostEmit1", Position = new Vector2(-50, 0) });
             Register(new T2DSceneObject { Name = "GhostEmit2", Position = new Vector2(50, 0) });
-            Ticks(1);
+            TheGame.Ticks(1);
             // The piece lands in the kill zone, which kills it with its big explosion.
             Register(new T2DSceneObject { Position = new Vector2(0, 100), Size = new Vector2(400, 20) },
                 new FSGeomComponent { OnCollision = ControllablePiece.OnCollisionDelegateKillZone });
             T2DSceneObject piece = Piece(new Vector2(0, 88), "smallRect", new FSGeomComponent(),
                 new ControllablePiece { BigExplosionTemplate = new T2DSceneObject { IsTemplate = true } });
 
-            Ticks(70);
+            TheGame.Ticks(70);
             Assert.False(piece.IsRegistered);
             List<T2DSceneObject> ghosts = TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>()
                 .FindAll(o => o.Components.FindComponent<GhostComponent>() != null);
@@ -73,7 +68,7 @@ namespace Game.Tests
             Assert.Contains(ghosts[0].Position.X, new[] { -50f, 50f });
             Assert.InRange(ghosts[0].Position.Y, -20, -1);   // rising at 10 to 20 units/s
             Assert.True(ghosts[0].IsPersistent);
-            Ticks(20 * 60);
+            TheGame.Ticks(20 * 60);
             Assert.False(ghosts[0].IsRegistered);   // gone after its 20 s
         }
 
@@ -83,7 +78,7 @@ namespace Game.Tests
             StartClean();
             T2DSceneObject piece = Piece(new Vector2(40, 20), "miniBullet", new ControllablePiece { FirstPiece = true });
             T2DSceneObject wisp = Register(new T2DSceneObject(), new RedWisp());
-            Ticks(60);
+            TheGame.Ticks(60);
             Assert.Equal(new Vector2(40, 20 - 0.318621f * 5), wisp.Position);   // LinkPoint2, added for the mini bullet
         }
 
@@ -95,13 +90,13 @@ namespace Game.Tests
             T2DSceneObject red = Register(new T2DSceneObject(), light, new WispLighting { IsRedWisp = true });
             T2DSceneObject blue = Register(new T2DSceneObject(), new T2DLightComponent(), new WispLighting());
             T2DSceneObject wisp = Register(new T2DSceneObject(), new RedWisp());
-            Ticks(30);
+            TheGame.Ticks(30);
             Assert.True(light.IsEnabled);
             Assert.True(Vector2.Distance(wisp.Position / 4 + new Vector2(0, -1050), red.Position) < .5f);
             Assert.Equal(LordatoGlobals.offScreen, blue.Position);   // no blue wisp (Gertrude's) about
 
             wisp.MarkForDelete = true;
-            Ticks(2);
+            TheGame.Ticks(2);
             Assert.Equal(LordatoGlobals.offScreen, red.Position);
         }
 
@@ -118,12 +113,12 @@ namespace Game.Tests
             particle.Position = new Vector2(100, 50);
             Register(particle);
 
-            Ticks(3);   // a tenth along, from the beam's front (its rotation) to its back, 4 units off its middle
+            TheGame.Ticks(3);   // a tenth along, from the beam's front (its rotation) to its back, 4 units off its middle
             Assert.Equal(270, particle.Rotation);
             Assert.True(Vector2.Distance(new Vector2(116, 54), particle.Position) < .01f);
-            Ticks(12);
+            TheGame.Ticks(12);
             Assert.True(Vector2.Distance(new Vector2(100, 54), particle.Position) < .01f);
-            Ticks(16);
+            TheGame.Ticks(16);
             Assert.False(particle.IsRegistered);
         }
     }

@@ -35,43 +35,19 @@ namespace Game.Tests
     /// what the scene would hold, as the game's own screen set-up leaves it, and drives it with pad 0.</summary>
     public class FrontEndJobTests : IDisposable
     {
-        GamePadState _pad;
-
         public FrontEndJobTests()
         {
-            TheGame.StartClean();
-            MenuController.Instance.kill();
-            InputManager.Instance.Clear();
-            PlayerManager.Instance.Clear();
-            LordatoGlobals.PlayerId = 0;
+            TheGame.StartWithPad();
             LordatoGlobals.SignInNotValid = false;
             if (LoadingScreen.Instance.GUI == null) { LoadingScreen.Instance.init(); LoadingScreen.Instance.kill(); } // as Start leaves it
-            XGamePadDevice.StateSource = i => i == 0 ? _pad : new GamePadState();
         }
 
-        public void Dispose()
-        {
-            XGamePadDevice.StateSource = null;
-            LordatoGlobals.PlayerId = -1;
-        }
+        public void Dispose() { TheGame.EndWithPad(); }
 
-        static void Ticks(int n) { for (int i = 0; i < n; i++) ProcessList.Instance.Tick(ProcessList.TickSeconds); }
+        /// <summary>A button or the stick, then 20 ticks for the screen to settle.</summary>
+        static void Tap(Buttons button) { Pad.Tap(button, 20); }
 
-        void Tap(Buttons button)
-        {
-            _pad = new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, button);
-            Ticks(1);
-            _pad = new GamePadState();
-            Ticks(20);
-        }
-
-        void Stick(Vector2 left, int ticks)
-        {
-            _pad = new GamePadState(left, Vector2.Zero, 0, 0, new Buttons[0]);
-            Ticks(ticks);
-            _pad = new GamePadState();
-            Ticks(20);
-        }
+        static void Stick(Vector2 left, int ticks) { Pad.Stick(left, ticks, 20); }
 
         static T Register<T>(T obj) where T : TorqueObject
         {
@@ -126,15 +102,15 @@ namespace Game.Tests
                 Assert.Equal("Agent", Assert.Single(SignedInGamer.SignedInGamers).Gamertag);
                 Assert.Equal(-1, LordatoGlobals.PlayerId);
 
-                _pad = new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, Buttons.Start);
-                Ticks(1);
+                Pad.Hold(Buttons.Start);
+                TheGame.Ticks(1);
                 Assert.Equal("CEAG", PassKeyCryption.CurrentPassKey); // 'A'+'g'+'e'+'n'+'t' = 495 -> 4950
                 Assert.Equal(0, LordatoGlobals.PlayerId);
                 Assert.Same(GUICanvas.Instance, LoadingScreen.Instance.GUI.Folder);
                 Assert.Equal(@"data\levels\StartScreen.txscene", Scene.currentScene);
 
-                _pad = new GamePadState();
-                Ticks(4);
+                Pad.Release();
+                TheGame.Ticks(4);
                 Assert.NotSame(GUICanvas.Instance, LoadingScreen.Instance.GUI.Folder);
                 Assert.Equal(@"data\levels\titleMenuTrial.txscene", Scene.currentScene);
                 Assert.Same(MenuView.Instance, GUICanvas.Instance.ContentControl);
@@ -154,7 +130,7 @@ namespace Game.Tests
             T2DAnimatedSprite[] b = BuildTitle(Title.LevelSelect, Title.Campaign, Title.Challenge, Title.Multiplayer,
                 Title.Options, Title.Credits, Title.AgentStatus, Title.Exit);
             T2DSceneObject selector = (T2DSceneObject)TorqueObjectDatabase.Instance.FindObject("Selector");
-            Ticks(20);
+            TheGame.Ticks(20);
             Assert.Equal(b[0].Position, selector.Position); // the tutorial entry takes the pad on register
             Assert.Equal(new uint[] { 0, 1, 1 }, b.Take(3).Select(s => s.CurrentFrame));
 
@@ -164,12 +140,9 @@ namespace Game.Tests
             Assert.Equal(b[1].Position, selector.Position);
             Assert.Equal(new uint[] { 1, 0, 1 }, b.Take(3).Select(s => s.CurrentFrame));
 
-            _pad = new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, Buttons.A);
-            Ticks(1);
-            _pad = new GamePadState();
-            Ticks(1);
+            Pad.Tap(Buttons.A, 1);
             Assert.Same(GUICanvas.Instance, LoadingScreen.Instance.GUI.Folder);
-            Ticks(4);
+            TheGame.Ticks(4);
             Assert.Equal(@"data\levels\levelSelector.txscene", Scene.currentScene);
             Assert.Equal(1, LordatoGlobals.NumLevels);
             Assert.Equal("Campaign level 1.", LevelSelectDeserealizer.Instance.getText(1).CampaignFlavor);
@@ -195,7 +168,7 @@ namespace Game.Tests
         public void ChallengeLevelSelectShowsTheLevelsTextBrowsesToTheTrialCapAndStartsThatLevel()
         {
             StartUtils.startChallengeLevelSelectScreen();
-            Ticks(4);
+            TheGame.Ticks(4);
             Assert.Equal(@"data\levels\levelSelectorChallenge.txscene", Scene.currentScene);
             Assert.Equal(4, LordatoGlobals.NumLevels);
 
@@ -217,14 +190,14 @@ namespace Game.Tests
                 Register(With(new LevelSelectDescriptors { Description = d }, new T2DSceneObject { Size = new Vector2(60, 5) }));
             GUIText[] texts = MenuView.Instance.GetChildren().Except(before).Cast<GUIText>().ToArray();
 
-            Ticks(1);
+            TheGame.Ticks(1);
             Assert.Equal(new[] { "Level: 1", "Req's: Level 1 goal", "Challenge level 1." }, texts.Select(t => t.Text));
             Assert.Equal(new uint[] { 44, 44, 44, 1, 2, 3, 4 }, thumbs.Select(t => t.CurrentFrame));
 
-            Ticks(15);
+            TheGame.Ticks(15);
             Tap(Buttons.DPadRight);
             Tap(Buttons.DPadRight); // the second tap speeds the strip up for one level
-            Ticks(80);
+            TheGame.Ticks(80);
             Assert.Equal(3, FilmStripComponent.MiddleIndex);
             Stick(new Vector2(1, 0), 180); // held right: the strip stops at the trial's last level
             Assert.Equal(4, FilmStripComponent.MiddleIndex);
@@ -254,7 +227,7 @@ namespace Game.Tests
             Register(With(new SoundControl { MusicSlider = sliders[0], DialogSlider = sliders[1], EffectsSlider = sliders[2] }, new T2DSceneObject()));
             try
             {
-                Ticks(20);
+                TheGame.Ticks(20);
                 Assert.Equal(new[] { true, false, false }, sliders.Select(s => s.Visible));
                 Assert.Equal(new Vector2(20, 0), knobs[0].Position);
 
@@ -298,14 +271,14 @@ namespace Game.Tests
             };
             Register(With(credits, new T2DSceneObject { Position = new Vector2(0, -10) }));
 
-            Ticks(15);
+            TheGame.Ticks(15);
             Assert.Equal(new Vector2(0, -10), names[0].Position);
             Assert.InRange(names[0].VisibilityLevel, 0.4f, 0.6f);
             Assert.True(((SimpleMaterial)names[0].Material).IsColorBlended);
-            Ticks(85);
+            TheGame.Ticks(85);
             Assert.False(names[0].Visible);
             Assert.Equal(new Vector2(0, -10), names[1].Position);
-            Ticks(200);
+            TheGame.Ticks(200);
             Assert.Equal(new Vector2(0, -10), names[2].Position);
             Assert.Equal(1f, names[2].VisibilityLevel);
 
@@ -367,7 +340,7 @@ namespace Game.Tests
                     new T2DSceneObject { Position = new Vector2(10, 20) }));
                 T2DSceneObject wide = Register(With(new Stretch4x3Component(), new T2DSceneObject { Size = new Vector2(30, 10) }));
                 Register(With(new Resolution4x3or16x9component { Res16x9object = panels[3], Res4x3object = panels[4] }, new T2DSceneObject()));
-                Ticks(1);
+                TheGame.Ticks(1);
                 Assert.Equal(new Vector2(10, 20), TorqueObjectDatabase.Instance.FindObject<T2DSceneObject>("Panel480GUI").Position);
                 Assert.False(spot.IsRegistered);
                 Assert.Equal(39.9f, wide.Size.X, 3);

@@ -67,33 +67,33 @@ namespace Game.Tests
                 for (int match = 0; match < 2; match++)
                 {
                     T2DAnimatedSprite button = Versus.Sprite("MultiButton", new MutltiButton());
-                    Versus.Tick(20);
-                    Versus.Press(Buttons.DPadRight);
-                    Versus.Tick(20);
-                    Versus.Press(Buttons.DPadRight);
-                    Versus.Tick(20);
-                    Versus.Press(Buttons.A);
+                    TheGame.Ticks(20);
+                    Pad.Tap(Buttons.DPadRight, 1);
+                    TheGame.Ticks(20);
+                    Pad.Tap(Buttons.DPadRight, 1);
+                    TheGame.Ticks(20);
+                    Pad.Tap(Buttons.A, 1);
                     Assert.Equal(@"data\levels\hostmatchLobby.txscene", TalbeRix.Globals.Globals.currentScene);
 
                     T2DAnimatedSprite ready = Versus.Sprite("ReadyButton", new ReadyBtnControl());
                     T2DAnimatedSprite host = Versus.Sprite("HostButton", new HostMatchControl { ReadyButton = ready });
                     ready.Components.FindComponent<ReadyBtnControl>().WaitButton = host;
-                    Versus.Tick();
+                    TheGame.Ticks();
                     Assert.Equal(new[] { tags[0], "" }, Versus.LobbyTags());
 
                     AvailableNetworkSessionCollection found = NetworkSession.Find(NetworkSessionType.SystemLink, 1, null);
                     Assert.Single(found);
                     other = NetworkSession.Join(found[0]);
-                    Versus.Tick();
+                    TheGame.Ticks();
                     Assert.Equal(tags, Versus.LobbyTags());
                     Assert.True(ready.Visible);
 
-                    Versus.Tick(20);
-                    Versus.Press(Buttons.A);
+                    TheGame.Ticks(20);
+                    Pad.Tap(Buttons.A, 1);
                     Assert.Equal(1u, ready.CurrentFrame);
                     Assert.Equal(NetworkSessionState.Lobby, other.SessionState);
                     other.LocalGamers[0].IsReady = true;
-                    Versus.Tick();
+                    TheGame.Ticks();
                     Assert.Equal(NetworkSessionState.Playing, NetworkingGlobals.networkSession.SessionState);
                     Assert.Equal(NetworkSessionState.Playing, other.SessionState);
 
@@ -110,7 +110,7 @@ namespace Game.Tests
                     Assert.Equal(@"data\levels\multiMenu.txscene", TalbeRix.Globals.Globals.currentScene);
                     Versus.EndSessions(mine, other);
                     button.MarkForDelete = ready.MarkForDelete = host.MarkForDelete = true;   // the scene's unload
-                    Versus.Tick();
+                    TheGame.Ticks();
                 }
             }
             finally { Versus.End(other); }

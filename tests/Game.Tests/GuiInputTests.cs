@@ -56,32 +56,24 @@ namespace Game.Tests
         [Fact]
         public void MenuControllerHandsTheGamepadAPressAndTheStickToTheItemItControls()
         {
-            TorqueObjectDatabase.Instance.Clear();
-            ProcessList.Instance.Clear();
-            InputManager.Instance.Clear();
-            PlayerManager.Instance.Clear();
-            GamePadState pad = new GamePadState();
-            XGamePadDevice.StateSource = i => i == 0 ? pad : new GamePadState();
+            TheGame.StartWithPad();
             try
             {
-                LordatoGlobals.PlayerId = 0;
-                TalbeRix.Menu.MenuController.Instance.kill();
                 MenuItem item = new MenuItem();
                 TalbeRix.Menu.MenuController.Instance.Controllable = item;
                 ProcessList.Instance.Tick(ProcessList.TickSeconds);
                 Assert.Empty(item.Calls);
 
-                pad = new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, Buttons.A);
+                Pad.Hold(Buttons.A);
                 ProcessList.Instance.Tick(ProcessList.TickSeconds);
                 Assert.Equal(new[] { "press" }, item.Calls);
-                pad = new GamePadState(new Vector2(-1, 0), Vector2.Zero, 0, 0, new Buttons[0]);
+                Pad.State = new GamePadState(new Vector2(-1, 0), Vector2.Zero, 0, 0, new Buttons[0]);
                 ProcessList.Instance.Tick(ProcessList.TickSeconds);
                 Assert.Equal(new[] { "press", "release", "moveLeft" }, item.Calls);
             }
             finally
             {
-                XGamePadDevice.StateSource = null;
-                LordatoGlobals.PlayerId = -1;
+                TheGame.EndWithPad();
             }
         }
     }

@@ -34,23 +34,16 @@ namespace Game.Tests
     /// other machine's), pad 0 fed by the test, scene objects, bounded waits and the end of the match worker.</summary>
     static class Versus
     {
-        public static GamePadState Pad;
-
         public static void Start()
         {
-            TheGame.StartClean();
-            MenuController.Instance.kill();
-            InputManager.Instance.Clear();
+            TheGame.StartWithPad();
             for (PlayerIndex p = PlayerIndex.One; p <= PlayerIndex.Four; p++) SignedInGamer.SignOut(p);
             Guide.ShowSignIn(1, false);
             Guide.ShowSignIn(1, false);
-            LordatoGlobals.PlayerId = 0;
             LordatoGlobals.SignInNotValid = false;
             NetworkingGlobals.networkSession = null;
             NetworkingGlobals.availableSessions = null;
             TalbeRix.Globals.Globals.currentScene = "";
-            Pad = new GamePadState();
-            XGamePadDevice.StateSource = i => i == 0 ? Pad : new GamePadState();
         }
 
         public static void EndSessions(params NetworkSession[] sessions)
@@ -63,7 +56,7 @@ namespace Game.Tests
             NetworkingGlobals.networkSession = null;
             JoinWorker();
             EndSessions(sessions);
-            XGamePadDevice.StateSource = null;
+            TheGame.EndWithPad();
             for (PlayerIndex p = PlayerIndex.One; p <= PlayerIndex.Four; p++) SignedInGamer.SignOut(p);
             LordatoGlobals.SignInNotValid = false;
             LordatoGlobals.PlayingGame = false;
@@ -78,19 +71,6 @@ namespace Game.Tests
             if (worker != null) Assert.True(worker.Join(10000), "the match worker did not end");
         }
 
-        public static void Tick(int ticks = 1)
-        {
-            for (int i = 0; i < ticks; i++) ProcessList.Instance.Tick(ProcessList.TickSeconds);
-        }
-
-        public static void Press(Buttons button)
-        {
-            Pad = new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, button);
-            Tick();
-            Pad = new GamePadState();
-            Tick();
-        }
-
         /// <summary>Ticks (and runs the step, if any) until done; fails after the given seconds.</summary>
         public static void Until(Func<bool> done, float seconds, Action step = null)
         {
@@ -99,7 +79,7 @@ namespace Game.Tests
             {
                 Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
                 if (step != null) step();
-                Tick();
+                TheGame.Ticks();
                 Thread.Sleep(1);
             }
         }
@@ -305,28 +285,28 @@ namespace Game.Tests
                 T2DAnimatedSprite ready = Versus.Sprite("ReadyButton", new ReadyBtnControl());
                 T2DAnimatedSprite find = Versus.Sprite("FindButton", new FindMatchControl { ReadyButton = ready });
                 ready.Components.FindComponent<ReadyBtnControl>().WaitButton = find;
-                Versus.Tick(20);
+                TheGame.Ticks(20);
                 Assert.Null(NetworkingGlobals.networkSession);
                 host = new Peer();
                 host.Send = w => { w.Write("LoadingOverlayState"); w.Write(true); };
-                Versus.Tick();
+                TheGame.Ticks();
                 Assert.False(NetworkingGlobals.networkSession.IsHost);
                 Assert.True(ready.Visible);
-                Versus.Tick(20);
-                Versus.Press(Buttons.A);
+                TheGame.Ticks(20);
+                Pad.Tap(Buttons.A, 1);
                 host.Session.LocalGamers[0].IsReady = true;
                 Assert.True(host.Session.IsEveryoneReady);
                 host.Session.StartGame();
                 host.Pump();
-                Versus.Tick();
+                TheGame.Ticks();
                 Assert.True(MultiGlobals.wereLoadingOverlay == false && ProcessList.Instance.IsPaused);
 
                 List<T2DAnimatedSprite> icons = Overlay();
-                Versus.Tick();   // the avatar picker takes the controller
+                TheGame.Ticks();   // the avatar picker takes the controller
                 host.Send = w => { w.Write("StartPickingCharWaitState"); w.Write(false); };
                 Versus.Until(() => host.State == "PickingCharState", 5, host.Pump);
                 host.Send = w => { w.Write("PickingCharState"); w.Write(4u); w.Write(5u); w.Write(0u); w.Write(false); w.Write(0f); };
-                Versus.Tick(30);   // the controller's first cooldown
+                TheGame.Ticks(30);   // the controller's first cooldown
                 PressA(4);         // avatar, confirm it, first and second ally: the host sees them
                 uint[] picks = new[] { "MainAvatar", "SwapY", "SwapB" }.Select(n => ((T2DAnimatedSprite)TorqueObjectDatabase.Instance.FindObject(n)).CurrentFrame).ToArray();
                 Assert.Equal(new uint[] { 1, 2, 3 }, picks);   // Cassandra, John, Steve
@@ -335,7 +315,7 @@ namespace Game.Tests
                 PressA(1);
                 Versus.Until(() => host.State == "ConfirmingCharState" && host.Confirmed, 4, host.Pump);
                 Versus.Until(() => MultiGlobals.WeCofirmCharLock <= 0, 4, host.Pump);   // the host takes its time
-                Versus.Press(Buttons.B);
+                Pad.Tap(Buttons.B, 1);
                 Versus.Until(() => host.State == "PickingCharState" && !host.Confirmed, 4, host.Pump);
                 PressA(5);         // the pick starts again at the avatar (one to the left: Gertrude)
                 Assert.Equal(Characters.CharacterNames.Gertrude, MainAvatar.Instance.MainAvatarName);
@@ -348,11 +328,8 @@ namespace Game.Tests
                     w.Write(2); w.Write(5); w.Write(0); w.Write(777);
                 };
                 PressA(1);
-                Versus.Tick(15);
-                Versus.Pad = new GamePadState(new Vector2(-1, 0), Vector2.Zero, 0, 0, new Buttons[0]);
-                Versus.Tick();
-                Versus.Pad = new GamePadState();
-                Versus.Tick(70);   // the strip moves one level on
+                TheGame.Ticks(15);
+                Pad.Stick(new Vector2(-1, 0), 1, 70);   // the strip moves one level on
                 PressA(2);
                 Versus.Until(() => host.State == "ConfirmingLevelState", 4, host.Pump);
                 Assert.Equal(new[] { 4, 3 }, host.Levels);
@@ -408,7 +385,7 @@ namespace Game.Tests
                 Assert.Equal(wins + 1, LordatoGlobals.Stats.MultiWins);
                 Versus.Until(() => host.State == "EndOfGameState" && host.Finished && host.Stats[1] == wins + 1, 4, host.Pump);
 
-                Versus.Press(Buttons.Back);
+                Pad.Tap(Buttons.Back, 1);
                 Assert.Null(NetworkingGlobals.networkSession);
                 Versus.JoinWorker();
                 Assert.True(MultiGlobals.sessionTerminated);
@@ -421,8 +398,8 @@ namespace Game.Tests
         {
             for (int i = 0; i < times; i++)
             {
-                Versus.Tick(15);
-                Versus.Press(Buttons.A);
+                TheGame.Ticks(15);
+                Pad.Tap(Buttons.A, 1);
             }
         }
 
