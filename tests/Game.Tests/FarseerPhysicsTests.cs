@@ -36,7 +36,7 @@ namespace Game.Tests
 
         static void Run(float seconds)
         {
-            for (int i = 0; i < (int)(seconds / ProcessList.TickSeconds); i++) ProcessList.Instance.Tick(ProcessList.TickSeconds);
+            TheGame.Ticks((int)(seconds / ProcessList.TickSeconds));
         }
 
         [Fact]
