@@ -41,8 +41,6 @@ namespace GarageGames.Torque.Core
 
         public TorqueComponentContainer(TorqueObject owner) { _owner = owner; }
 
-        public int Count { get { lock (_list) return _list.Count; } }
-
         internal List<TorqueComponent> Snapshot() { lock (_list) return new List<TorqueComponent>(_list); }
 
         /// <summary>Adds a component; on a registered owner the component is registered at once.</summary>

@@ -34,7 +34,6 @@ namespace GarageGames.Torque.Core
 
         public virtual bool OnRegister() { return true; }
         public virtual void OnUnregister() { }
-        protected virtual void _OnUnregister() { }
 
         /// <summary>A new, unregistered object of the same type with this one's state and copies of its components.</summary>
         public virtual TorqueObject Clone()
@@ -61,7 +60,5 @@ namespace GarageGames.Torque.Core
             if (IsRegistered)
                 TorqueObjectDatabase.Instance.Unregister(this);
         }
-
-        internal void _DoUnregister() { _OnUnregister(); OnUnregister(); }
     }
 }

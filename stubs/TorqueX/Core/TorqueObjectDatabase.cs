@@ -61,7 +61,7 @@ namespace GarageGames.Torque.Core
             return true;
         }
 
-        /// <summary>Unregisters the object once: components' _OnUnregister, the object's own, then off the tick list.</summary>
+        /// <summary>Unregisters the object once: components' _OnUnregister, the object's OnUnregister, then off the tick list.</summary>
         public void Unregister(TorqueObject obj)
         {
             if (obj == null) return;
@@ -72,7 +72,7 @@ namespace GarageGames.Torque.Core
             }
             foreach (TorqueComponent c in obj.Components.Snapshot())
                 c._DoUnregister();
-            obj._DoUnregister();
+            obj.OnUnregister();
             _Remove(obj);
         }
 

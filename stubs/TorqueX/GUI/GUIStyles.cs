@@ -4,10 +4,10 @@ using Microsoft.Xna.Framework;
 
 namespace GarageGames.Torque.GUI
 {
-    public enum CustomColor { ColorBase, ColorHL, ColorNA, ColorSEL, Default, Primary, Normal, Count }
-    public enum TextAlignment { Left, Center, Right, JustifyLeft, JustifyCenter, JustifyRight }
-    public enum HorizSizing { Right, Width, Left, Center, Relative, LeftMargin, RightMargin }
-    public enum VertSizing { Bottom, Height, Top, Center, Relative, BottomMargin, TopMargin }
+    public enum CustomColor { ColorBase, Default, Primary, Normal, Count }
+    public enum TextAlignment { Left, Right, JustifyLeft, JustifyCenter }
+    public enum HorizSizing { Width, Relative, LeftMargin }
+    public enum VertSizing { Height, Relative, BottomMargin }
 
     /// <summary>Colours indexed by CustomColor or by int.</summary>
     public partial class GUIColors
@@ -22,9 +22,6 @@ namespace GarageGames.Torque.GUI
     {
         public bool IsOpaque { get; set; }
         public bool HasBorder { get; set; }
-        public bool Focusable { get; set; }
-        public GUIColors FillColor { get; } = new GUIColors();
-        public GUIColors BorderColor { get; } = new GUIColors();
     }
 
     public partial class GUITextStyle : GUIStyle
@@ -37,7 +34,6 @@ namespace GarageGames.Torque.GUI
 
     public partial class GUIBitmapStyle : GUIStyle
     {
-        public bool SizeToBitmap { get; set; }
     }
 
     public partial class GUISplashStyle : GUIBitmapStyle

@@ -7,15 +7,9 @@ namespace GarageGames.Torque.Platform
 {
     public partial class XGamePadDevice
     {
-        public enum GamePadObjects
-        {
-            Up = 1, Down = 2, Left = 4, Right = 8, Start = 16, Back = 32, LeftThumbButton = 64, RightThumbButton = 128,
-            LeftShoulder = 256, RightShoulder = 512, A = 1024, B = 2048, X = 4096, Y = 8192,
-            LeftThumbX = 16384, LeftThumbY = 32768, LeftTrigger = 65536, RightTrigger = 131072,
-            RightThumbX = 1048576, RightThumbY = 2097152,
-        }
+        public enum GamePadObjects { B = 2048, Y = 8192, LeftThumbX = 16384, LeftThumbY = 32768 }
 
-        // The XNA button of each button object, in bit order (Up = 1 ... Y = 8192).
+        // The XNA button of each button bit, in bit order (1 is DPadUp ... 8192 is Y).
         static readonly Buttons[] _buttons =
         {
             Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight, Buttons.Start, Buttons.Back,
@@ -32,11 +26,6 @@ namespace GarageGames.Torque.Platform
             set { _source = value; }
         }
 
-        internal XGamePadDevice(int playerIndex) { PlayerIndex = playerIndex; }
-        internal int PlayerIndex { get; private set; }
-        /// <summary>The button bits seen at the last poll.</summary>
-        internal int LastButtons;
-
         internal static int ButtonBits(GamePadState state)
         {
             int bits = 0;
@@ -51,10 +40,6 @@ namespace GarageGames.Torque.Platform
             {
                 case GamePadObjects.LeftThumbX: return state.ThumbSticks.Left.X;
                 case GamePadObjects.LeftThumbY: return state.ThumbSticks.Left.Y;
-                case GamePadObjects.RightThumbX: return state.ThumbSticks.Right.X;
-                case GamePadObjects.RightThumbY: return state.ThumbSticks.Right.Y;
-                case GamePadObjects.LeftTrigger: return state.Triggers.Left;
-                case GamePadObjects.RightTrigger: return state.Triggers.Right;
                 default: return 0f;
             }
         }

@@ -72,7 +72,7 @@ namespace GarageGames.Torque.Sim
         public static InputManager Instance { get { return _instance; } }
 
         internal readonly List<InputMap> InputMaps = new List<InputMap>();
-        readonly XGamePadDevice[] _pads = { new XGamePadDevice(0), new XGamePadDevice(1), new XGamePadDevice(2), new XGamePadDevice(3) };
+        readonly int[] _lastButtons = new int[4];   // per pad, the button bits seen at the last poll
         readonly Dictionary<TorqueObject, MoveManager> _moveManagers = new Dictionary<TorqueObject, MoveManager>();
         long _polledTick = -1;
 
@@ -124,14 +124,14 @@ namespace GarageGames.Torque.Sim
             List<InputMap> maps;
             lock (InputMaps) { maps = new List<InputMap>(InputMaps); }
             maps.Reverse(); // topmost first
-            GamePadState?[] states = new GamePadState?[_pads.Length];
-            for (int dev = 0; dev < _pads.Length; dev++)
+            GamePadState?[] states = new GamePadState?[_lastButtons.Length];
+            for (int dev = 0; dev < _lastButtons.Length; dev++)
             {
                 if (!maps.Exists(m => m.UsesDevice(dev))) continue;
                 GamePadState state = XGamePadDevice.StateSource(dev);
                 states[dev] = state;
-                int now = XGamePadDevice.ButtonBits(state), changed = now ^ _pads[dev].LastButtons;
-                _pads[dev].LastButtons = now;
+                int now = XGamePadDevice.ButtonBits(state), changed = now ^ _lastButtons[dev];
+                _lastButtons[dev] = now;
                 for (int bit = 1; bit <= (int)XGamePadDevice.GamePadObjects.Y; bit <<= 1)
                 {
                     if ((changed & bit) == 0) continue;
@@ -165,11 +165,9 @@ namespace GarageGames.Torque.Sim
     {
         public enum Input
         {
-            DPAD_UP = 1, DPAD_DOWN = 2, DPAD_LEFT = 4, DPAD_RIGHT = 8,
-            BUTTON_START = 16, BUTTON_BACK = 32, L_THUMB_BUTTON = 64, R_THUMB_BUTTON = 128,
-            BUTTON_LB = 256, BUTTON_RB = 512, BUTTON_A = 1024, BUTTON_B = 2048, BUTTON_X = 4096, BUTTON_Y = 8192,
-            L_THUMB_X = 16384, L_THUMB_Y = 32768, L_TRIGGER = 65536, R_TRIGGER = 131072,
-            R_THUMB_X = 1048576, R_THUMB_Y = 2097152,
+            DPAD_UP = 1, DPAD_DOWN = 2, DPAD_LEFT = 4, DPAD_RIGHT = 8, BUTTON_START = 16, BUTTON_BACK = 32,
+            BUTTON_LB = 256, BUTTON_RB = 512, BUTTON_A = 1024, BUTTON_B = 2048, BUTTON_X = 4096,
+            L_THUMB_X = 16384, L_THUMB_Y = 32768,
         }
     }
 }

@@ -78,8 +78,6 @@ namespace GarageGames.Torque.T2D
             return true;
         }
 
-        public void Dismount() { _mountedTo = null; }
-
         public void SnapToMount()
         {
             if (_mountedTo == null) return;

@@ -34,7 +34,6 @@ namespace GarageGames.Torque.T2D
         public OnAnimationEndDelegate OnAnimationEnd { get; set; }
 
         public void PlayAnimation() { _loadPending = false; _playing = true; _time = CurrentFrame * _FrameTime(); }
-        public void PlayAnimation(T2DAnimationData data) { AnimationData = data; CurrentFrame = 0; PlayAnimation(); }
         public void PauseAnimation() { _loadPending = false; _playing = false; }
 
         /// <summary>Shows the given frame (and continues from it when playing).</summary>

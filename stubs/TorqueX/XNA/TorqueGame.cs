@@ -16,12 +16,10 @@ namespace GarageGames.Torque.XNA
         /// <summary>The game that was made last; its graphics device makes the placeholder fonts and sizes the canvas.</summary>
         internal static TorqueGame Current;
 
-        protected GraphicsDeviceManager _graphicsManager;
-
         public TorqueGame()
         {
             Current = this;
-            _graphicsManager = new GraphicsDeviceManager(this) { PreferredBackBufferWidth = 1280, PreferredBackBufferHeight = 720 };
+            new GraphicsDeviceManager(this) { PreferredBackBufferWidth = 1280, PreferredBackBufferHeight = 720 };
             Engine = TorqueEngineComponent.Instance;
             SceneLoader = new SceneLoader();
             AsyncSceneLoader = new AsyncSceneLoader { TorqueGameSceneLoader = SceneLoader };
