@@ -34,7 +34,7 @@ namespace GarageGames.Torque.FarseerEngine
         protected override bool _OnRegister(TorqueObject owner)
         {
             if (!base._OnRegister(owner)) return false;
-            if (!owner.IsTemplate) FSPhysicsSwitchboard.SimulatorInstance.Gravity = _gravity;
+            FSPhysicsSwitchboard.SimulatorInstance.Gravity = _gravity;
             return true;
         }
 
@@ -82,7 +82,6 @@ namespace GarageGames.Torque.FarseerEngine
         protected override bool _OnRegister(TorqueObject owner)
         {
             if (!base._OnRegister(owner) || !(owner is T2DSceneObject)) return false;
-            if (owner.IsTemplate) return true;
             SceneBody sb = FSPhysicsSwitchboard.SimulatorInstance.AddBody((T2DSceneObject)owner, true);
             sb.SpeedLimit = _speedLimit;
             sb.Created = () =>
@@ -143,7 +142,6 @@ namespace GarageGames.Torque.FarseerEngine
         protected override bool _OnRegister(TorqueObject owner)
         {
             if (!base._OnRegister(owner) || !(owner is T2DSceneObject)) return false;
-            if (owner.IsTemplate) return true;
             _live = true;
             FSBodyComponent body = owner.Components.FindComponent<FSBodyComponent>();
             if (body == null)
@@ -211,7 +209,7 @@ namespace GarageGames.Torque.FarseerEngine
         protected override bool _OnRegister(TorqueObject owner)
         {
             if (!base._OnRegister(owner) || !(owner is T2DSceneObject)) return false;
-            if (!owner.IsTemplate) FSPhysicsSwitchboard.SimulatorInstance.Springs.Add(this);
+            FSPhysicsSwitchboard.SimulatorInstance.Springs.Add(this);
             return true;
         }
 

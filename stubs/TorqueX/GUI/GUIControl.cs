@@ -189,10 +189,11 @@ namespace GarageGames.Torque.GUI
 
     public delegate void OnSplashFinished();
 
-    /// <summary>A splash screen: once in the canvas it fades in, holds and fades out (the style's FadeInSec, WaitSec,
-    /// FadeOutSec of ticked time), then calls OnFadeFinished once.</summary>
+    /// <summary>A splash screen: once in the canvas it fades in, holds and fades out (a second each of ticked time),
+    /// then calls OnFadeFinished once.</summary>
     public partial class GUISplash : GUIBitmap
     {
+        const float Seconds = 3f;
         float _elapsed;
         bool _finished;
 
@@ -201,9 +202,8 @@ namespace GarageGames.Torque.GUI
         internal override void _OnTick(float dt)
         {
             if (_finished) return;
-            GUISplashStyle style = Style as GUISplashStyle ?? new GUISplashStyle();
             _elapsed += dt;
-            if (_elapsed < style.FadeInSec + style.WaitSec + style.FadeOutSec) return;
+            if (_elapsed < Seconds) return;
             _finished = true;
             if (OnFadeFinished != null) OnFadeFinished();
         }

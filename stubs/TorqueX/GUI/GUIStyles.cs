@@ -39,7 +39,5 @@ namespace GarageGames.Torque.GUI
     public partial class GUISplashStyle : GUIBitmapStyle
     {
         public string Bitmap { get; set; }
-        /// <summary>Seconds of fading in, holding and fading out.</summary>
-        public float FadeInSec = 1f, WaitSec = 1f, FadeOutSec = 1f;
     }
 }

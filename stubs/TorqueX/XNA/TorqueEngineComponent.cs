@@ -22,7 +22,6 @@ namespace GarageGames.Torque.XNA
 
         TorqueEngineComponent()
         {
-            _instance = this;
             GameTimeScale = 1f;
             RealTimeSchedule = new ScheduledEvents();
             ProcessList.EngineTick += dt => RealTimeSchedule.Advance(dt);

@@ -80,7 +80,7 @@ namespace GarageGames.Torque.XNA
             once = dt =>
             {
                 ProcessList.EngineTick -= once;
-                if (TorqueGameSceneLoader != null) TorqueGameSceneLoader.Load(path);
+                TorqueGameSceneLoader.Load(path);
                 result.IsCompleted = true;
                 if (callback != null) callback(result);
             };
