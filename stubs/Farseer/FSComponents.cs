@@ -82,15 +82,12 @@ namespace GarageGames.Torque.FarseerEngine
         protected override bool _OnRegister(TorqueObject owner)
         {
             if (!base._OnRegister(owner) || !(owner is T2DSceneObject)) return false;
-            SceneBody sb = FSPhysicsSwitchboard.SimulatorInstance.AddBody((T2DSceneObject)owner, true);
-            sb.SpeedLimit = _speedLimit;
-            sb.Created = () =>
+            SceneBody = FSPhysicsSwitchboard.SimulatorInstance.AddBody((T2DSceneObject)owner, true, sb =>
             {
                 foreach (TorqueComponent c in owner.Components)
                     if (c is FSGeomComponent) ((FSGeomComponent)c).AttachTo(sb);
-            };
-            if (sb.Body != null) sb.Created();
-            SceneBody = sb;
+            });
+            SceneBody.SpeedLimit = _speedLimit;
             return true;
         }
 
@@ -145,11 +142,7 @@ namespace GarageGames.Torque.FarseerEngine
             _live = true;
             FSBodyComponent body = owner.Components.FindComponent<FSBodyComponent>();
             if (body == null)
-            {
-                _ownStatic = FSPhysicsSwitchboard.SimulatorInstance.AddBody((T2DSceneObject)owner, false);
-                _ownStatic.Created = () => AttachTo(_ownStatic);
-                if (_ownStatic.Body != null) AttachTo(_ownStatic);
-            }
+                _ownStatic = FSPhysicsSwitchboard.SimulatorInstance.AddBody((T2DSceneObject)owner, false, AttachTo);
             else if (body.SceneBody != null && body.SceneBody.Body != null)
                 AttachTo(body.SceneBody);
             return true;

@@ -61,7 +61,8 @@ namespace FarseerGames.FarseerPhysics
             if (World.IsLocked) _deferred.Add(change); else change();
         }
 
-        internal SceneBody AddBody(T2DSceneObject obj, bool dynamic)
+        /// <summary>A body for the object, made now or after the step; created is called with it once it exists.</summary>
+        internal SceneBody AddBody(T2DSceneObject obj, bool dynamic, Action<SceneBody> created)
         {
             SceneBody sb = new SceneBody(obj, dynamic);
             Run(() =>
@@ -76,7 +77,7 @@ namespace FarseerGames.FarseerPhysics
                 }
                 sb.Remember();
                 _bodies.Add(sb);
-                if (sb.Created != null) sb.Created();
+                created(sb);
             });
             return sb;
         }
@@ -140,7 +141,6 @@ namespace FarseerGames.FarseerPhysics
         internal readonly T2DSceneObject Obj;
         internal readonly bool Dynamic;
         internal Body Body;
-        internal Action Created;
         internal bool SpeedLimit;
         Vector2 _pos, _vel;
         float _rot, _angVel;

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using GarageGames.Torque.Util;
 
 namespace GarageGames.Torque.Core
 {
@@ -41,7 +42,7 @@ namespace GarageGames.Torque.Core
 
         public TorqueComponentContainer(TorqueObject owner) { _owner = owner; }
 
-        internal List<TorqueComponent> Snapshot() { lock (_list) return new List<TorqueComponent>(_list); }
+        internal List<TorqueComponent> Snapshot() { return TorqueUtil.Snapshot(_list); }
 
         /// <summary>Adds a component; on a registered owner the component is registered at once.</summary>
         public bool AddComponent(TorqueComponent component)

@@ -8,6 +8,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.Sim;
+using GarageGames.Torque.Util;
 using GarageGames.Torque.XNA;
 
 namespace GarageGames.Torque.GUI
@@ -40,24 +41,20 @@ namespace GarageGames.Torque.GUI
             }
         }
 
-        public List<GUIControl> GetChildren() { lock (Children) return new List<GUIControl>(Children); }
+        public List<GUIControl> GetChildren() { return TorqueUtil.Snapshot(Children); }
 
         /// <summary>Moves a child to the back (drawn first).</summary>
-        public void PushObjectToBack(TorqueObject obj)
-        {
-            GUIControl ctrl = obj as GUIControl;
-            if (ctrl == null || ctrl == this) return;
-            if (ctrl.Folder != this) ctrl.Folder = this;
-            lock (Children) { Children.Remove(ctrl); Children.Insert(0, ctrl); }
-        }
+        public void PushObjectToBack(TorqueObject obj) { _MoveChild(obj, false); }
 
         /// <summary>Moves a child to the front (drawn last).</summary>
-        public void BringObjectToFront(TorqueObject obj)
+        public void BringObjectToFront(TorqueObject obj) { _MoveChild(obj, true); }
+
+        void _MoveChild(TorqueObject obj, bool toFront)
         {
             GUIControl ctrl = obj as GUIControl;
             if (ctrl == null || ctrl == this) return;
             if (ctrl.Folder != this) ctrl.Folder = this;
-            lock (Children) { Children.Remove(ctrl); Children.Add(ctrl); }
+            lock (Children) { Children.Remove(ctrl); Children.Insert(toFront ? Children.Count : 0, ctrl); }
         }
 
         /// <summary>Called each tick while the control is in the canvas's tree.</summary>

@@ -9,6 +9,7 @@ using Microsoft.Xna.Framework.Input;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.GameUtil;
 using GarageGames.Torque.Platform;
+using GarageGames.Torque.Util;
 
 namespace GarageGames.Torque.Sim
 {
@@ -121,8 +122,7 @@ namespace GarageGames.Torque.Sim
         /// several pads feed one move, the stick deflected most wins).</summary>
         internal void Poll()
         {
-            List<InputMap> maps;
-            lock (InputMaps) { maps = new List<InputMap>(InputMaps); }
+            List<InputMap> maps = TorqueUtil.Snapshot(InputMaps);
             maps.Reverse(); // topmost first
             GamePadState?[] states = new GamePadState?[_lastButtons.Length];
             for (int dev = 0; dev < _lastButtons.Length; dev++)

@@ -7,6 +7,7 @@ using Microsoft.Xna.Framework;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.Materials;
+using GarageGames.Torque.Util;
 
 namespace GarageGames.Torque.T2D
 {
@@ -102,7 +103,7 @@ namespace GarageGames.Torque.T2D
         public override void OnUnregister()
         {
             lock (_live) _live.Remove(this);
-            foreach (T2DSceneObject o in _Snapshot())
+            foreach (T2DSceneObject o in TorqueUtil.Snapshot(_live))
                 if (o._mountedTo == this) { o._mountedTo = null; if (o._ownedByMount) o.MarkForDelete = true; }
             base.OnUnregister();
         }
@@ -127,14 +128,12 @@ namespace GarageGames.Torque.T2D
             Rotation += p.AngularVelocity * dt;
         }
 
-        static List<T2DSceneObject> _Snapshot() { lock (_live) return new List<T2DSceneObject>(_live); }
-
         /// <summary>The engine pass of each tick, also while the process list is paused: the game pauses for its
         /// explosions and win sequence and waits for their animations, and dialog boxes stay mounted.</summary>
         static void _UpdateAll(float dt)
         {
             lock (_live) _live.RemoveAll(o => !o.IsRegistered);
-            List<T2DSceneObject> all = _Snapshot();
+            List<T2DSceneObject> all = TorqueUtil.Snapshot(_live);
             foreach (T2DSceneObject o in all)
                 if (o.IsRegistered) o._UpdateTick(dt);
             foreach (T2DSceneObject o in all)

@@ -1,5 +1,7 @@
-// Stand-in for the Torque X engine: small utilities (fast random numbers, rounding).
+// Stand-in for the Torque X engine: small utilities (fast random numbers, rounding), and the stand-ins' copy of a
+// list that is locked on itself.
 using System;
+using System.Collections.Generic;
 
 namespace GarageGames.Torque.Util
 {
@@ -25,5 +27,8 @@ namespace GarageGames.Torque.Util
         {
             return (float)Math.Round(value, places);
         }
+
+        /// <summary>A copy of the list, taken while holding the list's own lock.</summary>
+        internal static List<T> Snapshot<T>(List<T> list) { lock (list) return new List<T>(list); }
     }
 }
