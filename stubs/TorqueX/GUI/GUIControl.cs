@@ -8,6 +8,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.Sim;
+using GarageGames.Torque.Util;
 using GarageGames.Torque.XNA;
 
 namespace GarageGames.Torque.GUI
@@ -40,24 +41,20 @@ namespace GarageGames.Torque.GUI
             }
         }
 
-        public List<GUIControl> GetChildren() { lock (Children) return new List<GUIControl>(Children); }
+        public List<GUIControl> GetChildren() { return TorqueUtil.Snapshot(Children); }
 
         /// <summary>Moves a child to the back (drawn first).</summary>
-        public void PushObjectToBack(TorqueObject obj)
-        {
-            GUIControl ctrl = obj as GUIControl;
-            if (ctrl == null || ctrl == this) return;
-            if (ctrl.Folder != this) ctrl.Folder = this;
-            lock (Children) { Children.Remove(ctrl); Children.Insert(0, ctrl); }
-        }
+        public void PushObjectToBack(TorqueObject obj) { _MoveChild(obj, false); }
 
         /// <summary>Moves a child to the front (drawn last).</summary>
-        public void BringObjectToFront(TorqueObject obj)
+        public void BringObjectToFront(TorqueObject obj) { _MoveChild(obj, true); }
+
+        void _MoveChild(TorqueObject obj, bool toFront)
         {
             GUIControl ctrl = obj as GUIControl;
             if (ctrl == null || ctrl == this) return;
             if (ctrl.Folder != this) ctrl.Folder = this;
-            lock (Children) { Children.Remove(ctrl); Children.Add(ctrl); }
+            lock (Children) { Children.Remove(ctrl); Children.Insert(toFront ? Children.Count : 0, ctrl); }
         }
 
         /// <summary>Called each tick while the control is in the canvas's tree.</summary>
@@ -189,10 +186,11 @@ namespace GarageGames.Torque.GUI
 
     public delegate void OnSplashFinished();
 
-    /// <summary>A splash screen: once in the canvas it fades in, holds and fades out (the style's FadeInSec, WaitSec,
-    /// FadeOutSec of ticked time), then calls OnFadeFinished once.</summary>
+    /// <summary>A splash screen: once in the canvas it fades in, holds and fades out (a second each of ticked time),
+    /// then calls OnFadeFinished once.</summary>
     public partial class GUISplash : GUIBitmap
     {
+        const float Seconds = 3f;
         float _elapsed;
         bool _finished;
 
@@ -201,9 +199,8 @@ namespace GarageGames.Torque.GUI
         internal override void _OnTick(float dt)
         {
             if (_finished) return;
-            GUISplashStyle style = Style as GUISplashStyle ?? new GUISplashStyle();
             _elapsed += dt;
-            if (_elapsed < style.FadeInSec + style.WaitSec + style.FadeOutSec) return;
+            if (_elapsed < Seconds) return;
             _finished = true;
             if (OnFadeFinished != null) OnFadeFinished();
         }
