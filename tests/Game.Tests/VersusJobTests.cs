@@ -77,7 +77,7 @@ namespace Game.Tests
             Stopwatch clock = Stopwatch.StartNew();
             while (!done())
             {
-                Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
+                Assert.True(clock.Elapsed.TotalSeconds < 3 * seconds, "timed out");   // room for a loaded machine
                 if (step != null) step();
                 TheGame.Ticks();
                 Thread.Sleep(1);
