@@ -35,10 +35,11 @@ namespace Game.Tests
         {
             StartClean();
             T2DSceneObject a = Point(0, 0, 2, false), b = Point(3, 0, 2, false);
-            TheGame.Ticks(10);
-            Assert.True(Vector2.Distance(a.Position, b.Position) >= 3.99f);
+            TheGame.Ticks(60);
+            Assert.InRange(Vector2.Distance(a.Position, b.Position), 3.99f, 4.1f);
             Assert.True(a.Position.X < 0 && b.Position.X > 3);
             Assert.Equal(0, a.Position.Y, 3);
+            Assert.True(a.Physics.Velocity.Length() < .1f && b.Physics.Velocity.Length() < .1f);
         }
 
         [Fact]
@@ -163,7 +164,9 @@ namespace Game.Tests
 
             TheGame.Ticks(120);
             Assert.Equal(10, Having<SpringConstraint>().Count);
-            Assert.Equal(new[] { 27f, 27f }, points.ConvertAll(p => p.Position.Y).FindAll(y => y > 20).ToArray());
+            List<float> bottom = points.ConvertAll(p => p.Position.Y).FindAll(y => y > 20);
+            Assert.Equal(2, bottom.Count);
+            Assert.All(bottom, y => Assert.InRange(y, 26.9f, 27.05f));
             for (int i = 0; i < 5; i++)
                 Assert.Equal(side, Vector2.Distance(points[i].Position, points[(i + 1) % 5].Position), 0);
         }

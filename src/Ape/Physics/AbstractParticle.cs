@@ -26,6 +26,7 @@ namespace Ape.Physics
         private bool _isColliding;
         private Vector2 _additionalForces;
         private T2DSceneObject _owningDiagram;
+        internal Vector2 StepStart;
 
         public T2DSceneObject SceneObject
         {
@@ -124,9 +125,14 @@ namespace Ape.Physics
         {
         }
 
+        /// <summary>
+        /// During a step a circle's moves since the step began (StepStart) count as velocity, as
+        /// its next tick will count them.
+        /// </summary>
         public Vector2 getVelocity()
         {
-            return SceneObject.Physics.Velocity;
+            Vector2 v = SceneObject.Physics.Velocity;
+            return this is CircleParticle ? v + (SceneObject.Position - StepStart) / ApeEngine.stepTime : v;
         }
 
         /// <summary>
@@ -144,7 +150,16 @@ namespace Ape.Physics
             if (_isFixed)
                 return;
             SceneObject.Position += mtd;
-            SceneObject.Physics.Velocity = vel;
+            // A circle's velocity comes from its move since Prev: StepStart and Prev follow the
+            // push-out and the change to vel, whether or not the circle has ticked before this step.
+            if (this is CircleParticle)
+            {
+                Vector2 shift = SceneObject.Position - (vel - SceneObject.Physics.Velocity) * ApeEngine.stepTime - StepStart;
+                StepStart += shift;
+                _prev += shift;
+            }
+            else
+                SceneObject.Physics.Velocity = vel;
         }
 
         /// <summary>

@@ -17,6 +17,7 @@ namespace Ape.Physics
         private static readonly List<AbstractParticle> particles = new List<AbstractParticle>();
         private static readonly List<AbstractConstraint> constraints = new List<AbstractConstraint>();
         private static float damping = .99f;
+        internal static float stepTime;
 
         public static float getDamping()
         {
@@ -47,6 +48,7 @@ namespace Ape.Physics
 
         public static void step(float dt)
         {
+            stepTime = dt;
             particles.RemoveAll(p => p.Owner == null || !p.Owner.IsRegistered);
             constraints.RemoveAll(c => c.Owner == null || !c.Owner.IsRegistered);
             AbstractParticle[] ps = particles.ToArray();
@@ -54,6 +56,7 @@ namespace Ape.Physics
             foreach (AbstractParticle p in ps)
             {
                 p.IsColliding = false;
+                p.StepStart = p.SceneObject.Position;
                 if (p.IsFixed || p is SpringConstraintParticle)
                     continue;
                 Vector2 v = p.getVelocity();
