@@ -210,8 +210,9 @@ namespace Lordato
                         float radForce = 15f;
                         Vector2 radiationDirection = sds.getCenter() - this.SceneObject.Position;
 
-                        //until 0, move towards
-                        radiationDirection.Normalize();
+                        //until 0, move towards (no direction while the cursor sits on the centre)
+                        if (radiationDirection != Vector2.Zero)
+                            radiationDirection.Normalize();
 
                         closest.ApplyImpulse(radiationDirection * 3f * radForce * overTime);
                         closest.LinearVelocity = Vector2.Clamp(closest.LinearVelocity, new Vector2(-45, -45), new Vector2(45, 45));

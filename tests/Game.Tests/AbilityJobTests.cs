@@ -316,6 +316,7 @@ namespace Game.Tests
             T2DSceneObject wave = Template(new T2DSceneObject(), 0, 0, 4, 4, new LifetimeComponent { LifeTime = 0.2f });
             T2DSceneObject beam = Add(new T2DSceneObject(), 0, 0, 4, 10);
             Level(Requirement(CharacterNames.Gertrude, CharacterNames.Cassandra, CharacterNames.John), new[] { new Vector2(0, 80) },
+                Make(new T2DSceneObject(), 0, 40, 6, 6, new Lordato.particles.RedWisp()),
                 Active(CharacterNames.Gertrude, 0, 45, new PelverenActive
                 {
                     BeamObject = beam, EndCapBase = Template(new T2DSceneObject(), 0, 0, 4, 4), WaveFrequency = new Vector2(0.1f, 0.2f),
@@ -323,12 +324,16 @@ namespace Game.Tests
                 }));
             int slowDowns = LordatoGlobals.Stats.TimeSlowDowns;
             T2DSceneObject piece = ControllablePiece.Pieces[0].SceneObject;
+            Run(1);
+            Assert.Equal(ControllablePiece.Pieces[0].getCenter(), ControllablePiece.RedWisp.Position);   // settled on the resting piece
 
-            piece.Physics.Velocity = new Vector2(150, 0);
-            Press(Buttons.X);
+            Press(Buttons.X);     // the cursor starts on the red wisp, on the piece's centre
+            Assert.Equal(Vector2.Distance(Cursor().Position, ControllablePiece.Pieces[0].getCenter()), beam.Size.Y, 3);
             Assert.Equal(0.35f, StarterGame2D.Game.Instance.Engine.GameTimeScale);
             Assert.Equal(slowDowns + 1, LordatoGlobals.Stats.TimeSlowDowns);
             Assert.Equal(1, RequirementComponent.Instance.NumPowersYouCanUse);
+            piece.Physics.Velocity = new Vector2(150, 0);
+            TheGame.Ticks(2);
             Assert.InRange(Math.Abs(piece.Physics.Velocity.X), 0, 45);
             Assert.Contains(TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>(), o => o.Components.FindComponent<LifetimeComponent>() != null);  // its waves
 

@@ -74,26 +74,26 @@ namespace GarageGames.Torque.Sim
             if (guard >= 10) _accumulated = 0;
         }
 
-        /// <summary>One tick: ProcessTick on every tick object, the engine passes, InterpolateTick, then deletes.</summary>
+        /// <summary>One tick: ProcessTick on every tick object, the engine passes, InterpolateTick on those still listed, then deletes.</summary>
         public void Tick(float dt)
         {
             TickCount++;
             List<Entry> snapshot;
             lock (_sync) snapshot = new List<Entry>(_entries);
             bool paused = IsPaused;
-            List<ITickObject> ticked = new List<ITickObject>();
+            List<Entry> ticked = new List<Entry>();
             foreach (Entry e in snapshot)
             {
                 if (paused && (e.Tick is IPauseable)) continue;
                 if (!_StillListed(e)) continue;
                 Move move = MoveFor != null ? MoveFor(e.Obj) : null;
                 e.Tick.ProcessTick(move, dt);
-                ticked.Add(e.Tick);
+                ticked.Add(e);
             }
             Action<float> engine = EngineTick;
             if (engine != null) engine(dt);
-            foreach (ITickObject t in ticked)
-                t.InterpolateTick(0f);
+            foreach (Entry e in ticked)
+                if (_StillListed(e)) e.Tick.InterpolateTick(0f);
             _ProcessDeletes();
         }
 
