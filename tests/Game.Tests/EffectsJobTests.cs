@@ -11,6 +11,7 @@ using Lordato.Lighting;
 using Lordato.particles;
 using Microsoft.Xna.Framework;
 using SaveTheCore;
+using TalbeRix.Utils;
 using Xunit;
 
 namespace Game.Tests
@@ -90,6 +91,8 @@ namespace Game.Tests
             T2DSceneObject red = Register(new T2DSceneObject(), light, new WispLighting { IsRedWisp = true });
             T2DSceneObject blue = Register(new T2DSceneObject(), new T2DLightComponent(), new WispLighting());
             T2DSceneObject wisp = Register(new T2DSceneObject(), new RedWisp());
+            Register(new T2DAnimatedSprite(), new MainAvatar { MainAvatarName = Characters.CharacterNames.Cassandra });
+            StartUtils.startGameOnePlayer(null);   // the scenes are loaded: the level starts
             TheGame.Ticks(30);
             Assert.True(light.IsEnabled);
             Assert.True(Vector2.Distance(wisp.Position / 4 + new Vector2(0, -1050), red.Position) < .5f);

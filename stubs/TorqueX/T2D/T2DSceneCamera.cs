@@ -19,14 +19,10 @@ namespace GarageGames.Torque.T2D
 
     public partial class T2DSceneGraph : TorqueObject
     {
-        /// <summary>Switches off every light component of the registered objects of this scene (lighting is not drawn).</summary>
+        /// <summary>Clears the scene's list of lights, for the lights of the level that starts to register again. Lighting is
+        /// not drawn and the stand-in keeps no such list: the light components stay as their objects left them.</summary>
         public void clearLights()
         {
-            foreach (T2DSceneObject o in TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>())
-            {
-                T2DLightComponent l = o.SceneGraph == this ? o.Components.FindComponent<T2DLightComponent>() : null;
-                if (l != null) l.IsEnabled = false;
-            }
         }
     }
 }
