@@ -154,7 +154,7 @@ namespace Ape.Physics
             // push-out and the change to vel, whether or not the circle has ticked before this step.
             if (this is CircleParticle)
             {
-                Vector2 shift = SceneObject.Position - (vel - SceneObject.Physics.Velocity) * ApeEngine.stepTime - StepStart;
+                Vector2 shift = (getVelocity() - vel) * ApeEngine.stepTime;
                 StepStart += shift;
                 _prev += shift;
             }
