@@ -385,9 +385,13 @@ namespace Game.Tests
                 Assert.Equal(wins + 1, LordatoGlobals.Stats.MultiWins);
                 Versus.Until(() => host.State == "EndOfGameState" && host.Finished && host.Stats[1] == wins + 1, 4, host.Pump);
 
+                NetworkSession ours = NetworkingGlobals.networkSession;
                 Pad.Tap(Buttons.Back, 1);
                 Assert.Null(NetworkingGlobals.networkSession);
                 Versus.JoinWorker();
+                while (ours.LocalGamers[0].IsDataAvailable) ours.LocalGamers[0].ReceiveData(new PacketReader(), out NetworkGamer sender);
+                host.Pump();
+                Assert.False(ours.LocalGamers[0].IsDataAvailable);   // this machine left the session: the host's packets no longer reach it
                 Assert.True(MultiGlobals.sessionTerminated);
                 Assert.Equal(@"data\levels\multiMenu.txscene", TalbeRix.Globals.Globals.currentScene);
             }

@@ -111,6 +111,8 @@ namespace Lordato.MultiStuff
 
                 releaseAll();
                 
+                if (TalbeRix.NetworkingGlobals.networkSession != null)
+                    TalbeRix.NetworkingGlobals.networkSession.Dispose();
                 TalbeRix.NetworkingGlobals.networkSession = null;
 
              
