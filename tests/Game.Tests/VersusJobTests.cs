@@ -398,6 +398,24 @@ namespace Game.Tests
             finally { Versus.End(host == null ? null : host.Session); }
         }
 
+        /// <summary>The opponent's score text shows a value given before registration over its object at once, and
+        /// leaves the campaign view and the score slot when its object unregisters.</summary>
+        [Fact]
+        public void TheirScoreShowsOverItsObjectFromTheStartAndGoesWithIt()
+        {
+            TheGame.StartClean();
+            List<GUIControl> before = CampaignView.Instance.GetChildren();
+            T2DSceneObject box = Box("TheirScore", 30, new TheirStatComponent { StatType = TheirStatComponent.TheirStatType.Score, NumPoints = 700 });
+            GUIText text = Assert.Single(CampaignView.Instance.GetChildren().Except(before).OfType<GUIText>());
+            Assert.Equal("700", text.Text);
+            Assert.Equal(CampaignView.Instance.toScreenCoordinates(new Vector2(-10, 20)), text.Position);
+            Assert.Equal(CampaignView.Instance.toScreenSize(box.Size), text.Size);
+
+            TorqueObjectDatabase.Instance.Unregister(box);
+            Assert.DoesNotContain(text, CampaignView.Instance.GetChildren());
+            Assert.Null(TheirStatComponent.Score);
+        }
+
         static void PressA(int times)
         {
             for (int i = 0; i < times; i++)

@@ -32,7 +32,7 @@ namespace Lordato.MultiStuff
 
         /// <summary>
         /// A later registration of the same type replaces the earlier one, so each slot holds the
-        /// most recent instance.
+        /// most recent instance until it unregisters.
         /// </summary>
         public static TheirStatComponent Score;
 
@@ -87,9 +87,8 @@ namespace Lordato.MultiStuff
 
                 _numPoints = value;
 
-                // Before registration there is no text object, so the value is kept but not shown.
-                // For example, setting 5 early stores 5, registration then shows "0", and setting
-                // 5 again returns here without changing the text.
+                // Before registration there is no text object, so the value is kept until
+                // registration shows it.
                 if (_scoreText == null)
                 {
                     return;
@@ -176,15 +175,23 @@ namespace Lordato.MultiStuff
             _scoreText.Folder = CampaignView.Instance;
             CampaignView.Instance.PushObjectToBack(_scoreText);
 
-            // The display starts at "0" even if NumPoints was given another value before
-            // registration.
-            _scoreText.Text = "0";
+            // The display starts with the value NumPoints was given before registration, over the
+            // object.
+            _scoreText.Text = _numPoints.ToString();
+            _scoreText.Size = CampaignView.Instance.toScreenSize(SceneObject.Size);
+            _scoreText.Position = CampaignView.Instance.toScreenCoordinates(SceneObject.Position - SceneObject.Size / 2);
 
             return true;
         }
 
         protected override void _OnUnregister()
         {
+            _scoreText.Folder = new TorqueFolder();
+
+            if (Score == this) Score = null;
+            if (Passive1 == this) Passive1 = null;
+            if (Passive2 == this) Passive2 = null;
+
             base._OnUnregister();
         }
 
