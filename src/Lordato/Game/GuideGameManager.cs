@@ -24,6 +24,7 @@ namespace Lordato.Game
     
             this.CurrentState = FSM.Instance.GetState(this, Playing_Game_State);
 
+            _instance = this;
             _checker = new GuideChecker();
             Thread checkThread = new Thread(_checker.checkGuide);
             checkThread.Start();
