@@ -66,8 +66,8 @@ namespace Lordato.GUI
         [XmlIgnore]
         public FSMState PreviousState
         {
-            get { return _currentState; }
-            set { _currentState = value; }
+            get { return _prevState; }
+            set { _prevState = value; }
         }
 
         public void ProcessTick(Move move, float dt)

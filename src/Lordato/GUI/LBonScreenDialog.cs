@@ -61,6 +61,7 @@ namespace Lordato.GUI
     public override void CopyTo(TorqueComponent obj)
     {
       base.CopyTo(obj);
+      (obj as LBonScreenDialog).LBonScreenObject = LBonScreenObject;
     }
 
         Vector2 onScreenVector;

@@ -134,6 +134,7 @@ namespace Lordato.MultiStuff
         /// </summary>
         protected override void _OnUnregister()
         {
+            EventRouter.Instance.remove("StartGameWait", new EventRouter.eventDelegate(this.gameStarted));
             base._OnUnregister();
         }
 

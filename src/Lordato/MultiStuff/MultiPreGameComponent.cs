@@ -74,6 +74,7 @@ namespace Lordato.MultiStuff
             MultiPreGameComponent component = obj as MultiPreGameComponent;
 
             component.MultiPreGameMarker = MultiPreGameMarker;
+            component.AlsoRemove = AlsoRemove;
         }
 
         #endregion TorqueComponent overrides

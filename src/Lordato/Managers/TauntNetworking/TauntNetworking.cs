@@ -351,6 +351,7 @@ namespace Lordato.Managers.TauntNetworking
         }
         public void kill()
         {
+            if (TauntQueue.Count > 0) TauntQueue[0].audio = null;
             _instance = null;
         }
 
