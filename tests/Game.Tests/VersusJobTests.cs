@@ -385,13 +385,35 @@ namespace Game.Tests
                 Assert.Equal(wins + 1, LordatoGlobals.Stats.MultiWins);
                 Versus.Until(() => host.State == "EndOfGameState" && host.Finished && host.Stats[1] == wins + 1, 4, host.Pump);
 
+                NetworkSession ours = NetworkingGlobals.networkSession;
                 Pad.Tap(Buttons.Back, 1);
                 Assert.Null(NetworkingGlobals.networkSession);
                 Versus.JoinWorker();
+                while (ours.LocalGamers[0].IsDataAvailable) ours.LocalGamers[0].ReceiveData(new PacketReader(), out NetworkGamer sender);
+                host.Pump();
+                Assert.False(ours.LocalGamers[0].IsDataAvailable);   // this machine left the session: the host's packets no longer reach it
                 Assert.True(MultiGlobals.sessionTerminated);
                 Assert.Equal(@"data\levels\multiMenu.txscene", TalbeRix.Globals.Globals.currentScene);
             }
             finally { Versus.End(host == null ? null : host.Session); }
+        }
+
+        /// <summary>The opponent's score text shows a value given before registration over its object at once, and
+        /// leaves the campaign view and the score slot when its object unregisters.</summary>
+        [Fact]
+        public void TheirScoreShowsOverItsObjectFromTheStartAndGoesWithIt()
+        {
+            TheGame.StartClean();
+            List<GUIControl> before = CampaignView.Instance.GetChildren();
+            T2DSceneObject box = Box("TheirScore", 30, new TheirStatComponent { StatType = TheirStatComponent.TheirStatType.Score, NumPoints = 700 });
+            GUIText text = Assert.Single(CampaignView.Instance.GetChildren().Except(before).OfType<GUIText>());
+            Assert.Equal("700", text.Text);
+            Assert.Equal(CampaignView.Instance.toScreenCoordinates(new Vector2(-10, 20)), text.Position);
+            Assert.Equal(CampaignView.Instance.toScreenSize(box.Size), text.Size);
+
+            TorqueObjectDatabase.Instance.Unregister(box);
+            Assert.DoesNotContain(text, CampaignView.Instance.GetChildren());
+            Assert.Null(TheirStatComponent.Score);
         }
 
         static void PressA(int times)
