@@ -158,6 +158,7 @@ namespace Game.Tests
             for (int i = 0; i < 5; i++)
                 body.LinkPoints.AddLinkPoint("LinkPoint" + (i + 1), T2DVectorUtil.VectorFromAngle(72 * i), 0);
             body.Components.AddComponent(new PentagonParticle { PointTemplate = pointTemplate, SpringTemplate = SpringTemplate() });
+            body = body.Clone() as T2DSceneObject;   // as a template is cloned into the scene
             TorqueObjectDatabase.Instance.Register(body);
             List<T2DSceneObject> points = Having<CircleParticle>();
             float side = Vector2.Distance(points[0].Position, points[1].Position);

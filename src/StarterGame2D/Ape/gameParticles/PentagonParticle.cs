@@ -87,6 +87,9 @@ namespace StarterGame2D.Ape.gameParticles
                    public override void CopyTo(TorqueComponent obj)
                    {
                            base.CopyTo(obj);
+                           PentagonParticle pentagon = obj as PentagonParticle;
+                           pentagon.SpringTemplate = SpringTemplate;
+                           pentagon.PointTemplate = PointTemplate;
                    }
 
                    /// <summary>

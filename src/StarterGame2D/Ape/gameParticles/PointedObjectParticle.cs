@@ -80,6 +80,10 @@ namespace StarterGame2D.Ape.gameParticles
         public override void CopyTo(TorqueComponent obj)
         {
             base.CopyTo(obj);
+            PointedObjectParticle pointed = (PointedObjectParticle)obj;
+            pointed.PointTemplate = PointTemplate;
+            pointed.SpringTemplate = SpringTemplate;
+            pointed.NumberOfPoints = NumberOfPoints;
         }
 
         // This is called when the object is registered with the game engine
