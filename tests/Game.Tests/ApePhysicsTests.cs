@@ -93,6 +93,11 @@ namespace Game.Tests
             foreach (T2DSceneObject o in TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>())
                 if (o.Components.FindComponent<CircleParticle>() != null) points.Add(o.Position);
             Assert.Equal(new[] { new Vector2(-2, 0), new Vector2(2, 0), new Vector2(0, 2) }, points);
+
+            body.MarkForDelete = true;
+            TheGame.Ticks(2);
+            Assert.Empty(Having<CircleParticle>());
+            Assert.Empty(Having<SpringConstraint>());
         }
 
         static T2DSceneObject Floor(float y)
@@ -170,6 +175,11 @@ namespace Game.Tests
             Assert.All(bottom, y => Assert.InRange(y, 26.9f, 27.05f));
             for (int i = 0; i < 5; i++)
                 Assert.Equal(side, Vector2.Distance(points[i].Position, points[(i + 1) % 5].Position), 0);
+
+            body.MarkForDelete = true;
+            TheGame.Ticks(2);
+            Assert.Empty(Having<CircleParticle>());
+            Assert.Empty(Having<SpringConstraint>());
         }
 
         [Fact]

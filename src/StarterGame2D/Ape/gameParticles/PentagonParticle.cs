@@ -6,7 +6,7 @@
  * to that object, links each point to the next with a spring, and ties the last point to the
  * object with a Farseer linear spring. Each tick it keeps the owner on the chain's top point and
  * pushes that point upward with an impulse scaled from the physics manager's gravity.
- * Unregistering a balloon marks every point and spring it made for deletion.
+ * Unregistering either one marks every point and spring it made for deletion.
  */
 namespace StarterGame2D.Ape.gameParticles
 {
@@ -146,6 +146,7 @@ namespace StarterGame2D.Ape.gameParticles
                            sc.Particle2 = obj2;
                            scp.OwningDiagram = diagram;
                            TorqueObjectDatabase.Instance.Register(spring);
+                           springs.Add(spring);
                    }
                    // create a point
                    protected void doPoint(Vector2 vec)
@@ -168,6 +169,13 @@ namespace StarterGame2D.Ape.gameParticles
 
                    protected override void _OnUnregister()
                    {
+                           // The points and springs go with the pentagon.
+                           foreach (T2DSceneObject point in points)
+                                   point.MarkForDelete = true;
+                           foreach (T2DSceneObject spring in springs)
+                                   spring.MarkForDelete = true;
+                           points.Clear();
+                           springs.Clear();
                            base._OnUnregister();
                    }
 

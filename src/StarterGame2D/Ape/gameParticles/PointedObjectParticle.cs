@@ -139,6 +139,7 @@ namespace StarterGame2D.Ape.gameParticles
             particle.OwningDiagram = this.diagram;
 
             TorqueObjectDatabase.Instance.Register(tem);
+            springs.Add(tem);
         }
 
         protected void doPoint(Vector2 vec)
@@ -165,6 +166,13 @@ namespace StarterGame2D.Ape.gameParticles
 
         protected override void _OnUnregister()
         {
+            // The points and springs go with the object.
+            foreach (T2DSceneObject tem in points)
+                tem.MarkForDelete = true;
+            foreach (T2DSceneObject tem in springs)
+                tem.MarkForDelete = true;
+            points.Clear();
+            springs.Clear();
             base._OnUnregister();
         }
 
