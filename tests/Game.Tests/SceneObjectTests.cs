@@ -2,6 +2,7 @@ using System;
 using Ape.Physics;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.Materials;
+using GarageGames.Torque.PlatformerDemo.Utils;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;
 using Lordato;
@@ -59,6 +60,10 @@ namespace Game.Tests
             face.Components.AddComponent(new TrackMountedFrames());
             face.Mount(avatar, "LinkPoint1", true);
             TorqueObjectDatabase.Instance.Register(face);
+            T2DSceneObject badge = new T2DSceneObject();
+            badge.Components.AddComponent(new MountComponent { MountTo = avatar, MountPoint = "LinkPoint1" });
+            badge = badge.Clone() as T2DSceneObject;   // as a template is cloned into the scene
+            TorqueObjectDatabase.Instance.Register(badge);
 
             Ticks(21, 0.05f);
             Assert.Equal(10.5f, avatar.Position.X, 3);
@@ -68,6 +73,7 @@ namespace Game.Tests
             Assert.Equal(avatar.Position.X + 20 * (float)Math.Sin(r), face.Position.X, 3);
             Assert.Equal(avatar.Position.Y - 20 * (float)Math.Cos(r), face.Position.Y, 3);
             Assert.Equal(avatar.Rotation, face.Rotation);
+            Assert.Equal(face.Position, badge.Position);
             Assert.Equal(avatar.Size, face.Size);
             Assert.Equal(9u, face.CurrentFrame);
             Assert.False(face.IsAnimationPlaying);

@@ -53,6 +53,9 @@ namespace GarageGames.Torque.PlatformerDemo.Utils
         public override void CopyTo(TorqueComponent obj)
         {
             base.CopyTo(obj);
+            MountComponent mount = (MountComponent)obj;
+            mount.MountTo = MountTo;
+            mount.MountPoint = MountPoint;
         }
 		/// <summary>
 		/// Does nothing without an owner scene object; otherwise it mounts again even if already
