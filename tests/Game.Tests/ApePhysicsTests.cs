@@ -129,6 +129,7 @@ namespace Game.Tests
             T2DSceneObject wheel = new T2DSceneObject { Position = new Vector2(0, 5) };
             wheel.Components.AddComponent(new WheelParticle { Radius = 3, Traction = 1, AdditionalForces = new Vector2(0, 100) });
             wheel.Components.AddComponent(new RimParticle { MaxTorque = 2 });
+            wheel = wheel.Clone() as T2DSceneObject;   // as a template is cloned into the scene
             TorqueObjectDatabase.Instance.Register(wheel);
             wheel.Physics.AngularVelocity = 2;
             TheGame.Ticks(120);

@@ -165,6 +165,7 @@ namespace Ape.Physics
 		public override void CopyTo(TorqueComponent obj)
 		{
 			base.CopyTo(obj);
+			((RimParticle)obj).MaxTorque = MaxTorque;
 		}
 
 		#endregion

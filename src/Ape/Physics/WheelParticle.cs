@@ -83,7 +83,7 @@ namespace Ape.Physics
         public override void CopyTo(TorqueComponent obj)
         {
             base.CopyTo(obj);
-
+            ((WheelParticle)obj).Traction = Traction;
         }
 
         protected override bool _OnRegister(TorqueObject owner)
