@@ -153,6 +153,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SpringStruckNearItsFirstEndGivesThatEndTheContactsVelocity()
+        {
+            StartClean();
+            T2DSceneObject[] ends = { new T2DSceneObject { Position = new Vector2(-10, 0), Size = new Vector2(1, 1) },
+                                      new T2DSceneObject { Position = new Vector2(10, 0), Size = new Vector2(1, 1) } };
+            foreach (T2DSceneObject end in ends)
+            {
+                end.Components.AddComponent(new RectangleParticle());   // a box keeps the velocity it is given
+                TorqueObjectDatabase.Instance.Register(end);
+                end.Physics.Velocity = new Vector2(0, 30);
+            }
+            T2DSceneObject spring = SpringTemplate();
+            spring.Components.FindComponent<SpringConstraint>().Particle1 = ends[0];
+            spring.Components.FindComponent<SpringConstraint>().Particle2 = ends[1];
+            TorqueObjectDatabase.Instance.Register(spring);
+            Point(-5, 2, 2, true);   // in the spring's way a quarter along it
+            TheGame.Ticks(2);
+            Assert.True(ends[0].Physics.Velocity.Y < 20);   // the near end takes the contact's velocity
+            Assert.True(ends[1].Physics.Velocity.Y > 29);   // the far end moves on
+        }
+
+        [Fact]
         public void PentagonFallsOntoTheFloorAsOneBody()
         {
             StartClean();

@@ -327,7 +327,7 @@ namespace Ape.Physics
             constraint.p2.SceneObject.Position += (lambda * m2);
 
             // Velocity goes to both ends only for an exact middle contact. Otherwise it goes to p1
-            // below 0.05 and to p2 in every other case.
+            // below 0.5, the nearer end, and to p2 above it.
             if (contactPointParam == 0.5f)
             {
                 constraint.p1.SceneObject.Physics.Velocity = vel;
@@ -336,7 +336,7 @@ namespace Ape.Physics
             else
             {
                 AbstractParticle targetParticle =
-                    (contactPointParam < 0.05) ? constraint.p1 : constraint.p2;
+                    (contactPointParam < 0.5) ? constraint.p1 : constraint.p2;
                 targetParticle.SceneObject.Physics.Velocity = vel;
             }
         }
