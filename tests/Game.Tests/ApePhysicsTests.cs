@@ -198,6 +198,9 @@ namespace Game.Tests
             Assert.All(bottom, y => Assert.InRange(y, 26.9f, 27.05f));
             for (int i = 0; i < 5; i++)
                 Assert.Equal(side, Vector2.Distance(points[i].Position, points[(i + 1) % 5].Position), 0);
+            Interval first = points[0].Components.FindComponent<CircleParticle>().getProjection(Vector2.UnitX);
+            points[1].Components.FindComponent<CircleParticle>().getProjection(Vector2.UnitX);
+            Assert.Equal(points[0].Position.X + 1, first.max);   // each point projects into its own interval
 
             body.MarkForDelete = true;
             TheGame.Ticks(2);

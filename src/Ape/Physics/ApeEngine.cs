@@ -109,7 +109,7 @@ namespace Ape.Physics
                 if (raw.LengthSquared() < 1e-8f)
                     continue;
                 Vector2 axis = Vector2.Normalize(raw);
-                // Clones may share one Interval, so a's bounds are read before b is projected.
+                // a's bounds are read out before b is projected.
                 Interval ia = project(a, axis);
                 float amin = ia.min, amax = ia.max;
                 Interval ib = project(b, axis);

@@ -69,7 +69,7 @@ namespace Ape.Physics
 
             circleParticle.Radius = this.Radius;
             circleParticle.IsColliding = this.IsColliding;
-            circleParticle.Interval = this.Interval;
+            circleParticle.Interval = new Interval(this.Interval.min, this.Interval.max);
             circleParticle.IsFixed = this.IsFixed;
             circleParticle.Mass = this.Mass;
             circleParticle.Elasticity = this.Elasticity;
