@@ -245,7 +245,7 @@ namespace StarterGame2D.Ape.gameParticles
             AttachObject.LinkPoints.GetLinkPoint("LinkPoint1", out LinkPoint2, out unused);
             LinkPoint2 = AttachObject.GetWorldLinkPosition(LinkPoint2, AttachObject.Rotation, Vector2.Zero);
             doFirstPoint(LinkPoint1);           //First point will always be parent link point
-            Vector2 dir = (LinkPoint2 - LinkPoint1) / numPoints;  //Find the direction between parent and child
+            Vector2 dir = (LinkPoint2 - LinkPoint1) / (numPoints - 1);  //Find the direction between parent and child
 
             stringLength = (LinkPoint2 - LinkPoint1).Length();
 
