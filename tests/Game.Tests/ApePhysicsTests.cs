@@ -170,7 +170,7 @@ namespace Game.Tests
             TorqueObjectDatabase.Instance.Register(spring);
             Point(-5, 2, 2, true);   // in the spring's way a quarter along it
             TheGame.Ticks(2);
-            Assert.True(ends[0].Physics.Velocity.Y < 20);   // the near end takes the contact's velocity
+            Assert.True(ends[0].Physics.Velocity.Y < 0);    // the near end bounces off the peg
             Assert.True(ends[1].Physics.Velocity.Y > 29);   // the far end moves on
         }
 

@@ -129,7 +129,7 @@ namespace Ape.Physics
         /// During a step a circle's moves since the step began (StepStart) count as velocity, as
         /// its next tick will count them.
         /// </summary>
-        public Vector2 getVelocity()
+        public virtual Vector2 getVelocity()
         {
             Vector2 v = SceneObject.Physics.Velocity;
             return this is CircleParticle ? v + (SceneObject.Position - StepStart) / ApeEngine.stepTime : v;

@@ -96,7 +96,7 @@ namespace Ape.Physics
             base._RegisterInterfaces(owner);
         }
 
-        public Vector2 getVelocity()
+        public override Vector2 getVelocity()
         {
             Vector2 v1 = constraint.Particle1.Physics.Velocity;
             Vector2 v2 = constraint.Particle2.Physics.Velocity;
