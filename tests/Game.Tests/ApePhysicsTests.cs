@@ -93,6 +93,11 @@ namespace Game.Tests
             foreach (T2DSceneObject o in TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>())
                 if (o.Components.FindComponent<CircleParticle>() != null) points.Add(o.Position);
             Assert.Equal(new[] { new Vector2(-2, 0), new Vector2(2, 0), new Vector2(0, 2) }, points);
+
+            body.MarkForDelete = true;
+            TheGame.Ticks(2);
+            Assert.Empty(Having<CircleParticle>());
+            Assert.Empty(Having<SpringConstraint>());
         }
 
         static T2DSceneObject Floor(float y)
@@ -124,6 +129,7 @@ namespace Game.Tests
             T2DSceneObject wheel = new T2DSceneObject { Position = new Vector2(0, 5) };
             wheel.Components.AddComponent(new WheelParticle { Radius = 3, Traction = 1, AdditionalForces = new Vector2(0, 100) });
             wheel.Components.AddComponent(new RimParticle { MaxTorque = 2 });
+            wheel = wheel.Clone() as T2DSceneObject;   // as a template is cloned into the scene
             TorqueObjectDatabase.Instance.Register(wheel);
             wheel.Physics.AngularVelocity = 2;
             TheGame.Ticks(120);
@@ -147,6 +153,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SpringStruckNearItsFirstEndGivesThatEndTheContactsVelocity()
+        {
+            StartClean();
+            T2DSceneObject[] ends = { new T2DSceneObject { Position = new Vector2(-10, 0), Size = new Vector2(1, 1) },
+                                      new T2DSceneObject { Position = new Vector2(10, 0), Size = new Vector2(1, 1) } };
+            foreach (T2DSceneObject end in ends)
+            {
+                end.Components.AddComponent(new RectangleParticle());   // a box keeps the velocity it is given
+                TorqueObjectDatabase.Instance.Register(end);
+                end.Physics.Velocity = new Vector2(0, 30);
+            }
+            T2DSceneObject spring = SpringTemplate();
+            spring.Components.FindComponent<SpringConstraint>().Particle1 = ends[0];
+            spring.Components.FindComponent<SpringConstraint>().Particle2 = ends[1];
+            TorqueObjectDatabase.Instance.Register(spring);
+            Point(-5, 2, 2, true);   // in the spring's way a quarter along it
+            TheGame.Ticks(2);
+            Assert.True(ends[0].Physics.Velocity.Y < 0);    // the near end bounces off the peg
+            Assert.True(ends[1].Physics.Velocity.Y > 29);   // the far end moves on
+        }
+
+        [Fact]
         public void PentagonFallsOntoTheFloorAsOneBody()
         {
             StartClean();
@@ -158,6 +186,7 @@ namespace Game.Tests
             for (int i = 0; i < 5; i++)
                 body.LinkPoints.AddLinkPoint("LinkPoint" + (i + 1), T2DVectorUtil.VectorFromAngle(72 * i), 0);
             body.Components.AddComponent(new PentagonParticle { PointTemplate = pointTemplate, SpringTemplate = SpringTemplate() });
+            body = body.Clone() as T2DSceneObject;   // as a template is cloned into the scene
             TorqueObjectDatabase.Instance.Register(body);
             List<T2DSceneObject> points = Having<CircleParticle>();
             float side = Vector2.Distance(points[0].Position, points[1].Position);
@@ -169,6 +198,14 @@ namespace Game.Tests
             Assert.All(bottom, y => Assert.InRange(y, 26.9f, 27.05f));
             for (int i = 0; i < 5; i++)
                 Assert.Equal(side, Vector2.Distance(points[i].Position, points[(i + 1) % 5].Position), 0);
+            Interval first = points[0].Components.FindComponent<CircleParticle>().getProjection(Vector2.UnitX);
+            points[1].Components.FindComponent<CircleParticle>().getProjection(Vector2.UnitX);
+            Assert.Equal(points[0].Position.X + 1, first.max);   // each point projects into its own interval
+
+            body.MarkForDelete = true;
+            TheGame.Ticks(2);
+            Assert.Empty(Having<CircleParticle>());
+            Assert.Empty(Having<SpringConstraint>());
         }
 
         [Fact]
