@@ -100,7 +100,7 @@ namespace Lordato
                 LordatoGlobals.PieceWorldLimitMax + new Vector2(0.0f, 128.0f));
             if (SceneObject.Position != pos)
             {
-                SceneObject.Position = Vector2.Zero;
+                SceneObject.Position = pos;
             }
         }
 

@@ -221,9 +221,9 @@ namespace Lordato
                         this.SceneObject.Physics.ApplyImpulse(Vector2.Negate(radiationDirection * radForce) * overTime);
                     }
 
-                    this.BeamObject.Visible = false;
-                    this._frontCap.Visible = false;
-                    this._backCap.Visible = false;
+                    this.BeamObject.Visible = true;
+                    this._frontCap.Visible = true;
+                    this._backCap.Visible = true;
                     BeamObject.Rotation = T2DVectorUtil.AngleFromVector(this.SceneObject.Position - sds.getCenter());
                     BeamObject.WarpToPosition((this.SceneObject.Position + sds.getCenter()) / 2, BeamObject.Rotation);
                     BeamObject.Size = new Vector2(BeamObject.Size.X, Vector2.Distance(this.SceneObject.Position, sds.getCenter()));
@@ -254,6 +254,9 @@ namespace Lordato
 
         public override void InterpolateTick(float k)
         {
+            if (closest == null || closest.SceneObject == null)
+                return;
+
             SimulationDataShape sds = closest.Components.FindComponentAs<SimulationDataShape>();
             BeamObject.Rotation = T2DVectorUtil.AngleFromVector(this.SceneObject.Position - sds.getCenter());
             BeamObject.WarpToPosition((this.SceneObject.Position + sds.getCenter()) / 2, BeamObject.Rotation);
@@ -309,7 +312,7 @@ namespace Lordato
                     middleParticle.Position = this.SceneObject.Position;
                     TorqueObjectDatabase.Instance.Register(middleParticle);
 
-                    _nextMiddleParticle  = TorqueUtil.GetFastRandomFloat(_waveFrequency.X, _waveFrequency.Y);
+                    _nextMiddleParticle  = TorqueUtil.GetFastRandomFloat(_particleFrequency.X, _particleFrequency.Y);
                     break;
             }
         }
@@ -431,8 +434,11 @@ namespace Lordato
 
 
             BeamObject.Visible = false;
-            _frontCap.MarkForDelete = true;
-            _backCap.MarkForDelete = true;
+            if (_frontCap != null)
+            {
+                _frontCap.MarkForDelete = true;
+                _backCap.MarkForDelete = true;
+            }
 
             if (WispLighting.BlueWisp == this.SceneObject)
                 WispLighting.BlueWisp = null;

@@ -179,6 +179,8 @@ namespace Game.Tests
             Assert.IsType<SteveActive>(BasicController.Instance.ControlledItem);
             Stick(1, 0, 0.5f);
             Assert.InRange(cursor.Position.X, 70, 80);   // the stick drives the cursor at 150 units a second
+            Stick(1, 0, 3f);
+            Assert.Equal(LordatoGlobals.PieceWorldLimitMax.X, cursor.Position.X);   // held at the world's edge
 
             Press(Buttons.B);                            // B cancels the ability rather than swapping
             Assert.False(cursor.IsRegistered);
@@ -335,11 +337,18 @@ namespace Game.Tests
             piece.Physics.Velocity = new Vector2(150, 0);
             TheGame.Ticks(2);
             Assert.InRange(Math.Abs(piece.Physics.Velocity.X), 0, 45);
+            Assert.True(beam.Visible);   // the beam shows while it holds the piece
             Assert.Contains(TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>(), o => o.Components.FindComponent<LifetimeComponent>() != null);  // its waves
 
             Run(12 * 0.35f);     // the wisp counts ticks at 1/0.35 of their length: 12 s, its longest slow-down
             Assert.False(ActiveAbility.IsActive);
             Assert.Equal(1f, StarterGame2D.Game.Instance.Engine.GameTimeScale);
+
+            LordatoGlobals.PlayingGame = false;   // out of play the wisp gives itself up at once
+            T2DSceneObject late = (T2DSceneObject)TorqueObjectDatabase.Instance.FindObject(nameToActiveTemplate[CharacterNames.Gertrude]).Clone();
+            Assert.True(TorqueObjectDatabase.Instance.Register(late));
+            TheGame.Ticks(1);
+            Assert.False(late.IsRegistered);
         }
     }
 }
