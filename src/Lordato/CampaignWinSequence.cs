@@ -134,7 +134,7 @@ namespace Lordato
                             {
                                 numExplosions += 3;
                             }
-                            int pscore = indexToScoreTable[numExplosions++];
+                            int pscore = indexToScoreTable[Math.Min(numExplosions++, indexToScoreTable.Count - 1)];
                             ScoreComponent.Instance.Score += pscore;
                             RequirementComponent.Instance.Score += pscore;
 
@@ -144,7 +144,7 @@ namespace Lordato
                             sb.Components.AddComponent(scorebooster);
                             sb.Position = _obsticles[0].SceneObject.Position;
                             TorqueObjectDatabase.Instance.Register(sb);
-                            if (_pieces.Count > 1)
+                            if (_obsticles.Count > 1)
                             {
                                 SoundManager.Instance.PlaySound("effects", "DestructWin"); 
                             }
@@ -172,7 +172,7 @@ namespace Lordato
                                 TalbeRix.Managers.FireballManager.FireballNetworking.Instance.createFireballs(_pieces[0].WinExplosionTemplate.Name, expl.Position, Microsoft.Xna.Framework.Vector2.Zero);
                             }
                             elapsed = delayBetweenExplosions;
-                            int pscore = indexToScoreTable[numExplosions++];
+                            int pscore = indexToScoreTable[Math.Min(numExplosions++, indexToScoreTable.Count - 1)];
                             ScoreComponent.Instance.Score += pscore;
                             RequirementComponent.Instance.Score += pscore;
 

@@ -446,6 +446,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WinSequencePastTheScoreTablesEndKeepsScoringItsTopStep()
+        {
+            StartClean();
+            try
+            {
+                BuildOverlay();
+                T2DSceneObject win = Template(new T2DAnimatedSprite(), "WinExplosion", new LifetimeComponent { LifeTime = 0.2f });
+                for (int i = 0; i < 6; i++)   // 3X obstacles: table steps 3, 7, 11, 15, 19, then 23 and the piece's 24
+                    Add(new T2DAnimatedSprite(), new Vector2(30 * i - 90, 80), new Vector2(20, 20),
+                        new FSBodyComponent(), new ObsticlePieceComponent { ObsticleEnumType = ObsticlePieceComponent.ObsticleType.Multiply3X, WinExplosionTemplate = win });
+                Add(new T2DAnimatedSprite(), new Vector2(0, 40), new Vector2(20, 20), new FSBodyComponent(), new ControllablePiece { WinExplosionTemplate = win });
+                Add(new T2DSceneObject(), Vector2.Zero, Vector2.One, new RequirementComponent
+                {
+                    GameTypeEnum = RequirementComponent.GameType.Campaign, LevelRequirements = RequirementComponent.Requirements.CharacterLimit,
+                    AvatarSelectionEnum = RequirementComponent.AvatarSelectionType.AvatarsAutoSet,
+                    RequiredAvatar = CharacterNames.Cassandra, RequiredBAlly = CharacterNames.John, RequiredYAlly = CharacterNames.Steve,
+                });
+
+                new CampaignWinSequence().init();
+                Run(() => TorqueObjectDatabase.Instance.FindObject("CampaignWinSequence") == null, 600);
+                Assert.Equal(1000 + 15000 + 200000 + 600000 + 1000000 + 1500000 * 2, ScoreComponent.Instance.Score);
+                Assert.Equal(1, LordatoGlobals.Stats.CampLevels[0].Wins);
+            }
+            finally { EndClean(); }
+        }
+
+        [Fact]
         public void LastLevelQuitsToTheTitleInTrialAndEndsWithTheEndingConversationAndCredits()
         {
             StartClean();
