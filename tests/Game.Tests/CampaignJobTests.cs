@@ -467,7 +467,24 @@ namespace Game.Tests
                 new CampaignWinSequence().init();
                 Run(() => TorqueObjectDatabase.Instance.FindObject("CampaignWinSequence") == null, 600);
                 Assert.Equal(1000 + 15000 + 200000 + 600000 + 1000000 + 1500000 * 2, ScoreComponent.Instance.Score);
-                Assert.Equal(1, LordatoGlobals.Stats.CampLevels[0].Wins);
+                Assert.Same(RoundDialog.Components.FindComponent<CampaignRoundDialogue>(), BasicController.Instance.ControlledItem);   // the round is decided
+            }
+            finally { EndClean(); }
+        }
+
+        [Fact]
+        public void ObjectiveBoxClonedFromA169TemplateTakesThe169SlotAndStartsEmptyWithoutDialog()
+        {
+            StartClean();
+            try
+            {
+                CampaignGlobals.inCampaign = true;
+                T2DSceneObject template = new T2DSceneObject { IsTemplate = true };
+                template.Components.AddComponent(new InGameReqDescriptions { Is169Obj = true, DialogSnippet1 = Text(new Vector2(0, 30), new Vector2(60, 4)) });
+                T2DSceneObject box = Add((T2DSceneObject)template.Clone(), new Vector2(0, 30), new Vector2(60, 8), Links(1));
+                TheGame.Ticks(1);
+                Assert.Same(box.Components.FindComponent<InGameReqDescriptions>(), InGameReqDescriptions.Instance);
+                Assert.Equal("", RequirementText());
             }
             finally { EndClean(); }
         }

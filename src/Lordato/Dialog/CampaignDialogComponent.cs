@@ -325,10 +325,10 @@ namespace Lordato.Dialog
                     }
                 }
 
-                // At the end of the text, the remaining partial word is flushed onto this line.
-                // Any later lines get empty text, and text that does not fit in four lines is
-                // dropped.
-                if (lastChar >= dialog.Length)
+                // At the end of the text, the remaining partial word is flushed onto this line if
+                // it fits there (else onto the next line). Any later lines get empty text, and text
+                // that does not fit in four lines is dropped.
+                if (lastChar >= dialog.Length && myDialogBoxPixelSize.X >= myFont.Instance.MeasureString(sentence + cut).X)
                 {
                     // it took care of this, just throw in cut and get outta here
                     sentence += cut;

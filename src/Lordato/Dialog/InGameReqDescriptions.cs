@@ -29,7 +29,7 @@ namespace Lordato.Dialog
         /// <summary>
         /// The first tick passes this text to setDialog when setDialog has not already run.
         /// </summary>
-        private string _dialog;
+        private string _dialog = "";
 
         public string Dialog
         {
@@ -134,6 +134,7 @@ namespace Lordato.Dialog
             comp.DialogSnippet3 = this.DialogSnippet3;
             comp.DialogSnippet4 = this.DialogSnippet4;
             comp.Dialog = this.Dialog;
+            comp.Is169Obj = this.Is169Obj;
         }
 
         #endregion
@@ -181,9 +182,9 @@ namespace Lordato.Dialog
                     }
                 }
 
-                // At the end of the text, the last partial word goes into the current box, and any
-                // later boxes receive empty text.
-                if (index >= dialog.Length)
+                // At the end of the text, the last partial word goes into the current box if it fits
+                // there (else it starts the next box), and any later boxes receive empty text.
+                if (index >= dialog.Length && myDialogBoxPixelSize.X >= myFont.Instance.MeasureString(temp2 + textTemp).X)
                 {
                     temp2 += textTemp;
                     textTemp = "";
