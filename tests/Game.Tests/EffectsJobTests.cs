@@ -52,8 +52,6 @@ namespace Game.Tests
             ghost.Components.AddComponent(new GhostComponent());
             Register(new T2DSceneObject(), new GhostBackground { Intermission = new Vector2(.5f, 1), MinMaxSpeed = new Vector2(10, 20),
                 AngularVelocityRange = new Vector2(.25f, 1.25f), GhostSmallRect = ghost });
-            Register(new T2DSceneObject { Name = "GhostEmit1", Position = new Vector2(-50, 0) });
-            Register(new T2DSceneObject { Name = "GhostEmit2", Position = new Vector2(50, 0) });
             TheGame.Ticks(1);
             // The piece lands in the kill zone, which kills it with its big explosion.
             Register(new T2DSceneObject { Position = new Vector2(0, 100), Size = new Vector2(400, 20) },
@@ -63,8 +61,16 @@ namespace Game.Tests
 
             TheGame.Ticks(70);
             Assert.False(piece.IsRegistered);
-            List<T2DSceneObject> ghosts = TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>()
-                .FindAll(o => o.Components.FindComponent<GhostComponent>() != null);
+            // The ghost waits for the emit points (none yet).
+            Register(new T2DSceneObject { Name = "GhostEmit1", Position = new Vector2(-50, 0) });
+            Register(new T2DSceneObject { Name = "GhostEmit2", Position = new Vector2(50, 0) });
+            List<T2DSceneObject> ghosts = null;
+            for (int i = 0; i < 70 && (ghosts == null || ghosts.Count == 0); i++)
+            {
+                TheGame.Ticks(1);
+                ghosts = TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>().FindAll(o => o.Components.FindComponent<GhostComponent>() != null);
+            }
+            TheGame.Ticks(30);
             Assert.Single(ghosts);
             Assert.Contains(ghosts[0].Position.X, new[] { -50f, 50f });
             Assert.InRange(ghosts[0].Position.Y, -20, -1);   // rising at 10 to 20 units/s
@@ -90,6 +96,10 @@ namespace Game.Tests
             T2DLightComponent light = new T2DLightComponent { IsEnabled = false };
             T2DSceneObject red = Register(new T2DSceneObject(), light, new WispLighting { IsRedWisp = true });
             T2DSceneObject blue = Register(new T2DSceneObject(), new T2DLightComponent(), new WispLighting());
+            T2DSceneObject template = new T2DSceneObject { IsTemplate = true };
+            template.Components.AddComponent(new T2DLightComponent());
+            template.Components.AddComponent(new WispLighting { IsRedWisp = true });
+            T2DSceneObject redClone = Register((T2DSceneObject)template.Clone());
             T2DSceneObject wisp = Register(new T2DSceneObject(), new RedWisp());
             Register(new T2DAnimatedSprite(), new MainAvatar { MainAvatarName = Characters.CharacterNames.Cassandra });
             StartUtils.startGameOnePlayer(null);   // the scenes are loaded: the level starts
@@ -97,6 +107,7 @@ namespace Game.Tests
             Assert.True(light.IsEnabled);
             Assert.True(Vector2.Distance(wisp.Position / 4 + new Vector2(0, -1050), red.Position) < .5f);
             Assert.Equal(LordatoGlobals.offScreen, blue.Position);   // no blue wisp (Gertrude's) about
+            Assert.Equal(red.Position, redClone.Position);   // a red wisp light cloned from a template
 
             wisp.MarkForDelete = true;
             TheGame.Ticks(2);

@@ -260,8 +260,8 @@ namespace Lordato.GhostBackground
         /// </summary>
         private void tryEmit()
         {
-            //Emit only if we have stuff to emit
-            if (_creationQueue.Count > 0)
+            //Emit only if we have stuff to emit and somewhere to emit it from
+            if (_creationQueue.Count > 0 && emmisionPoints.Count > 0)
             {
                 //Clone
                 T2DSceneObject newGhost = _creationQueue[0].Clone() as T2DSceneObject;

@@ -86,6 +86,8 @@ namespace Lordato.Lighting
         public override void CopyTo(TorqueComponent obj)
         {
             base.CopyTo(obj);
+            WispLighting wispLighting = obj as WispLighting;
+            wispLighting.IsRedWisp = IsRedWisp;
         }
 
         #endregion TorqueComponent overrides
