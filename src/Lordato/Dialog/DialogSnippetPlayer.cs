@@ -47,12 +47,14 @@ namespace Lordato.Dialog
 
         public void playingSoundCue(Cue _cue)
         {
+            _checker.MusicDivisor = 2f;
             _checker.CurrentCue = _cue;
             TorqueEngineComponent.Instance.SFXDevice.GetCategory("Music").SetVolume(LordatoGlobals.Stats.MusicVolume / 2f);
         }
 
         public void playingWispCue(Cue _cue)
         {
+            _checker.MusicDivisor = 2.5f;
             _checker.CurrentCue = _cue;
             TorqueEngineComponent.Instance.SFXDevice.GetCategory("Music").SetVolume(LordatoGlobals.Stats.MusicVolume / 2.5f);
         }
@@ -66,6 +68,7 @@ namespace Lordato.Dialog
             #region Fields
 
             private Cue _currentCue;
+            public float MusicDivisor = 2f;
 
             #endregion
 
@@ -83,7 +86,7 @@ namespace Lordato.Dialog
                         if (_currentCue != null && _currentCue.IsPlaying && !_currentCue.IsDisposed && !_currentCue.IsStopped)
                         {
                             var cat = TorqueEngineComponent.Instance.SFXDevice.GetCategory("Music");
-                            cat.SetVolume(LordatoGlobals.Stats.MusicVolume / 2f);
+                            cat.SetVolume(LordatoGlobals.Stats.MusicVolume / MusicDivisor);
                         }
                         else// Restores music volume once it is done playing
                             TorqueEngineComponent.Instance.SFXDevice.GetCategory("Music").SetVolume(LordatoGlobals.Stats.MusicVolume);
