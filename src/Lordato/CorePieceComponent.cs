@@ -151,6 +151,7 @@ namespace Lordato
             tempv = Vector2.Clamp(SceneObject.Position, Lordato.Globals.LordatoGlobals.PieceWorldLimitMin, Lordato.Globals.LordatoGlobals.PieceWorldLimitMax);
             if (SceneObject.Position != tempv) {
                 Kill();
+                return;
             }
 
             //SaveTheCore's Global Min and Max

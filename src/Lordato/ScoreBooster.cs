@@ -37,7 +37,10 @@ namespace Lordato
                 return;
             _scoreText.Text = _score.ToString();
             CampaignView.Instance.PushObjectToBack(_scoreText);
-            _scoreText.Position = ((LevelView)LevelView.Instance).toScreenCoordinates(SceneObject.Position);
+            if (NetworkingGlobals.networkSession == null)
+                _scoreText.Position = ((LevelView)LevelView.Instance).toScreenCoordinates(SceneObject.Position);
+            else
+                _scoreText.Position = OurNetworkView.Instance.toScreenCoordinates(SceneObject.Position);
             }
         }
 

@@ -298,6 +298,7 @@ namespace SaveTheCore
                 else if (prev == SelectionState.Confirm)
                 {
                     _confirmMessage.Position = offscreen;
+                    _secondAllyMessage.Visible = true;
                     _secondAllyMessage.Position = onScreen + new Vector2(0.0f, basicUnit * 2.0f);
                 }
             }

@@ -506,11 +506,10 @@ namespace SaveTheCore
                 }
                 if (LordatoGlobals.PlayingGame == true)
                 {
-                    if (CharacterSwapper.CharSwapperY == null)
+                    if (CharacterSwapper.CharSwapperY != null)
                     {
-                        return;
+                        CharacterSwapper.CharSwapperY.swap();
                     }
-                    CharacterSwapper.CharSwapperY.swap();
                 }
                 cooldown = regCooldown;
                
