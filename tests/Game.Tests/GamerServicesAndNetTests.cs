@@ -1,4 +1,5 @@
 using System.Linq;
+using GarageGames.Torque.Core;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;
 using Lordato.Globals;
@@ -7,6 +8,7 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
 using TalbeRix;
+using TalbeRix.Managers.Players;
 using TalbeRix.Menu;
 using TalbeRix.Utils;
 using Xunit;
@@ -114,6 +116,52 @@ namespace Game.Tests
                 }
             }
             finally { Versus.End(other); }
+        }
+
+        /// <summary>The networked platformer player (no scene uses it yet): the frame one machine writes is the frame
+        /// the other reads, and after a level reload the new objects take the updates.</summary>
+        [Fact]
+        public void NetPlayerFrameIsReadAsWrittenAndFollowsTheReloadedLevel()
+        {
+            Versus.Start();
+            NetworkSession session = NetworkSession.Create(NetworkSessionType.SystemLink, 1, 8, 2, null);
+            T2DSceneObject Register(string name, Vector2 at)
+            {
+                T2DSceneObject o = new T2DSceneObject { Name = name, Position = at };
+                TorqueObjectDatabase.Instance.Register(o);
+                return o;
+            }
+            void SendAndRead()
+            {
+                NetworkGamer sender;
+                NetPlayerManager.Instance.write();
+                session.LocalGamers[0].SendData(NetworkingGlobals.packetWriter, SendDataOptions.ReliableInOrder);
+                session.LocalGamers[0].ReceiveData(NetworkingGlobals.packetReader, out sender);
+                NetPlayerManager.Instance.read();
+            }
+            T2DSceneObject player = null, theirs = null;
+            try
+            {
+                NetPlayerManager.Instance.invalidate();
+                player = Register("Player", new Vector2(3, 4));
+                theirs = Register("networkedPlayer", Vector2.Zero);
+                SendAndRead();
+                Assert.Equal(new Vector2(3, 4), theirs.Position);
+
+                TorqueObjectDatabase.Instance.Unregister(player);
+                TorqueObjectDatabase.Instance.Unregister(theirs);
+                NetPlayerManager.Instance.invalidate();
+                player = Register("Player", new Vector2(5, 6));
+                theirs = Register("networkedPlayer", Vector2.Zero);
+                SendAndRead();
+                Assert.Equal(new Vector2(5, 6), theirs.Position);
+            }
+            finally
+            {
+                TorqueObjectDatabase.Instance.Unregister(player);
+                TorqueObjectDatabase.Instance.Unregister(theirs);
+                Versus.End(session);
+            }
         }
     }
 }

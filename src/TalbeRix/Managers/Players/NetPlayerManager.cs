@@ -45,6 +45,7 @@ namespace TalbeRix.Managers.Players
       public void invalidate()
       {
          player = null;
+         networkPlayer = null;
          playersInitialized = false;
       }
 
@@ -148,7 +149,8 @@ namespace TalbeRix.Managers.Players
 
          }
 
-         NetworkingGlobals.packetWriter.Write(player.Position);
+         _player.Position = player.Position;
+         writeFakeData();
       }
 
       void initPlayers()
