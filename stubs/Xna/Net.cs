@@ -129,8 +129,8 @@ namespace Microsoft.Xna.Framework.Net
             }
         }
 
-        /// <summary>This machine leaves the session; once the host has left, no search finds it (the game never
-        /// calls it: the tests end their sessions with it).</summary>
+        /// <summary>This machine leaves the session; once the host has left, no search finds it (the lobbies call it
+        /// on Back, the tests end their sessions with it).</summary>
         public void Dispose()
         {
             lock (sync)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.Sim;
@@ -116,6 +117,52 @@ namespace Game.Tests
                 }
             }
             finally { Versus.End(other); }
+        }
+
+        /// <summary>B in the lobbies: the host alone leaves its session, which no search finds any more; the guest
+        /// (on the ready button once it has joined) leaves the session it joined, which then sends it nothing.</summary>
+        [Fact]
+        public void BackingOutOfALobbyLeavesItsSession()
+        {
+            Versus.Start();
+            Dictionary<string, System.Action> scenes = StarterGame2D.Game.Instance.SceneLoader.Content;
+            scenes[@"data\levels\hostmatchLobby.txscene"] = () =>
+            {
+                T2DAnimatedSprite ready = Versus.Sprite("ReadyButton", new ReadyBtnControl());
+                ready.Components.FindComponent<ReadyBtnControl>().WaitButton = Versus.Sprite("HostButton", new HostMatchControl { ReadyButton = ready });
+            };
+            scenes[@"data\levels\findmatchLobby.txscene"] = () =>
+            {
+                T2DAnimatedSprite ready = Versus.Sprite("ReadyButton", new ReadyBtnControl());
+                ready.Components.FindComponent<ReadyBtnControl>().WaitButton = Versus.Sprite("FindButton", new FindMatchControl { ReadyButton = ready });
+            };
+            NetworkSession other = null;
+            try
+            {
+                StartUtils.startHostmatchScreen();
+                TheGame.Ticks(20);
+                Assert.Single(NetworkSession.Find(NetworkSessionType.SystemLink, 1, null));
+                Pad.Tap(Buttons.B, 1);
+                Assert.Equal(@"data\levels\multiMenu.txscene", TalbeRix.Globals.Globals.currentScene);
+                Assert.Empty(NetworkSession.Find(NetworkSessionType.SystemLink, 1, null));
+
+                other = NetworkSession.Create(NetworkSessionType.SystemLink, 1, 8, 2, null);
+                StartUtils.startFindmatchScreen();
+                TheGame.Ticks(20);
+                NetworkSession joined = NetworkingGlobals.networkSession;
+                Assert.Equal(2, joined.AllGamers.Count);
+                Pad.Tap(Buttons.B, 1);
+                Assert.Null(NetworkingGlobals.networkSession);
+                PacketWriter packet = new PacketWriter();
+                packet.Write("LoadingOverlayState");
+                other.LocalGamers[0].SendData(packet, SendDataOptions.ReliableInOrder);
+                Assert.False(joined.LocalGamers[0].IsDataAvailable);
+            }
+            finally
+            {
+                scenes.Clear();
+                Versus.End(other);
+            }
         }
 
         /// <summary>The networked platformer player (no scene uses it yet): the frame one machine writes is the frame

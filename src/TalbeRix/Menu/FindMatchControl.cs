@@ -107,6 +107,8 @@ namespace TalbeRix.Menu
             {
                 backedOut = true;
                 NetworkingGlobals.availableSessions = null;
+                if (NetworkingGlobals.networkSession != null)
+                    NetworkingGlobals.networkSession.Dispose();
                 NetworkingGlobals.networkSession = null;
                 GarageGames.Torque.PlatformerDemo.Game.Instance.unload();
                 StartUtils.startMultiScreen(false);

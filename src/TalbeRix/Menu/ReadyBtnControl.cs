@@ -157,6 +157,8 @@ namespace TalbeRix.Menu
             {
                 backedOut = true;
                 TalbeRix.NetworkingGlobals.availableSessions = null;
+                if (TalbeRix.NetworkingGlobals.networkSession != null)
+                    TalbeRix.NetworkingGlobals.networkSession.Dispose();
                 TalbeRix.NetworkingGlobals.networkSession = null;
 
                 GarageGames.Torque.PlatformerDemo.Game.Instance.unload();
