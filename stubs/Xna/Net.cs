@@ -130,7 +130,7 @@ namespace Microsoft.Xna.Framework.Net
         }
 
         /// <summary>This machine leaves the session; once the host has left, no search finds it (the lobbies call it
-        /// on Back, the tests end their sessions with it).</summary>
+        /// on Back, the match worker when the other machine falls silent, the tests end their sessions with it).</summary>
         public void Dispose()
         {
             lock (sync)

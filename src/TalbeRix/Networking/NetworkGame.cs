@@ -175,6 +175,7 @@ namespace TalbeRix.Networking
 
                     if (lastPacket > 200)
                     {
+                        NetworkingGlobals.networkSession.Dispose();
                         NetworkingGlobals.networkSession = null; 
                     }
                 }
@@ -193,7 +194,7 @@ namespace TalbeRix.Networking
                         NetworkGamer sender;
 
                         gamer.ReceiveData(NetworkingGlobals.packetReader, out sender);
-                        if (!sender.IsLocal)
+                        if (sender != null && !sender.IsLocal)
                         {
                             // recieving packet
                             recievedPacket = true;
