@@ -42,6 +42,11 @@ namespace Game.Tests
             Assert.DoesNotContain(LoadingScreen.Instance.GUI, GUICanvas.Instance.GetChildren());
             for (int i = 0; i < 5; i++) ProcessList.Instance.Tick(ProcessList.TickSeconds);
             Assert.Single(calls);
+
+            // A delegate that queues the next load: that load keeps its own argument.
+            LevelLoader.Instance.loadLevel(p => { calls.Add(p); LevelLoader.Instance.loadLevel(n => calls.Add("level" + n), 3); }, "level8");
+            for (int i = 0; i < 8; i++) ProcessList.Instance.Tick(ProcessList.TickSeconds);
+            Assert.Equal(new[] { "level7", "level8", "level3" }, calls);
         }
 
         [Fact]

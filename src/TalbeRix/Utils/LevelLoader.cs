@@ -2,8 +2,8 @@
  * Delays a loading callback by a few ticks so the loading screen can appear first. A caller passes
  * a delegate through one of three loadLevel overloads, and the singleton then registers for ticks.
  * ProcessTick counts ticks until ready, then unregisters, kills the LoadingScreen and calls the
- * stored delegate, chosen by whichever parameter is set. The state is then reset, so the next
- * loadLevel starts from zero.
+ * stored delegate, chosen by whichever parameter is set. The state is reset just before that call,
+ * so the next loadLevel, even one the delegate makes, starts from zero with its own argument.
  */
 using System.Diagnostics;
 using GarageGames.Torque.Core;
@@ -29,7 +29,7 @@ namespace TalbeRix.Utils
 
             /// <summary>
             /// These choose which delegate fires: a non-empty parameter wins, then parameterInt
-            /// above -1, otherwise the no-argument delegate. Both are reset after firing.
+            /// above -1, otherwise the no-argument delegate. Both are reset as it fires.
             /// </summary>
             private string parameter = "";
             private int parameterInt = -1;
@@ -108,22 +108,8 @@ namespace TalbeRix.Utils
                     //Shut off the loading screen
                     LoadingScreen.Instance.kill();
 
-                    //Call the function
-                    if (parameter.Length > 0)
-                    {
-                        // For example, loadLevel(f, "x") makes this call f("x"), while
-                        // loadLevel(g, 0) leaves parameter empty and parameterInt at 0, so g(0) is
-                        // called.
-                        _loadDelegateParam(parameter);
-                    }
-                    else if (parameterInt>-1)
-                    {
-                        _loadDelegateParamInt(parameterInt);
-                    }
-                    else
-                    {
-                        _loadDelegate();
-                    }
+                    string param = parameter;
+                    int paramInt = parameterInt;
 
                     //reset
                     parameter = "";
@@ -131,6 +117,23 @@ namespace TalbeRix.Utils
                     // request.
                     parameterInt = -1;
                     numTicks = 0;
+
+                    //Call the function
+                    if (param.Length > 0)
+                    {
+                        // For example, loadLevel(f, "x") makes this call f("x"), while
+                        // loadLevel(g, 0) leaves parameter empty and parameterInt at 0, so g(0) is
+                        // called.
+                        _loadDelegateParam(param);
+                    }
+                    else if (paramInt>-1)
+                    {
+                        _loadDelegateParamInt(paramInt);
+                    }
+                    else
+                    {
+                        _loadDelegate();
+                    }
                 }
                 #endregion
                 ///////////////////////////////
