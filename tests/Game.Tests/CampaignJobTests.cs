@@ -617,5 +617,23 @@ namespace Game.Tests
             }
             finally { EndClean(); }
         }
+
+        /// <summary>The indexed voice-over queue (no scene uses it yet): stopping it stops the line it plays.</summary>
+        [Fact]
+        public void StoppingTheVoiceOverQueueStopsItsLine()
+        {
+            StartClean();
+            try
+            {
+                LordatoGlobals.CurrentLevel = 1;
+                ConversationManager.Instance.init();
+                ConversationManager.Instance.playGameSound(0);
+                Cue line = (Cue)typeof(ConversationManager).GetField("_currentLine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ConversationManager.Instance);
+                Assert.True(line.IsPlaying);
+                ConversationManager.Instance.stopSound();
+                Assert.True(line.IsStopped);
+            }
+            finally { EndClean(); }
+        }
     }
 }

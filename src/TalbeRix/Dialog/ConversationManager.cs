@@ -93,6 +93,7 @@ namespace TalbeRix.Dialog
         public void stopSound() {
             _queue.Clear();
             _currentConversation = null;
+            if (_currentLine != null) _currentLine.Stop(AudioStopOptions.Immediate);
             _currentLine = null;
             _currentLineIndex = 0;
         }
