@@ -10,6 +10,7 @@ using GarageGames.Torque.GameUtil;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using System.Threading;
+using System.Runtime.CompilerServices;
 using TalbeRix.Utils;
 using TalbeRix.Menu;
 using StarterGame2D;
@@ -141,6 +142,9 @@ namespace TalbeRix.Dialog
 
         #region ITickObject Members
 
+        // The checker thread and the process list both tick this manager, and Start ends the
+        // conversation from the main thread: these run one at a time.
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public virtual void ProcessTick(Move move, float elapsed)
         {
             if (!IsRegistered)
@@ -159,7 +163,7 @@ namespace TalbeRix.Dialog
                 return;
             if (elapsed > 0)
             {
-                if (registerQueue.Count > 0)
+                if (registerQueue.Count > 0 && _currentConversation != null)
                 {
                     while (registerQueue.Count > 0)
                     {   
@@ -245,6 +249,7 @@ namespace TalbeRix.Dialog
                 }
             }
         }
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void EndConversation()
         {
             _currentConversation = null;
