@@ -82,7 +82,7 @@ namespace TalbeRix.Managers.Checkpoints
             if (_player == null) return;
          }
 
-         CheckPoint closest = new CheckPoint();
+         CheckPoint closest = _currentCheckPoint;
          float distance = float.PositiveInfinity;
 
 
