@@ -86,7 +86,7 @@ namespace TalbeRix.Utils
         public static void startLoadScreen()
         {
             LoadingScreen.Instance.GUI.Folder = GUICanvas.Instance;
-            GUICanvas.Instance.PushObjectToBack(LoadingScreen.Instance.GUI.Folder);
+            GUICanvas.Instance.PushObjectToBack(LoadingScreen.Instance.GUI);
         }
 
         /// <summary>
