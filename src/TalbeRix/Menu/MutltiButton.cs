@@ -254,6 +254,7 @@ namespace TalbeRix.Menu
             me.PauseAnimation();
             originalSize = new Vector2(me.Size.X, me.Size.Y);
             largeSize = Vector2.Multiply(me.Size, 1.2f);
+            queuedExe = _exeMethod;
             if (me != null && _exeMethod == TitleConstants.titleFunctions.Invite)
             {
                 onPosses();
