@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using GarageGames.Torque.Core;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.T2D;
 using Lordato.Globals;
@@ -7,6 +9,7 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
 using TalbeRix;
+using TalbeRix.Managers.Players;
 using TalbeRix.Menu;
 using TalbeRix.Utils;
 using Xunit;
@@ -114,6 +117,98 @@ namespace Game.Tests
                 }
             }
             finally { Versus.End(other); }
+        }
+
+        /// <summary>B in the lobbies: the host alone leaves its session, which no search finds any more; the guest
+        /// (on the ready button once it has joined) leaves the session it joined, which then sends it nothing.</summary>
+        [Fact]
+        public void BackingOutOfALobbyLeavesItsSession()
+        {
+            Versus.Start();
+            Dictionary<string, System.Action> scenes = StarterGame2D.Game.Instance.SceneLoader.Content;
+            scenes[@"data\levels\hostmatchLobby.txscene"] = () =>
+            {
+                T2DAnimatedSprite ready = Versus.Sprite("ReadyButton", new ReadyBtnControl());
+                ready.Components.FindComponent<ReadyBtnControl>().WaitButton = Versus.Sprite("HostButton", new HostMatchControl { ReadyButton = ready });
+            };
+            scenes[@"data\levels\findmatchLobby.txscene"] = () =>
+            {
+                T2DAnimatedSprite ready = Versus.Sprite("ReadyButton", new ReadyBtnControl());
+                ready.Components.FindComponent<ReadyBtnControl>().WaitButton = Versus.Sprite("FindButton", new FindMatchControl { ReadyButton = ready });
+            };
+            NetworkSession other = null;
+            try
+            {
+                StartUtils.startHostmatchScreen();
+                TheGame.Ticks(20);
+                Assert.Single(NetworkSession.Find(NetworkSessionType.SystemLink, 1, null));
+                Pad.Tap(Buttons.B, 1);
+                Assert.Equal(@"data\levels\multiMenu.txscene", TalbeRix.Globals.Globals.currentScene);
+                Assert.Empty(NetworkSession.Find(NetworkSessionType.SystemLink, 1, null));
+
+                other = NetworkSession.Create(NetworkSessionType.SystemLink, 1, 8, 2, null);
+                StartUtils.startFindmatchScreen();
+                TheGame.Ticks(20);
+                NetworkSession joined = NetworkingGlobals.networkSession;
+                Assert.Equal(2, joined.AllGamers.Count);
+                Pad.Tap(Buttons.B, 1);
+                Assert.Null(NetworkingGlobals.networkSession);
+                PacketWriter packet = new PacketWriter();
+                packet.Write("LoadingOverlayState");
+                other.LocalGamers[0].SendData(packet, SendDataOptions.ReliableInOrder);
+                Assert.False(joined.LocalGamers[0].IsDataAvailable);
+            }
+            finally
+            {
+                scenes.Clear();
+                Versus.End(other);
+            }
+        }
+
+        /// <summary>The networked platformer player (no scene uses it yet): the frame one machine writes is the frame
+        /// the other reads, and after a level reload the new objects take the updates.</summary>
+        [Fact]
+        public void NetPlayerFrameIsReadAsWrittenAndFollowsTheReloadedLevel()
+        {
+            Versus.Start();
+            NetworkSession session = NetworkSession.Create(NetworkSessionType.SystemLink, 1, 8, 2, null);
+            T2DSceneObject Register(string name, Vector2 at)
+            {
+                T2DSceneObject o = new T2DSceneObject { Name = name, Position = at };
+                TorqueObjectDatabase.Instance.Register(o);
+                return o;
+            }
+            void SendAndRead()
+            {
+                NetworkGamer sender;
+                NetPlayerManager.Instance.write();
+                session.LocalGamers[0].SendData(NetworkingGlobals.packetWriter, SendDataOptions.ReliableInOrder);
+                session.LocalGamers[0].ReceiveData(NetworkingGlobals.packetReader, out sender);
+                NetPlayerManager.Instance.read();
+            }
+            T2DSceneObject player = null, theirs = null;
+            try
+            {
+                NetPlayerManager.Instance.invalidate();
+                player = Register("Player", new Vector2(3, 4));
+                theirs = Register("networkedPlayer", Vector2.Zero);
+                SendAndRead();
+                Assert.Equal(new Vector2(3, 4), theirs.Position);
+
+                TorqueObjectDatabase.Instance.Unregister(player);
+                TorqueObjectDatabase.Instance.Unregister(theirs);
+                NetPlayerManager.Instance.invalidate();
+                player = Register("Player", new Vector2(5, 6));
+                theirs = Register("networkedPlayer", Vector2.Zero);
+                SendAndRead();
+                Assert.Equal(new Vector2(5, 6), theirs.Position);
+            }
+            finally
+            {
+                TorqueObjectDatabase.Instance.Unregister(player);
+                TorqueObjectDatabase.Instance.Unregister(theirs);
+                Versus.End(session);
+            }
         }
     }
 }
