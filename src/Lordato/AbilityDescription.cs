@@ -114,7 +114,7 @@ namespace Lordato
             textStyle.TextColor[CustomColor.ColorBase] = Color.Black;
             textStyle.SizeToText = false;
             textStyle.Alignment = TextAlignment.JustifyLeft;
-            _scoreText.Style = (GUIStyle)textStyle;
+            _scoreText.Style = textStyle;
             _scoreText.Folder = CampaignView.Instance;
             // Starts at the owner's centre with the empty None text; the first character change
             // re-places and resizes it.

@@ -76,7 +76,7 @@ namespace Lordato
                     csc.CurrentObject.Visible = false;
                 }
                  
-                csc.CurrentObject = TorqueObjectDatabase.Instance.FindObject<T2DSceneObject>((string)csc.Credits[csc.CurrentIndex++]);
+                csc.CurrentObject = TorqueObjectDatabase.Instance.FindObject<T2DSceneObject>(csc.Credits[csc.CurrentIndex++]);
                 T2DStaticSprite temp = (T2DStaticSprite)csc.CurrentObject;
                 SimpleMaterial tmpmat = (SimpleMaterial)temp.Material;
                 tmpmat.IsColorBlended = true;
@@ -261,7 +261,7 @@ namespace Lordato
             ((CreditState)CurrentState).update(dt,this);
             FSM.Instance.Execute(this);
             GUICanvas.Instance.PushObjectToBack(MenuView.Instance);
-            MenuView.Instance.Folder = ((TorqueFolder)GUICanvas.Instance);
+            MenuView.Instance.Folder = GUICanvas.Instance;
         }
 
         public virtual void InterpolateTick(float k) { }
@@ -395,7 +395,7 @@ namespace Lordato
             FSM.Instance.RegisterState<FadingOut>(this, Fade_Out_State);
             FSM.Instance.RegisterState<Holding>(this, Hold_State);
             ProcessList.Instance.AddTickCallback(owner, this);
-            MenuView.Instance.Folder = ((TorqueFolder)GUICanvas.Instance);
+            MenuView.Instance.Folder = GUICanvas.Instance;
             MenuController.Instance.Controllable = this;
             return true;
         }

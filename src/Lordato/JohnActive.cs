@@ -46,7 +46,7 @@ namespace Lordato
         public static bool FistCollision(Geom geometry1, Geom geometry2, ContactList contactList)
         {
             //shorten the lifetime of the fist after collision, faster breakdown effect
-            LifetimeComponent l = ((TorqueObject)geometry1.Owner).Components.FindComponent<LifetimeComponent>();
+            LifetimeComponent l = geometry1.Owner.Components.FindComponent<LifetimeComponent>();
             if (l != null)
                 l.LifeTime = .5f;
 

@@ -38,7 +38,7 @@ namespace Lordato
             _scoreText.Text = _score.ToString();
             CampaignView.Instance.PushObjectToBack(_scoreText);
             if (NetworkingGlobals.networkSession == null)
-                _scoreText.Position = ((LevelView)LevelView.Instance).toScreenCoordinates(SceneObject.Position);
+                _scoreText.Position = LevelView.Instance.toScreenCoordinates(SceneObject.Position);
             else
                 _scoreText.Position = OurNetworkView.Instance.toScreenCoordinates(SceneObject.Position);
             }
@@ -76,17 +76,17 @@ namespace Lordato
 
             _scoreText = new GUIText();
             GUITextStyle _scoreStyle = new GUITextStyle();
-            _scoreStyle.FontType = "data\\font\\BankGothic" + FontUtils.getBestFont(((LevelView)LevelView.Instance).toScreenSize(SceneObject.Size), "100000000");
+            _scoreStyle.FontType = "data\\font\\BankGothic" + FontUtils.getBestFont(LevelView.Instance.toScreenSize(SceneObject.Size), "100000000");
             _scoreStyle.TextColor[CustomColor.ColorBase] = Color.White;
             _scoreStyle.SizeToText = false;
             _scoreStyle.Alignment = TextAlignment.JustifyCenter;
-            _scoreText.Size = ((LevelView)LevelView.Instance).toScreenSize(SceneObject.Size);
+            _scoreText.Size = LevelView.Instance.toScreenSize(SceneObject.Size);
             _scoreText.Style = _scoreStyle;
             _scoreText.Text = _score.ToString();
             _scoreText.Visible = true;
             _scoreText.Folder = CampaignView.Instance;
             if (NetworkingGlobals.networkSession == null)
-                _scoreText.Position = ((LevelView)LevelView.Instance).toScreenCoordinates(SceneObject.Position);
+                _scoreText.Position = LevelView.Instance.toScreenCoordinates(SceneObject.Position);
             else
                 _scoreText.Position = OurNetworkView.Instance.toScreenCoordinates(SceneObject.Position);
             CampaignView.Instance.PushObjectToBack(_scoreText);

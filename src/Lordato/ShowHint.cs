@@ -244,12 +244,12 @@ namespace Lordato
             // Add throws on a duplicate key, so this table must be built only once per instance.
             // Frames 0 and 1 belong to no character and are set only by the level tables and the
             // fixed cases.
-            FrameDictionary.Add(CharacterNames.CaptiveZero, (uint)7);
-            FrameDictionary.Add(CharacterNames.Cassandra, (uint)6);
-            FrameDictionary.Add(CharacterNames.Steve, (uint)5);
-            FrameDictionary.Add(CharacterNames.Scientist, (uint)4);
-            FrameDictionary.Add(CharacterNames.John, (uint)3);
-            FrameDictionary.Add(CharacterNames.Gertrude, (uint)2);
+            FrameDictionary.Add(CharacterNames.CaptiveZero, 7);
+            FrameDictionary.Add(CharacterNames.Cassandra, 6);
+            FrameDictionary.Add(CharacterNames.Steve, 5);
+            FrameDictionary.Add(CharacterNames.Scientist, 4);
+            FrameDictionary.Add(CharacterNames.John, 3);
+            FrameDictionary.Add(CharacterNames.Gertrude, 2);
 
             return true;
         }

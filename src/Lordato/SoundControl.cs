@@ -647,9 +647,9 @@ namespace Lordato
             MenuController.Instance.Controllable = this;
             ProcessList.Instance.AddTickCallback(owner, this);
 
-            EffectsSliderComponent = (EffectsSlider.Components.FindComponent<Volume_Slider>() as Volume_Slider);
-            DialogSliderComponent = (DialogSlider.Components.FindComponent<Volume_Slider>() as Volume_Slider);
-            MusicSliderComponent = (MusicSlider.Components.FindComponent<Volume_Slider>() as Volume_Slider);
+            EffectsSliderComponent = EffectsSlider.Components.FindComponent<Volume_Slider>();
+            DialogSliderComponent = DialogSlider.Components.FindComponent<Volume_Slider>();
+            MusicSliderComponent = MusicSlider.Components.FindComponent<Volume_Slider>();
             CurrentSlider = MusicSliderComponent;
             return true;
         }// end _OnRegister method

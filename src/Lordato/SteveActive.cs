@@ -103,7 +103,7 @@ namespace Lordato
             T2DAnimatedSprite dude = _explosion.Clone() as T2DAnimatedSprite;
             TorqueObjectDatabase.Instance.Register(dude);
             dude.Position = SceneObject.Position;
-            (((GUISceneview)LevelView.Instance).Camera as T2DSceneCamera).StartShake(2.0f, 1.5f);
+            (LevelView.Instance.Camera as T2DSceneCamera).StartShake(2.0f, 1.5f);
 
             System.Collections.Generic.List<T2DSceneObject> buttons = TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>();
             foreach (T2DSceneObject o in buttons)

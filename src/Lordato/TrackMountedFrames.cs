@@ -61,7 +61,7 @@ namespace Lordato
                 }
                 else
                 {
-                    _anim.SetAnimationFrame((uint)_mountedAnimation.CurrentFrame);
+                    _anim.SetAnimationFrame(_mountedAnimation.CurrentFrame);
                 }
             }
             

@@ -184,7 +184,7 @@ namespace Lordato.Dialog
                         // LastDialog is set, the retirement cascades to the next box.
                         if (_dialogs.Count > numDialogs || LastDialog != null)
                         {
-                            CampaignDialogComponent next = _dialogs[0].Components.FindComponent<CampaignDialogComponent>() as CampaignDialogComponent;
+                            CampaignDialogComponent next = _dialogs[0].Components.FindComponent<CampaignDialogComponent>();
                             next.Terminating = true;
                         }
 
@@ -413,7 +413,7 @@ namespace Lordato.Dialog
             // and retires once it reaches the top.
             if (_dialogs.Count > numDialogs || LastDialog != null)
             {
-                CampaignDialogComponent next = _dialogs[0].Components.FindComponent<CampaignDialogComponent>() as CampaignDialogComponent;
+                CampaignDialogComponent next = _dialogs[0].Components.FindComponent<CampaignDialogComponent>();
                 next.Terminating = true;
             }
 

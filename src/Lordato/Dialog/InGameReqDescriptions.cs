@@ -192,7 +192,7 @@ namespace Lordato.Dialog
 
                 // Each snippet object must carry an InSceneTextElement component.
                 Lordato.GUI.InSceneTextElement insceneText =
-                    _dialogSnippets[i].Components.FindComponent<Lordato.GUI.InSceneTextElement>() as Lordato.GUI.InSceneTextElement;
+                    _dialogSnippets[i].Components.FindComponent<Lordato.GUI.InSceneTextElement>();
                 insceneText.currentView = CampaignView.Instance;
                 insceneText.Text = temp2;
                 // Only the placed words are cleared; textTemp keeps any split word so it starts

@@ -49,7 +49,7 @@ namespace Lordato.particles
       Vector2 localPoint;
       float localRot;
 
-      FSBodyComponent body = _sceneObject.Components.FindComponent<FSBodyComponent>() as FSBodyComponent;
+      FSBodyComponent body = _sceneObject.Components.FindComponent<FSBodyComponent>();
       RenderMaterial dat = body.ShapeMaterial;
 
       if (dat == null)
