@@ -100,7 +100,7 @@ namespace Lordato
             {
                 return false;
             }
-            if ((int)_swapButton == 2048)
+            if (_swapButton == XGamePadDevice.GamePadObjects.B)
             {
                 _nextCharacter = DefaultButtonB;
                 CharSwapperB = this;

@@ -82,7 +82,7 @@ namespace Lordato
             scoreTextStyle.FontType = "data\\font\\BankGothic24";
             _scoreText.Style = scoreTextStyle;
             _scoreText.Folder = CampaignView.Instance;
-            scoreTextStyle.TextColor[0] = Color.Yellow;
+            scoreTextStyle.TextColor[CustomColor.ColorBase] = Color.Yellow;
             scoreTextStyle.SizeToText = false;
             _scoreText.VertSizing = VertSizing.Height;
             _scoreText.HorizSizing = HorizSizing.Width;
