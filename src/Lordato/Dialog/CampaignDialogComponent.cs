@@ -267,19 +267,19 @@ namespace Lordato.Dialog
                 title = DialogTitle43.Clone() as T2DSceneObject;
             }
             
-            InSceneTextElement ckatt = title.Components.FindComponent<InSceneTextElement>();
-            ckatt.currentView = DialogView.Instance;
-            ckatt.Text = _title;
+            InSceneTextElement titleText = title.Components.FindComponent<InSceneTextElement>();
+            titleText.currentView = DialogView.Instance;
+            titleText.Text = _title;
             TorqueObjectDatabase.Instance.Register(title);
             title.Mount(this.SceneObject, "LinkPoint6", true);
 
             if (ResolutionUtils.is16x9())
             {
-                ckatt.TextColor = Color.WhiteSmoke;
+                titleText.TextColor = Color.WhiteSmoke;
             }
             else
             {
-                ckatt.TextColor = Color.Black;
+                titleText.TextColor = Color.Black;
             }
 
             T2DAnimatedSprite sp = this.SceneObject as T2DAnimatedSprite;

@@ -147,24 +147,24 @@ namespace Lordato.Dialog
             // supplied here instead of from Dialog.
             _dialogSet = true;
 
-            // index walks the whole text across all boxes; textTemp holds the word in progress,
-            // and temp2 holds the words already placed in the current box.
+            // index walks the whole text across all boxes; pendingWord holds the word in progress,
+            // and boxText holds the words already placed in the current box.
             int index = 0;
             int i = 0;
-            string textTemp = "";
-            string temp2 = "";
+            string pendingWord = "";
+            string boxText = "";
 
             while (i < numDialogs)
             {
                 // Each pass adds one character and measures the placed words, the partial word and
                 // one trailing space. The loop breaks as soon as that is wider than the box,
-                // leaving the partial word in textTemp to start the next box.
+                // leaving the partial word in pendingWord to start the next box.
                 while (index < dialog.Length)
                 {
-                    char temp = dialog[index++];
+                    char letter = dialog[index++];
 
-                    textTemp += temp;
-                    if (myDialogBoxPixelSize.X < myFont.Instance.MeasureString(temp2 + textTemp + " ").X)
+                    pendingWord += letter;
+                    if (myDialogBoxPixelSize.X < myFont.Instance.MeasureString(boxText + pendingWord + " ").X)
                     {
                         break;
                     }
@@ -174,30 +174,30 @@ namespace Lordato.Dialog
                         // the box. For example, with "go to the door" in a box that fits "go to "
                         // but not "go to the ", box 1 gets "go to " and "the" carries over, so box
                         // 2 gets "the door".
-                        if (temp == ' ')
+                        if (letter == ' ')
                         {
-                            temp2 += textTemp;
-                            textTemp = "";
+                            boxText += pendingWord;
+                            pendingWord = "";
                         }
                     }
                 }
 
                 // At the end of the text, the last partial word goes into the current box if it fits
                 // there (else it starts the next box), and any later boxes receive empty text.
-                if (index >= dialog.Length && myDialogBoxPixelSize.X >= myFont.Instance.MeasureString(temp2 + textTemp).X)
+                if (index >= dialog.Length && myDialogBoxPixelSize.X >= myFont.Instance.MeasureString(boxText + pendingWord).X)
                 {
-                    temp2 += textTemp;
-                    textTemp = "";
+                    boxText += pendingWord;
+                    pendingWord = "";
                 }
 
                 // Each snippet object must carry an InSceneTextElement component.
                 Lordato.GUI.InSceneTextElement insceneText =
                     _dialogSnippets[i].Components.FindComponent<Lordato.GUI.InSceneTextElement>();
                 insceneText.currentView = CampaignView.Instance;
-                insceneText.Text = temp2;
-                // Only the placed words are cleared; textTemp keeps any split word so it starts
+                insceneText.Text = boxText;
+                // Only the placed words are cleared; pendingWord keeps any split word so it starts
                 // the next box.
-                temp2 = "";
+                boxText = "";
 
                 // This is the same sample used to choose the font in _OnRegister, so the element's
                 // layout matches the wrap width.
