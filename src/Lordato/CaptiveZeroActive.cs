@@ -61,10 +61,10 @@ namespace Lordato
             {
                 if (!scn.IsTemplate)
                 {
-                    ControllablePiece oco = scn.Components.FindComponent<ControllablePiece>();
+                    ControllablePiece piece = scn.Components.FindComponent<ControllablePiece>();
                     CorePieceComponent cor = scn.Components.FindComponent<CorePieceComponent>();
                     FSBodyComponent fs = scn.Components.FindComponent<FSBodyComponent>();
-                    if (oco != null || cor != null)
+                    if (piece != null || cor != null)
                     {
                         if (fs != null)
                         {

@@ -54,9 +54,9 @@ namespace Lordato
         public override void CopyTo(TorqueComponent obj)
         {
             base.CopyTo(obj);
-            CharacterSwapper newTEO = obj as CharacterSwapper;
-            newTEO.SwapButton = SwapButton;
-            newTEO.NextCharacter = NextCharacter;
+            CharacterSwapper cloneObject = obj as CharacterSwapper;
+            cloneObject.SwapButton = SwapButton;
+            cloneObject.NextCharacter = NextCharacter;
         }
 
         public void setNextCharacter(Characters.CharacterNames next)

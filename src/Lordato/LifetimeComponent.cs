@@ -44,8 +44,8 @@ namespace Lordato
         {
             base.CopyTo(obj);
 
-            LifetimeComponent obj2 = obj as LifetimeComponent;
-            obj2.LifeTime = LifeTime;
+            LifetimeComponent cloneObject = obj as LifetimeComponent;
+            cloneObject.LifeTime = LifeTime;
         }
 
         protected override bool _OnRegister(TorqueObject owner)

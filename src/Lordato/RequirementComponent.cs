@@ -347,10 +347,10 @@ namespace Lordato
             if (_powersYouCanUse < 1)
                 return false;
 
-            T2DSceneObject explosionStationaryTemplate = TorqueObjectDatabase.Instance.FindObject(Characters.nameToActiveTemplate[MainAvatar.Instance.MainAvatarName]) as T2DSceneObject;
-            T2DSceneObject newExplosion = (explosionStationaryTemplate.Clone() as T2DSceneObject);
+            T2DSceneObject activeTemplate = TorqueObjectDatabase.Instance.FindObject(Characters.nameToActiveTemplate[MainAvatar.Instance.MainAvatarName]) as T2DSceneObject;
+            T2DSceneObject newActive = (activeTemplate.Clone() as T2DSceneObject);
 
-            TorqueObjectDatabase.Instance.Register(newExplosion);
+            TorqueObjectDatabase.Instance.Register(newActive);
 
             return true;
         }

@@ -45,9 +45,9 @@ namespace Lordato
         {
             base.CopyTo(obj);
 
-            SteveActive overall = obj as SteveActive;
-            overall.ExplosionSprite = ExplosionSprite;
-            overall.ExplosionNormalSprite = ExplosionNormalSprite;
+            SteveActive cloneObject = obj as SteveActive;
+            cloneObject.ExplosionSprite = ExplosionSprite;
+            cloneObject.ExplosionNormalSprite = ExplosionNormalSprite;
         }
 
         protected override bool _OnRegister(TorqueObject owner)
@@ -105,8 +105,8 @@ namespace Lordato
             dude.Position = SceneObject.Position;
             (LevelView.Instance.Camera as T2DSceneCamera).StartShake(2.0f, 1.5f);
 
-            System.Collections.Generic.List<T2DSceneObject> buttons = TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>();
-            foreach (T2DSceneObject o in buttons)
+            System.Collections.Generic.List<T2DSceneObject> sceneObjects = TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>();
+            foreach (T2DSceneObject o in sceneObjects)
             {
                 FSBodyComponent bodyI = o.Components.FindComponent<FSBodyComponent>();
                 CorePieceComponent coreI = o.Components.FindComponent<CorePieceComponent>();
