@@ -90,8 +90,8 @@ namespace Lordato
         }
         public void playCue(object sender, ScheduledEventArguments scheduleEventArguments)
         {
-            int numTimesFired = (int)scheduleEventArguments.DataToSend; 
-            Lordato.Music.MusicManager.Instance.playTheme(MainAvatar.Instance.MainAvatarName.ToString(), numTimesFired);
+            int cueVersion = (int)scheduleEventArguments.DataToSend; 
+            Lordato.Music.MusicManager.Instance.playTheme(MainAvatar.Instance.MainAvatarName.ToString(), cueVersion);
         }
 
         #region ITickObject Members

@@ -63,9 +63,9 @@ namespace Lordato.Music
             set { _musicPlayer.playingDialog = value; }
         }
 
-        public void playTheme(string character, int numStuff)
+        public void playTheme(string character, int themeNumber)
         {
-            _musicPlayer.playTheme(character + "Theme" + numStuff.ToString());
+            _musicPlayer.playTheme(character + "Theme" + themeNumber.ToString());
         }
         public void playWisp(string wisp)
         {
