@@ -14,7 +14,7 @@ namespace Lordato.particles
     public class RedWisp : TorqueComponent, ITickObject
     {
         protected Vector2 velocity = Vector2.Zero;
-        protected bool velocityFlag;
+        protected bool velocityPending;
 
         public T2DSceneObject SceneObject
         {
@@ -24,7 +24,7 @@ namespace Lordato.particles
         public virtual void ProcessTick(Move move, float dt)
         {
             float gameTimeScale = StarterGame2D.Game.Instance.Engine.GameTimeScale;
-            if(!velocityFlag)
+            if(!velocityPending)
             {
                 if (gameTimeScale > .1f)
                 {
@@ -47,8 +47,8 @@ namespace Lordato.particles
                             SceneObject.Physics.ApplyImpulse(3600f * direction * dt / gameTimeScale);
 
                             float length = Vector2.Distance(SceneObject.Position, Vector2.Zero);
-                            float length2 = Vector2.Distance(new Vector2(350, 175), Vector2.Zero);
-                            if (length > length2)
+                            float resetLength = Vector2.Distance(new Vector2(350, 175), Vector2.Zero);
+                            if (length > resetLength)
                             {
                                 SceneObject.Position = Vector2.Zero;
                             }
@@ -66,7 +66,7 @@ namespace Lordato.particles
             {
                 if (gameTimeScale > .1f)
                 {
-                    velocityFlag = false;
+                    velocityPending = false;
                     SceneObject.Physics.Velocity = velocity * (400f) / gameTimeScale;
                 }
             }
@@ -84,7 +84,7 @@ namespace Lordato.particles
         public void setVelocity(Vector2 vec)
         {
             velocity = vec;
-            velocityFlag = true;
+            velocityPending = true;
         }
 
         protected override bool _OnRegister(TorqueObject owner)
