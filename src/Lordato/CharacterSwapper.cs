@@ -54,9 +54,9 @@ namespace Lordato
         public override void CopyTo(TorqueComponent obj)
         {
             base.CopyTo(obj);
-            CharacterSwapper newTEO = obj as CharacterSwapper;
-            newTEO.SwapButton = SwapButton;
-            newTEO.NextCharacter = NextCharacter;
+            CharacterSwapper cloneObject = obj as CharacterSwapper;
+            cloneObject.SwapButton = SwapButton;
+            cloneObject.NextCharacter = NextCharacter;
         }
 
         public void setNextCharacter(Characters.CharacterNames next)
@@ -100,7 +100,7 @@ namespace Lordato
             {
                 return false;
             }
-            if ((int)_swapButton == 2048)
+            if (_swapButton == XGamePadDevice.GamePadObjects.B)
             {
                 _nextCharacter = DefaultButtonB;
                 CharSwapperB = this;
