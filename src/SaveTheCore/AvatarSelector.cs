@@ -120,7 +120,7 @@ namespace SaveTheCore
             AvatarSelectorMessage.Position = offscreen;
             ConfirmMessage.Position = offscreen;
             
-            if ((this as IPieceControllable) == BasicController.Instance.ControlledItem)
+            if (this == BasicController.Instance.ControlledItem)
                 BasicController.Instance.ControlledItem = null;
         }
 
@@ -131,7 +131,7 @@ namespace SaveTheCore
 
             if(!setup)
                 return;
-            BasicController.Instance.ControlledItem = (this as IPieceControllable);
+            BasicController.Instance.ControlledItem = this;
 
             SceneObject.Position = onScreen; 
             _avatarSelector.Position = onScreen - new Vector2(0f, basicUnit);

@@ -63,7 +63,7 @@ namespace StarterGame2D
 
         public uint CurFrame
         {
-            get { return (uint)_anim.CurrentFrame; }
+            get { return _anim.CurrentFrame; }
         }
 
 

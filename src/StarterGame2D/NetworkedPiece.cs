@@ -59,7 +59,7 @@ namespace StarterGame2D
         {
             get
             {
-                return (uint)_anim.CurrentFrame;
+                return _anim.CurrentFrame;
             }
             set
             {

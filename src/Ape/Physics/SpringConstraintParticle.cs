@@ -259,7 +259,7 @@ namespace Ape.Physics
                         ts[i] = s;
                     }
                 }
-                result = ts[(int)iMin];
+                result = ts[iMin];
             }
             return result;
         }

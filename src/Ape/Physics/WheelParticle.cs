@@ -50,7 +50,7 @@ namespace Ape.Physics
         public override void resolveCollision(Vector2 mtd, Vector2 velocity, Vector2 normal, float depth, float order)
         {
             base.resolveCollision(mtd, velocity, normal, depth, order);
-            resolve(normal * (float)System.Math.Sign(depth * order));
+            resolve(normal * System.Math.Sign(depth * order));
         }
 
         void resolve(Vector2 n)
