@@ -30,9 +30,9 @@ namespace Ape.Physics
 
         public Interval getProjection(Vector2 axis)
         {
-            float tempVar = Vector2.Dot(this.SceneObject.Position , axis);
-            Interval.min = tempVar - _radius;
-            Interval.max = tempVar + _radius;
+            float centre = Vector2.Dot(this.SceneObject.Position , axis);
+            Interval.min = centre - _radius;
+            Interval.max = centre + _radius;
             return Interval;
         }
 
