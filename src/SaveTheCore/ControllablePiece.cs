@@ -454,16 +454,16 @@ namespace SaveTheCore
 
         protected ControllablePiece getClosestPieceInclusive()
         {
-            float smallestSquare;
+            float smallestDistance;
 
             if (this.SceneObject != null &&
                 this.SceneObject.IsRegistered == true)
             {
-                smallestSquare = Vector2.Distance(this.SceneObject.Position, RedWisp.Position);
+                smallestDistance = Vector2.Distance(this.SceneObject.Position, RedWisp.Position);
             }
             else
             {
-                smallestSquare = float.PositiveInfinity;
+                smallestDistance = float.PositiveInfinity;
             }
 
             ControllablePiece rtnPiece = this;
@@ -473,17 +473,17 @@ namespace SaveTheCore
             {
                 distance = Vector2.Distance(cp.SceneObject.Position, RedWisp.Position);
 
-                if (distance < smallestSquare)
+                if (distance < smallestDistance)
                 {
                     rtnPiece = cp;
-                    smallestSquare = distance;
+                    smallestDistance = distance;
                 }
             }
             return rtnPiece;
         }
         protected ControllablePiece getClosestPieceExclusive()
         {
-            float smallestSquare = float.PositiveInfinity;
+            float smallestDistance = float.PositiveInfinity;
             ControllablePiece rtnPiece = null;
             float distance;
 
@@ -493,10 +493,10 @@ namespace SaveTheCore
                 {
                     distance = Vector2.Distance(cp.SceneObject.Position, RedWisp.Position);
 
-                    if (distance < smallestSquare)
+                    if (distance < smallestDistance)
                     {
                         rtnPiece = cp;
-                        smallestSquare = distance;
+                        smallestDistance = distance;
                     }
                 }
             }
