@@ -242,7 +242,7 @@ namespace TalbeRix.Networking
 
                 public override void write()
                 {
-                    NetworkingGlobals.packetWriter.Write((bool)MultiGlobals.wereLoadingOverlay);
+                    NetworkingGlobals.packetWriter.Write(MultiGlobals.wereLoadingOverlay);
                     
                 }
                 
@@ -273,7 +273,7 @@ namespace TalbeRix.Networking
 
                 public override void write()
                 {
-                    NetworkingGlobals.packetWriter.Write((bool)MultiGlobals.wereLoadingOverlay);
+                    NetworkingGlobals.packetWriter.Write(MultiGlobals.wereLoadingOverlay);
 
                 }
                 
@@ -330,7 +330,7 @@ namespace TalbeRix.Networking
                 public override void write()
                 {
                     AvatarNetworking.Instance.write();
-                    NetworkingGlobals.packetWriter.Write((bool)MultiGlobals.WeConfirmedCharPicked);
+                    NetworkingGlobals.packetWriter.Write(MultiGlobals.WeConfirmedCharPicked);
                     NetworkingGlobals.packetWriter.Write(MultiGlobals.WeCofirmCharLock);
                 }
 
@@ -366,7 +366,7 @@ namespace TalbeRix.Networking
 
                 public override void write()
                 {
-                    NetworkingGlobals.packetWriter.Write((bool)MultiGlobals.WeConfirmedCharPicked);
+                    NetworkingGlobals.packetWriter.Write(MultiGlobals.WeConfirmedCharPicked);
                     NetworkingGlobals.packetWriter.Write(MultiGlobals.WeCofirmCharLock);
 
                 }
@@ -449,7 +449,7 @@ namespace TalbeRix.Networking
                     GlobalValueNetworking.write();
                     LevelIndicationNetworking.Instance.write();
 
-                    NetworkingGlobals.packetWriter.Write((bool)MultiGlobals.WeConfirmedCharPicked);
+                    NetworkingGlobals.packetWriter.Write(MultiGlobals.WeConfirmedCharPicked);
                     NetworkingGlobals.packetWriter.Write(MultiGlobals.WeCofirmCharLock);
                     StatNetworking.Instance.write();
                 }
@@ -495,10 +495,10 @@ namespace TalbeRix.Networking
                 public override void write()
                 {
                     LevelIndicationNetworking.Instance.write();
-                    NetworkingGlobals.packetWriter.Write((bool)MultiGlobals.WeConfirmedLevelPicked);
+                    NetworkingGlobals.packetWriter.Write(MultiGlobals.WeConfirmedLevelPicked);
                     NetworkingGlobals.packetWriter.Write(MultiGlobals.WeCofirmLevelLock);
 
-                    NetworkingGlobals.packetWriter.Write((bool)MultiGlobals.wereLoadingLevel);
+                    NetworkingGlobals.packetWriter.Write(MultiGlobals.wereLoadingLevel);
                 }
 
                 public override void Update()
@@ -569,10 +569,10 @@ namespace TalbeRix.Networking
 
                 public override void write()
                 {
-                    NetworkingGlobals.packetWriter.Write((bool)MultiGlobals.WeConfirmedLevelPicked);
+                    NetworkingGlobals.packetWriter.Write(MultiGlobals.WeConfirmedLevelPicked);
                     NetworkingGlobals.packetWriter.Write(MultiGlobals.WeCofirmLevelLock);
 
-                    NetworkingGlobals.packetWriter.Write((bool)MultiGlobals.wereLoadingLevel);
+                    NetworkingGlobals.packetWriter.Write(MultiGlobals.wereLoadingLevel);
                 }
 
                 public override void Update()
@@ -616,7 +616,7 @@ namespace TalbeRix.Networking
 
                 public override void write()
                 {
-                    NetworkingGlobals.packetWriter.Write((bool)MultiGlobals.wereLoadingLevel);
+                    NetworkingGlobals.packetWriter.Write(MultiGlobals.wereLoadingLevel);
                 }
 
                 public override void Update()
@@ -678,9 +678,9 @@ namespace TalbeRix.Networking
                 public override void write()
                 {
                     PieceNetworking.Instance.write();
-                    NetworkingGlobals.packetWriter.Write((bool)MultiGlobals.wereLoadingLevel);
+                    NetworkingGlobals.packetWriter.Write(MultiGlobals.wereLoadingLevel);
                     NetworkingGlobals.packetWriter.Write(MultiGlobals.MultiIndex);
-                    NetworkingGlobals.packetWriter.Write((bool)MultiGlobals.WeFinishedPlaying);
+                    NetworkingGlobals.packetWriter.Write(MultiGlobals.WeFinishedPlaying);
                     CameraNetworking.Instance.write();
 
                     #region fireballs
@@ -698,12 +698,12 @@ namespace TalbeRix.Networking
 
                 public override string Execute(IFSMObject obj)
                 {
-                    if ((bool)MultiGlobals.wereLoadingLevel)
+                    if (MultiGlobals.wereLoadingLevel)
                     {
                         return Loading_Level_State;
                     }
 
-                    if ((bool)MultiGlobals.WeFinishedPlaying)
+                    if (MultiGlobals.WeFinishedPlaying)
                     {
                         return Waiting_For_EO_Game_State;
                     }
@@ -751,7 +751,7 @@ namespace TalbeRix.Networking
 
                 public override void write()
                 {
-                    NetworkingGlobals.packetWriter.Write((bool)MultiGlobals.WeFinishedPlaying);
+                    NetworkingGlobals.packetWriter.Write(MultiGlobals.WeFinishedPlaying);
                     StatNetworking.Instance.write();
                     ScoreNetworking.Instance.write();
                     TauntNetworking.Instance.write();
@@ -794,7 +794,7 @@ namespace TalbeRix.Networking
 
                 public override void write()
                 {
-                    NetworkingGlobals.packetWriter.Write((bool)MultiGlobals.WeFinishedPlaying);
+                    NetworkingGlobals.packetWriter.Write(MultiGlobals.WeFinishedPlaying);
 
                     StatNetworking.Instance.write();
                 }
