@@ -228,7 +228,7 @@ namespace TalbeRix.Menu
 
             onPosses();
 
-            GarageGames.Torque.Sim.ProcessList.Instance.AddTickCallback(Owner, (ITickObject)this);
+            GarageGames.Torque.Sim.ProcessList.Instance.AddTickCallback(Owner, this);
 
             NetworkingGlobals.isHost = false;
             return true;

@@ -196,7 +196,7 @@ namespace TalbeRix.Menu
                 }
                 if (NetworkingGlobals.networkSession.AllGamers.Count == 2)
                 {
-                    IMenuControllable readybtn = ReadyButton.Components.FindComponent<ReadyBtnControl>() as IMenuControllable;
+                    IMenuControllable readybtn = ReadyButton.Components.FindComponent<ReadyBtnControl>();
                     readybtn.onPosses();
                     this.onUnPosses();
                 }

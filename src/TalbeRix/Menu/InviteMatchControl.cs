@@ -167,7 +167,7 @@ namespace TalbeRix.Menu
 
             onPosses();
 
-            GarageGames.Torque.Sim.ProcessList.Instance.AddTickCallback(Owner, (ITickObject)this);
+            GarageGames.Torque.Sim.ProcessList.Instance.AddTickCallback(Owner, this);
 
             return true;
         }

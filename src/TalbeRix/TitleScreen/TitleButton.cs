@@ -88,7 +88,7 @@ namespace TalbeRix.TitleScreen
 
             if (coolDown < 0)
             {
-                TitleButton te = (_down as TorqueObject).Components.FindComponent<TitleButton>();
+                TitleButton te = _down.Components.FindComponent<TitleButton>();
                 te.onPosses();
                 onUnPosses();
 
@@ -100,7 +100,7 @@ namespace TalbeRix.TitleScreen
         {
             if (coolDown < 0)
             {
-                TitleButton te = (_up as TorqueObject).Components.FindComponent<TitleButton>();
+                TitleButton te = _up.Components.FindComponent<TitleButton>();
                 te.onPosses();
                 onUnPosses();
                 SoundManager.Instance.PlaySound("effects", "MenuMove");
@@ -190,7 +190,7 @@ namespace TalbeRix.TitleScreen
         public void onPosses()
         {
 
-            TalbeRix.Menu.MenuController.Instance.Controllable = (this as IMenuControllable);
+            TalbeRix.Menu.MenuController.Instance.Controllable = this;
             targetFrame = 0;
 
             coolDown = 0.25f;
@@ -260,7 +260,7 @@ namespace TalbeRix.TitleScreen
         protected override void _OnUnregister()
         {
 
-            if (TalbeRix.Menu.MenuController.Instance.Controllable == (this as IMenuControllable))
+            if (TalbeRix.Menu.MenuController.Instance.Controllable == this)
                 TalbeRix.Menu.MenuController.Instance.Controllable = null;
 
             base._OnUnregister();
