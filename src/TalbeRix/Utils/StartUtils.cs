@@ -318,7 +318,7 @@ namespace TalbeRix.Utils
 
                 if (obj.SceneGraph.Folder != null)
                 {
-                    sceneGraph = obj.SceneGraph as T2DSceneGraph;
+                    sceneGraph = obj.SceneGraph;
                     break;
                 }
             }
@@ -478,7 +478,7 @@ namespace TalbeRix.Utils
             cam.Extent = new Vector2(128.0f, 72.0f);
             cam.Position = new Vector2(0.0f, -350.0f);
 
-            GUISceneview menuView = CampaignView.Instance as GUISceneview;
+            GUISceneview menuView = CampaignView.Instance;
             menuView.Name = "OurScreen";
             menuView.Size = GUICanvas.Instance.Area;
             menuView.Folder = SuperView.Instance;
@@ -507,7 +507,7 @@ namespace TalbeRix.Utils
             backgroundCam.Extent = new Vector2(128.0f, 72.0f);
             backgroundCam.Position = new Vector2(0.0f, -1050.0f);
 
-            GUISceneview backGroundMenuView = GhostBackgroundView.Instance as GUISceneview;
+            GUISceneview backGroundMenuView = GhostBackgroundView.Instance;
             backGroundMenuView.Name = "GhostScreen";
             backGroundMenuView.Size = GUICanvas.Instance.Area;
             backGroundMenuView.Folder = SuperView.Instance;
@@ -556,7 +556,7 @@ namespace TalbeRix.Utils
                 TorqueObjectDatabase.Instance.Register(cam);
             }
             
-            GUISceneview menuView = LevelView.Instance as GUISceneview;
+            GUISceneview menuView = LevelView.Instance;
             menuView.Name = "OurScreen";
             menuView.Size = GUICanvas.Instance.Area;
             menuView.Folder = SuperView.Instance;
@@ -594,7 +594,7 @@ namespace TalbeRix.Utils
                 theirCam.Position = ourCam.Position + new Vector2(700.0f, 0.0f);
             }
 
-            GUISceneview ourCamView = OurNetworkView.Instance as GUISceneview;
+            GUISceneview ourCamView = OurNetworkView.Instance;
             GUIStyle style1 = new GUIStyle();
             ourCamView.Style =style1;
             ourCamView.Name = "OurScreen";
@@ -603,7 +603,7 @@ namespace TalbeRix.Utils
             ourCamView.Position = new Vector2(0, 0);
 
 
-            GUISceneview theirCamView = TheirNetworkView.Instance as GUISceneview;
+            GUISceneview theirCamView = TheirNetworkView.Instance;
             GUIStyle style2 = new GUIStyle();
             theirCamView.Style = style2;
             theirCamView.Name = "ThierScreen";
@@ -636,7 +636,7 @@ namespace TalbeRix.Utils
                 cam.Name = "Camera";
             }
 
-            GUISceneview menuView = MenuView.Instance as GUISceneview;
+            GUISceneview menuView = MenuView.Instance;
             menuView.Camera = cam;
             menuView.Name = "MenuScreen";
             menuView.Folder = GUICanvas.Instance;
