@@ -591,7 +591,7 @@ namespace TalbeRix.Utils
                 CameraNetworking.Instance.setTheirCamera(theirCam);
                 TorqueObjectDatabase.Instance.Register(theirCam);
 
-                theirCam.Position = ourCam.Position + new Vector2(700.0f, 0.0f);
+                theirCam.Position = ourCam.Position + MultiGlobals.theirCameraOffset;
             }
 
             GUISceneview ourCamView = OurNetworkView.Instance;
