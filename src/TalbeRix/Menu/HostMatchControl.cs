@@ -183,15 +183,15 @@ namespace TalbeRix.Menu
                 return;
             if (NetworkingGlobals.networkSession != null)
             {
-                foreach (NetworkGamer sg in NetworkingGlobals.networkSession.AllGamers)
+                foreach (NetworkGamer gamer in NetworkingGlobals.networkSession.AllGamers)
                 {
-                    if (sg.IsLocal)
+                    if (gamer.IsLocal)
                     {
-                        LobbyDisplayGUI.Instance.LocalPlayerGamertag = sg.Gamertag;
+                        LobbyDisplayGUI.Instance.LocalPlayerGamertag = gamer.Gamertag;
                     }
                     else
                     {
-                        LobbyDisplayGUI.Instance.NonLocalPlayerGamertag = sg.Gamertag;
+                        LobbyDisplayGUI.Instance.NonLocalPlayerGamertag = gamer.Gamertag;
                     }
                 }
                 if (NetworkingGlobals.networkSession.AllGamers.Count == 2)

@@ -327,16 +327,16 @@ namespace TalbeRix.Menu
                 if (TalbeRix.NetworkingGlobals.networkSession.AllGamers.Count < 2)
                 {
 
-                    IMenuControllable x = _waitButton.Components.FindComponent<HostMatchControl>();
+                    IMenuControllable waitControl = _waitButton.Components.FindComponent<HostMatchControl>();
 
-                    if(x==null)
+                    if(waitControl==null)
                     {
-                        x=  _waitButton.Components.FindComponent<FindMatchControl>();
+                        waitControl=  _waitButton.Components.FindComponent<FindMatchControl>();
                     }
                     
 
 
-                    x.onPosses();
+                    waitControl.onPosses();
                     onUnPosses();
 
                     return;

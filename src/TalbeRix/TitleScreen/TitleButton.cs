@@ -88,8 +88,8 @@ namespace TalbeRix.TitleScreen
 
             if (coolDown < 0)
             {
-                TitleButton te = _down.Components.FindComponent<TitleButton>();
-                te.onPosses();
+                TitleButton nextButton = _down.Components.FindComponent<TitleButton>();
+                nextButton.onPosses();
                 onUnPosses();
 
                 SoundManager.Instance.PlaySound("effects", "MenuMove");
@@ -100,8 +100,8 @@ namespace TalbeRix.TitleScreen
         {
             if (coolDown < 0)
             {
-                TitleButton te = _up.Components.FindComponent<TitleButton>();
-                te.onPosses();
+                TitleButton nextButton = _up.Components.FindComponent<TitleButton>();
+                nextButton.onPosses();
                 onUnPosses();
                 SoundManager.Instance.PlaySound("effects", "MenuMove");
             }
