@@ -198,11 +198,11 @@ namespace TalbeRix.Dialog
                     {
                         _currentLine = SoundManager.Instance.PlaySound(_currentConversation[_currentLineIndex].Group, _currentConversation[_currentLineIndex].Cue);
 
-                        T2DSceneObject newdialogbox;
-                        if (ResolutionUtils.is16x9()) newdialogbox = TorqueObjectDatabase.Instance.FindObject("DialogBox169") as T2DSceneObject;
-                        else newdialogbox = TorqueObjectDatabase.Instance.FindObject("DialogBox43") as T2DSceneObject;
+                        T2DSceneObject dialogboxTemplate;
+                        if (ResolutionUtils.is16x9()) dialogboxTemplate = TorqueObjectDatabase.Instance.FindObject("DialogBox169") as T2DSceneObject;
+                        else dialogboxTemplate = TorqueObjectDatabase.Instance.FindObject("DialogBox43") as T2DSceneObject;
 
-                        T2DSceneObject dialogbox = newdialogbox.Clone() as T2DSceneObject;
+                        T2DSceneObject dialogbox = dialogboxTemplate.Clone() as T2DSceneObject;
                         if (dialogbox == null)
                         {
                             CampaignView.Instance.Folder = new TorqueFolder();
@@ -340,14 +340,14 @@ namespace TalbeRix.Dialog
         }
         public List<Page> Conversation(LevelDialog _dialogs)
         {
-            List<Page> l = new List<Page>();
+            List<Page> pages = new List<Page>();
             
             foreach (Page p in _dialogs.Dialogs)
             {
-                l.Add(p);
+                pages.Add(p);
             }
 
-            return l;
+            return pages;
         }
     }
 }
