@@ -27,28 +27,28 @@ namespace TalbeRix.Utils
             returnList.Add(RightOfTop);
             
             // right
-            Vector2 BottomRight = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(90f), distance) + center;
-            returnList.Add(BottomRight);
+            Vector2 CenterRight = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(90f), distance) + center;
+            returnList.Add(CenterRight);
             
             // bottom right
-            Vector2 BottomCenter = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(135f), distance) + center;
-            returnList.Add(BottomCenter);
+            Vector2 BottomRight = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(135f), distance) + center;
+            returnList.Add(BottomRight);
             
             // bottom
-            Vector2 BottomLeft = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(180f), distance) + center;
-            returnList.Add(BottomLeft);
+            Vector2 BottomCenter = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(180f), distance) + center;
+            returnList.Add(BottomCenter);
             
             // bottom left
-            Vector2 CenterLeft = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(225f), distance) + center;
-            returnList.Add(CenterLeft);
+            Vector2 BottomLeft = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(225f), distance) + center;
+            returnList.Add(BottomLeft);
             
             // left
-            Vector2 TopLeft = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(270f), distance) + center;
-            returnList.Add(TopLeft);
+            Vector2 CenterLeft = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(270f), distance) + center;
+            returnList.Add(CenterLeft);
             
             // top left
-            Vector2 TopRight = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(315f), distance) + center;
-            returnList.Add(TopRight);
+            Vector2 TopLeft = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(315f), distance) + center;
+            returnList.Add(TopLeft);
 
             return returnList;
         }

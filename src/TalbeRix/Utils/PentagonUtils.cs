@@ -34,17 +34,17 @@ namespace TalbeRix.Utils
             middleUp = center + new Vector2(0, -distance);
             myPoints.Add(middleUp);
             //B
-            Vector2 bottomRight = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(72), distance) + center;
-            myPoints.Add(bottomRight);
-            //C
-            Vector2 bottomLeft = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(72 * 2), distance) + center;
-            myPoints.Add(bottomLeft);
-            //D            
-            Vector2 topLeft = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(72 * 3), distance) + center;
-            myPoints.Add(topLeft);
-            //E
-            Vector2 topRight = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(72 * 4), distance) + center;
+            Vector2 topRight = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(72), distance) + center;
             myPoints.Add(topRight);
+            //C
+            Vector2 bottomRight = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(72 * 2), distance) + center;
+            myPoints.Add(bottomRight);
+            //D            
+            Vector2 bottomLeft = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(72 * 3), distance) + center;
+            myPoints.Add(bottomLeft);
+            //E
+            Vector2 topLeft = Vector2.Multiply(T2DVectorUtil.VectorFromAngle(72 * 4), distance) + center;
+            myPoints.Add(topLeft);
 
             return myPoints;
 
