@@ -728,14 +728,14 @@ namespace TalbeRix.Networking
 
                 public override void Enter(IFSMObject obj)
                 {
-                    T2DSceneObject temp;
+                    T2DSceneObject endGameMessage;
 
                     if (ResolutionUtils.is16x9()) 
-                        temp = (TorqueObjectDatabase.Instance.FindObject("EndGameMessageDialog") as T2DSceneObject).Clone() as T2DSceneObject;
+                        endGameMessage = (TorqueObjectDatabase.Instance.FindObject("EndGameMessageDialog") as T2DSceneObject).Clone() as T2DSceneObject;
                     else 
-                        temp = (TorqueObjectDatabase.Instance.FindObject("EndGameMessageDialog43") as T2DSceneObject).Clone() as T2DSceneObject;
+                        endGameMessage = (TorqueObjectDatabase.Instance.FindObject("EndGameMessageDialog43") as T2DSceneObject).Clone() as T2DSceneObject;
 
-                    TorqueObjectDatabase.Instance.Register(temp);
+                    TorqueObjectDatabase.Instance.Register(endGameMessage);
                     
                     base.Enter(obj);
                 }
