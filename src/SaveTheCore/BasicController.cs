@@ -291,22 +291,22 @@ namespace SaveTheCore
             {
                 // The first stick is bound to index 0, which ProcessTick reads as Sticks[0]; the
                 // second stick goes to index 1, which ProcessTick doesn't read.
-                inputMap.BindMove(gamepadDevice, 16384, MoveMapTypes.StickAnalogHorizontal, 0);
-                inputMap.BindMove(gamepadDevice, 32768, MoveMapTypes.StickAnalogVertical, 0);
+                inputMap.BindMove(gamepadDevice, (int)XGamePadDevice.GamePadObjects.LeftThumbX, MoveMapTypes.StickAnalogHorizontal, 0);
+                inputMap.BindMove(gamepadDevice, (int)XGamePadDevice.GamePadObjects.LeftThumbY, MoveMapTypes.StickAnalogVertical, 0);
 
-                inputMap.BindMove(gamepadDevice, 1048576, MoveMapTypes.StickAnalogHorizontal, 1);
-                inputMap.BindMove(gamepadDevice, 2097152, MoveMapTypes.StickAnalogVertical, 1);
+                inputMap.BindMove(gamepadDevice, (int)XGamePadDevice.GamePadObjects.RightThumbX, MoveMapTypes.StickAnalogHorizontal, 1);
+                inputMap.BindMove(gamepadDevice, (int)XGamePadDevice.GamePadObjects.RightThumbY, MoveMapTypes.StickAnalogVertical, 1);
 
 
                 // Each button gets a make delegate for the press and a break delegate for the
                 // release; the game action happens on release.
-                inputMap.BindCommand(gamepadDevice, 32, new InputMap.MakeDelegate(selectPressed), new InputMap.BreakDelegate(selectReleased));
-                inputMap.BindCommand(gamepadDevice, 1024, new InputMap.MakeDelegate(pressA), new InputMap.BreakDelegate(releaseA));
-                inputMap.BindCommand(gamepadDevice, 2048, new InputMap.MakeDelegate(pressB), new InputMap.BreakDelegate(releaseB));
-                inputMap.BindCommand(gamepadDevice, 4096, new InputMap.MakeDelegate(pressX), new InputMap.BreakDelegate(releaseX));
-                inputMap.BindCommand(gamepadDevice, 8192, new InputMap.MakeDelegate(pressY), new InputMap.BreakDelegate(releaseY));
-                inputMap.BindCommand(gamepadDevice, 256, new InputMap.MakeDelegate(lbPress), new InputMap.BreakDelegate(lbRelease));
-                inputMap.BindCommand(gamepadDevice, 16, new InputMap.MakeDelegate(pressStart), new InputMap.BreakDelegate(releaseStart));
+                inputMap.BindCommand(gamepadDevice, (int)XGamePadDevice.GamePadObjects.Back, new InputMap.MakeDelegate(selectPressed), new InputMap.BreakDelegate(selectReleased));
+                inputMap.BindCommand(gamepadDevice, (int)XGamePadDevice.GamePadObjects.A, new InputMap.MakeDelegate(pressA), new InputMap.BreakDelegate(releaseA));
+                inputMap.BindCommand(gamepadDevice, (int)XGamePadDevice.GamePadObjects.B, new InputMap.MakeDelegate(pressB), new InputMap.BreakDelegate(releaseB));
+                inputMap.BindCommand(gamepadDevice, (int)XGamePadDevice.GamePadObjects.X, new InputMap.MakeDelegate(pressX), new InputMap.BreakDelegate(releaseX));
+                inputMap.BindCommand(gamepadDevice, (int)XGamePadDevice.GamePadObjects.Y, new InputMap.MakeDelegate(pressY), new InputMap.BreakDelegate(releaseY));
+                inputMap.BindCommand(gamepadDevice, (int)XGamePadDevice.GamePadObjects.LeftShoulder, new InputMap.MakeDelegate(lbPress), new InputMap.BreakDelegate(lbRelease));
+                inputMap.BindCommand(gamepadDevice, (int)XGamePadDevice.GamePadObjects.Start, new InputMap.MakeDelegate(pressStart), new InputMap.BreakDelegate(releaseStart));
 
             }
 

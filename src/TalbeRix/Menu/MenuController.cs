@@ -8,6 +8,7 @@
  */
 using GarageGames.Torque.Core;
 using GarageGames.Torque.Sim;
+using GarageGames.Torque.Platform;
 using GarageGames.Torque.GameUtil;
 using Lordato.Globals;
 
@@ -115,28 +116,28 @@ namespace TalbeRix.Menu
             if (device >= 0)
             {
                 // Move controls
-                inputmap.BindMove(device, (int)Inputs.Input.L_THUMB_X, MoveMapTypes.StickAnalogHorizontal, 0);
+                inputmap.BindMove(device, (int)XGamePadDevice.GamePadObjects.LeftThumbX, MoveMapTypes.StickAnalogHorizontal, 0);
                 // Both stick axes feed move.Sticks[0], which ProcessTick reads.
-                inputmap.BindMove(device, (int)Inputs.Input.L_THUMB_Y, MoveMapTypes.StickAnalogVertical, 0);
+                inputmap.BindMove(device, (int)XGamePadDevice.GamePadObjects.LeftThumbY, MoveMapTypes.StickAnalogVertical, 0);
 
                 // Command controls
-                inputmap.BindCommand(device, (int)Inputs.Input.BUTTON_BACK, new InputMap.MakeDelegate(onPressBack), new InputMap.BreakDelegate(onReleaseBack));
+                inputmap.BindCommand(device, (int)XGamePadDevice.GamePadObjects.Back, new InputMap.MakeDelegate(onPressBack), new InputMap.BreakDelegate(onReleaseBack));
 
                 // A and Start both route to press and release, so menus cannot tell the two
                 // buttons apart.
-                inputmap.BindCommand(device, (int)Inputs.Input.BUTTON_A, new InputMap.MakeDelegate(onPress), new InputMap.BreakDelegate(onRelease));
-                inputmap.BindCommand(device, (int)Inputs.Input.BUTTON_B, new InputMap.MakeDelegate(onPressB), new InputMap.BreakDelegate(onReleaseB));
-                inputmap.BindCommand(device, (int)Inputs.Input.BUTTON_X, new InputMap.MakeDelegate(onPressX), new InputMap.BreakDelegate(onReleaseX));
-                inputmap.BindCommand(device, (int)Inputs.Input.BUTTON_START, new InputMap.MakeDelegate(onPress), new InputMap.BreakDelegate(onRelease));
-                inputmap.BindCommand(device, (int)Inputs.Input.BUTTON_RB, new InputMap.MakeDelegate(rBumperPress), new InputMap.BreakDelegate(rBumperRelease));
-                inputmap.BindCommand(device, (int)Inputs.Input.BUTTON_LB, new InputMap.MakeDelegate(lBumperPress), new InputMap.BreakDelegate(lBumperRelease));
+                inputmap.BindCommand(device, (int)XGamePadDevice.GamePadObjects.A, new InputMap.MakeDelegate(onPress), new InputMap.BreakDelegate(onRelease));
+                inputmap.BindCommand(device, (int)XGamePadDevice.GamePadObjects.B, new InputMap.MakeDelegate(onPressB), new InputMap.BreakDelegate(onReleaseB));
+                inputmap.BindCommand(device, (int)XGamePadDevice.GamePadObjects.X, new InputMap.MakeDelegate(onPressX), new InputMap.BreakDelegate(onReleaseX));
+                inputmap.BindCommand(device, (int)XGamePadDevice.GamePadObjects.Start, new InputMap.MakeDelegate(onPress), new InputMap.BreakDelegate(onRelease));
+                inputmap.BindCommand(device, (int)XGamePadDevice.GamePadObjects.RightShoulder, new InputMap.MakeDelegate(rBumperPress), new InputMap.BreakDelegate(rBumperRelease));
+                inputmap.BindCommand(device, (int)XGamePadDevice.GamePadObjects.LeftShoulder, new InputMap.MakeDelegate(lBumperPress), new InputMap.BreakDelegate(lBumperRelease));
 
                 // The D-pad binds no make delegate, so only the release moves. That gives one step
                 // per tap rather than the stick's per-tick repeat.
-                inputmap.BindCommand(device, (int)Inputs.Input.DPAD_LEFT, null, new InputMap.BreakDelegate(moveLeft));
-                inputmap.BindCommand(device, (int)Inputs.Input.DPAD_RIGHT, null, new InputMap.BreakDelegate(moveRight));
-                inputmap.BindCommand(device, (int)Inputs.Input.DPAD_UP, null, new InputMap.BreakDelegate(moveUp));
-                inputmap.BindCommand(device, (int)Inputs.Input.DPAD_DOWN, null, new InputMap.BreakDelegate(moveDown));
+                inputmap.BindCommand(device, (int)XGamePadDevice.GamePadObjects.Left, null, new InputMap.BreakDelegate(moveLeft));
+                inputmap.BindCommand(device, (int)XGamePadDevice.GamePadObjects.Right, null, new InputMap.BreakDelegate(moveRight));
+                inputmap.BindCommand(device, (int)XGamePadDevice.GamePadObjects.Up, null, new InputMap.BreakDelegate(moveUp));
+                inputmap.BindCommand(device, (int)XGamePadDevice.GamePadObjects.Down, null, new InputMap.BreakDelegate(moveDown));
             }
 
             // Push the new map onto the top of the stack.

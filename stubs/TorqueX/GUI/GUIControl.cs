@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using GarageGames.Torque.Core;
+using GarageGames.Torque.Platform;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.Util;
 using GarageGames.Torque.XNA;
@@ -163,10 +164,10 @@ namespace GarageGames.Torque.GUI
                 _map = new InputMap { MoveManager = new MoveManager() };
                 for (int pad = 0; pad < 4; pad++)
                 {
-                    _map.BindMove(pad, (int)Inputs.Input.L_THUMB_X, MoveMapTypes.StickAnalogHorizontal, 0);
-                    _map.BindMove(pad, (int)Inputs.Input.L_THUMB_Y, MoveMapTypes.StickAnalogVertical, 0);
-                    _map.BindCommand(pad, (int)Inputs.Input.BUTTON_B, null, _Back);
-                    _map.BindCommand(pad, (int)Inputs.Input.BUTTON_BACK, null, _Back);
+                    _map.BindMove(pad, (int)XGamePadDevice.GamePadObjects.LeftThumbX, MoveMapTypes.StickAnalogHorizontal, 0);
+                    _map.BindMove(pad, (int)XGamePadDevice.GamePadObjects.LeftThumbY, MoveMapTypes.StickAnalogVertical, 0);
+                    _map.BindCommand(pad, (int)XGamePadDevice.GamePadObjects.B, null, _Back);
+                    _map.BindCommand(pad, (int)XGamePadDevice.GamePadObjects.Back, null, _Back);
                 }
                 InputManager.Instance.PushInputMap(_map);
             }

@@ -7,7 +7,12 @@ namespace GarageGames.Torque.Platform
 {
     public partial class XGamePadDevice
     {
-        public enum GamePadObjects { B = 2048, Y = 8192, LeftThumbX = 16384, LeftThumbY = 32768 }
+        public enum GamePadObjects
+        {
+            Up = 1, Down = 2, Left = 4, Right = 8, Start = 16, Back = 32, LeftShoulder = 256, RightShoulder = 512,
+            A = 1024, B = 2048, X = 4096, Y = 8192, LeftThumbX = 16384, LeftThumbY = 32768,
+            RightThumbX = 1 << 20, RightThumbY = 1 << 21,
+        }
 
         // The XNA button of each button bit, in bit order (1 is DPadUp ... 8192 is Y).
         static readonly Buttons[] _buttons =

@@ -1,5 +1,5 @@
 // Stand-in for the Torque X engine: input maps (stick and button bindings per device), the input manager with its
-// stack of pushed maps, move managers and the gamepad object ids the game binds. Each tick of the process list the
+// stack of pushed maps and move managers. Each tick of the process list the
 // manager reads the gamepads (XGamePadDevice.StateSource), calls the make/break delegate of the topmost map that
 // binds a pressed or released button, and writes bound stick values into the move the tick objects get: the
 // player's move for its control object, or a MoveManager's move for the objects given to ProcessList.SetMoveManager.
@@ -157,17 +157,6 @@ namespace GarageGames.Torque.Sim
             foreach (KeyValuePair<Tuple<Move, int, bool>, float> kv in values)
                 if (kv.Key.Item3) kv.Key.Item1.Sticks[kv.Key.Item2].Y = kv.Value;
                 else kv.Key.Item1.Sticks[kv.Key.Item2].X = kv.Value;
-        }
-    }
-
-    /// <summary>Gamepad input object ids, the same bits as XGamePadDevice.GamePadObjects.</summary>
-    public static class Inputs
-    {
-        public enum Input
-        {
-            DPAD_UP = 1, DPAD_DOWN = 2, DPAD_LEFT = 4, DPAD_RIGHT = 8, BUTTON_START = 16, BUTTON_BACK = 32,
-            BUTTON_LB = 256, BUTTON_RB = 512, BUTTON_A = 1024, BUTTON_B = 2048, BUTTON_X = 4096,
-            L_THUMB_X = 16384, L_THUMB_Y = 32768,
         }
     }
 }
