@@ -144,9 +144,9 @@ namespace Lordato.Globals
         public Cassandra()
             : base()
         {
-            this.Friction = 0.1f;
-            this.Bounce = 0.1f;
-            this.Gravity = 24.0f;
+            this.Friction = Character.MediumFriction;
+            this.Bounce = Character.SuperHighBounce;
+            this.Gravity = Character.MediumGravity;
             this.BaseMultiplier = 1.2f;
         }
     }
@@ -168,9 +168,9 @@ namespace Lordato.Globals
         public John()
             : base()
         {
-            this.Friction = 0.1f;
-            this.Bounce = 0.05f;
-            this.Gravity = 24.0f;
+            this.Friction = Character.MediumFriction;
+            this.Bounce = Character.MediumBounce;
+            this.Gravity = Character.MediumGravity;
             this.BaseMultiplier = 1.3f;
         }
     }
@@ -180,7 +180,7 @@ namespace Lordato.Globals
         public Scientist()
             : base()
         {
-            this.Friction = 0.1f;
+            this.Friction = Character.MediumFriction;
             this.Bounce = Character.HighBounce;
             this.Gravity = Character.MediumGravity;
             this.BaseMultiplier = 1f;
