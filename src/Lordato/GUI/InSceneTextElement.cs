@@ -139,7 +139,7 @@ namespace Lordato.GUI
 
             _scoreText = new GUIText();
             SceneObject.Visible = false;
-            ((T2DSceneObject)SceneObject).Layer = 30;
+            SceneObject.Layer = 30;
 
             _scoreText = new GUIText();
            

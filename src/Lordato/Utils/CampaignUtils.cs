@@ -151,7 +151,7 @@ namespace Lordato.Utils
         static private CampaignRoundDialogue campaignDialog()
         {
             GarageGames.Torque.T2D.T2DSceneObject theDialogObject = GarageGames.Torque.Core.TorqueObjectDatabase.Instance.FindObject("CampaignRoundDialog") as GarageGames.Torque.T2D.T2DSceneObject;
-            CampaignRoundDialogue theDialog = theDialogObject.Components.FindComponent<CampaignRoundDialogue>() as CampaignRoundDialogue;
+            CampaignRoundDialogue theDialog = theDialogObject.Components.FindComponent<CampaignRoundDialogue>();
             return theDialog;
         }
 	}

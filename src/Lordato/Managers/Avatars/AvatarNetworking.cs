@@ -89,9 +89,9 @@ namespace Lordato.Managers.Avatars
                 _ourSecondAlly = CharacterSwapper.CharSwapperB.SceneObject as T2DAnimatedSprite;
             }
 
-            NetworkingGlobals.packetWriter.Write((UInt32)_ourAvatar.CurrentFrame);
-            NetworkingGlobals.packetWriter.Write((UInt32)_ourFirstAlly.CurrentFrame);
-            NetworkingGlobals.packetWriter.Write((UInt32)_ourSecondAlly.CurrentFrame);
+            NetworkingGlobals.packetWriter.Write(_ourAvatar.CurrentFrame);
+            NetworkingGlobals.packetWriter.Write(_ourFirstAlly.CurrentFrame);
+            NetworkingGlobals.packetWriter.Write(_ourSecondAlly.CurrentFrame);
         }
 
     }
