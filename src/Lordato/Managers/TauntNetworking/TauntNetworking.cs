@@ -196,7 +196,7 @@ namespace Lordato.Managers.TauntNetworking
    
         public TauntNetworking()
         {
-            Taunt whateve = new Taunt();
+            new Taunt();
 
         }
         public static TauntNetworking Instance
