@@ -31,18 +31,18 @@ namespace Lordato.GUI
             if (_camera == null || !_camera.IsRegistered) return;
 
             // make sure if min is 0, thats ok but not a negitive max
-                Vector2 temp = _camera.Extent / 2;
-                float minX = SaveTheCore.ControllablePiece.MinMaxX.X;
-                float absMaxX = Math.Abs(SaveTheCore.ControllablePiece.MinMaxX.Y);
-                if (absMaxX > minX) minX = absMaxX;
+                Vector2 halfExtent = _camera.Extent / 2;
+                float maxX = SaveTheCore.ControllablePiece.MinMaxX.X;
+                float absMinX = Math.Abs(SaveTheCore.ControllablePiece.MinMaxX.Y);
+                if (absMinX > maxX) maxX = absMinX;
 
-                float minY = SaveTheCore.ControllablePiece.MinMaxY.X;
-                float absMaxY = Math.Abs(SaveTheCore.ControllablePiece.MinMaxY.Y);
-                if (absMaxY > minY) minY = absMaxY;
+                float maxY = SaveTheCore.ControllablePiece.MinMaxY.X;
+                float absMinY = Math.Abs(SaveTheCore.ControllablePiece.MinMaxY.Y);
+                if (absMinY > maxY) maxY = absMinY;
 
-                Vector2 centerToMax = Vector2.Clamp(new Vector2(minX, minY), Vector2.Zero, temp); //centers of min/max x and y combined
+                Vector2 centerToMax = Vector2.Clamp(new Vector2(maxX, maxY), Vector2.Zero, halfExtent); //centers of min/max x and y combined
                 
-                if (centerToMax != new Vector2(minX, minY)) _camera.Extent += ratio;
+                if (centerToMax != new Vector2(maxX, maxY)) _camera.Extent += ratio;
                 else _camera.Extent -= ratio * 0.4f ;
                 
                 _camera.Extent = Vector2.Clamp(_camera.Extent, _baseExtent, _maxExtent);
