@@ -96,10 +96,10 @@ namespace Lordato.GUI
         public override void CopyTo(TorqueComponent obj)
         {
             base.CopyTo(obj);
-            CreditTextElement b = obj as CreditTextElement;
-            b.Text = Text;
-            b.OurSample = OurSample;
-            b.OurJustify = OurJustify;
+            CreditTextElement copy = obj as CreditTextElement;
+            copy.Text = Text;
+            copy.OurSample = OurSample;
+            copy.OurJustify = OurJustify;
         }
         public void setPosition(Vector2 vec) {
             SceneObject.Position = vec;

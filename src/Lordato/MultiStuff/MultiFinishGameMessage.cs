@@ -283,14 +283,14 @@ namespace Lordato.MultiStuff
 
         private InSceneTextElement cloneText(int mountPoint)
         {
-            T2DSceneObject graph = new T2DSceneObject();
-            graph.Size = new Vector2(SceneObject.Size.X-2,6);
+            T2DSceneObject textObject = new T2DSceneObject();
+            textObject.Size = new Vector2(SceneObject.Size.X-2,6);
             InSceneTextElement ourComponent = new InSceneTextElement();
             ourComponent.OurJustify = GarageGames.Torque.GUI.TextAlignment.JustifyCenter;
             ourComponent.Text = "000000000000000's Multi-Player Stats.";
-            graph.Components.AddComponent(ourComponent);
-            TorqueObjectDatabase.Instance.Register(graph);
-            graph.Mount(SceneObject, "LinkPoint" + mountPoint, true);
+            textObject.Components.AddComponent(ourComponent);
+            TorqueObjectDatabase.Instance.Register(textObject);
+            textObject.Mount(SceneObject, "LinkPoint" + mountPoint, true);
 
             succesfulClones += 1;
             return ourComponent;

@@ -181,21 +181,21 @@ namespace Lordato.Managers.Pieces
          {
             return;
          }
-         T2DSceneObject audioObject = tSO.Clone() as T2DSceneObject;
-         if (audioObject == null)
+         T2DSceneObject pieceObject = tSO.Clone() as T2DSceneObject;
+         if (pieceObject == null)
          {
             return;
          }
-         audioObject.Position = pip.Position;
-         audioObject.IsPersistent = true;
-         audioObject.Size = pip.Size;
-         audioObject.Rotation = pip.Rotation;
-         NetworkedPiece np = audioObject.Components.FindComponent<NetworkedPiece>();
+         pieceObject.Position = pip.Position;
+         pieceObject.IsPersistent = true;
+         pieceObject.Size = pip.Size;
+         pieceObject.Rotation = pip.Rotation;
+         NetworkedPiece np = pieceObject.Components.FindComponent<NetworkedPiece>();
          if (np == null)
          {
             return;
          }
-         TorqueObjectDatabase.Instance.Register(audioObject);
+         TorqueObjectDatabase.Instance.Register(pieceObject);
          np.PieceId = pip.PieceId;
          np.InScene = true;
          thierList.Add(np);
