@@ -87,13 +87,13 @@ namespace Lordato.Utils
                 LordatoGlobals.Stats.ShortestGameLost = TimerMultiplierComponent.Instance.getTime();
             }
             //Update the AVG score
-            int avgScore;
+            int totalScore;
             if (RequirementComponent.Instance.Score > 1000)
             {
-                avgScore = levelStats.AvgScore * levelStats.PointScoringGames;
-                avgScore += RequirementComponent.Instance.Score;
+                totalScore = levelStats.AvgScore * levelStats.PointScoringGames;
+                totalScore += RequirementComponent.Instance.Score;
                 levelStats.PointScoringGames++;
-                levelStats.AvgScore = avgScore / levelStats.PointScoringGames;
+                levelStats.AvgScore = totalScore / levelStats.PointScoringGames;
             }
 
             //Do Genneric dialog box
@@ -122,10 +122,10 @@ namespace Lordato.Utils
                 levelStats.Unlocked = true;   
             }
             //Update the avg score
-            int avgScore = levelStats.AvgScore * levelStats.PointScoringGames;
-            avgScore += RequirementComponent.Instance.Score;
+            int totalScore = levelStats.AvgScore * levelStats.PointScoringGames;
+            totalScore += RequirementComponent.Instance.Score;
             levelStats.PointScoringGames++;
-            levelStats.AvgScore = avgScore / levelStats.PointScoringGames;
+            levelStats.AvgScore = totalScore / levelStats.PointScoringGames;
 
             //Another win for this level
             levelStats.Wins++;
@@ -177,8 +177,8 @@ namespace Lordato.Utils
         private static CampaignRoundDialogue campaignDialog()
         {
             //Get the dialog object
-            T2DSceneObject cam = TorqueObjectDatabase.Instance.FindObject("CampaignRoundDialog") as T2DSceneObject;
-            CampaignRoundDialogue dialog = cam.Components.FindComponent<CampaignRoundDialogue>();
+            T2DSceneObject dialogObject = TorqueObjectDatabase.Instance.FindObject("CampaignRoundDialog") as T2DSceneObject;
+            CampaignRoundDialogue dialog = dialogObject.Components.FindComponent<CampaignRoundDialogue>();
             return dialog;
         }
     }
