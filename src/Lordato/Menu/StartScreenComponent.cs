@@ -81,28 +81,28 @@ namespace Lordato.Menu
             {
                 deviceId = InputManager.Instance.FindDevice("gamepad" + i);
 
-                map.BindMove(deviceId, 16384, MoveMapTypes.XAxis, 0);
-                map.BindMove(deviceId, 32768, MoveMapTypes.YAxis, 0);
-                map.BindCommand(deviceId, 32, onPressBack, onReleaseBack);
+                map.BindMove(deviceId, (int)Inputs.Input.L_THUMB_X, MoveMapTypes.XAxis, 0);
+                map.BindMove(deviceId, (int)Inputs.Input.L_THUMB_Y, MoveMapTypes.YAxis, 0);
+                map.BindCommand(deviceId, (int)Inputs.Input.BUTTON_BACK, onPressBack, onReleaseBack);
 
-                map.BindCommand(deviceId, 2048, onPressB, onReleaseB);
-                map.BindCommand(deviceId, 4096, onPressX, onReleaseX);
+                map.BindCommand(deviceId, (int)Inputs.Input.BUTTON_B, onPressB, onReleaseB);
+                map.BindCommand(deviceId, (int)Inputs.Input.BUTTON_X, onPressX, onReleaseX);
 
-                map.BindCommand(deviceId, 512, rBumperPress, rBumperRelease);
-                map.BindCommand(deviceId, 256, lBumperPress, lBumperRelease);
+                map.BindCommand(deviceId, (int)Inputs.Input.BUTTON_RB, rBumperPress, rBumperRelease);
+                map.BindCommand(deviceId, (int)Inputs.Input.BUTTON_LB, lBumperPress, lBumperRelease);
             }
 
             deviceId = InputManager.Instance.FindDevice("gamepad0");
-            map.BindCommand(deviceId, 16, onPress1, onRelease1);
+            map.BindCommand(deviceId, (int)Inputs.Input.BUTTON_START, onPress1, onRelease1);
 
             deviceId = InputManager.Instance.FindDevice("gamepad1");
-            map.BindCommand(deviceId, 16, onPress2, onRelease2);
+            map.BindCommand(deviceId, (int)Inputs.Input.BUTTON_START, onPress2, onRelease2);
 
             deviceId = InputManager.Instance.FindDevice("gamepad2");
-            map.BindCommand(deviceId, 16, onPress3, onRelease3);   
+            map.BindCommand(deviceId, (int)Inputs.Input.BUTTON_START, onPress3, onRelease3);   
 
             deviceId = InputManager.Instance.FindDevice("gamepad3");
-            map.BindCommand(deviceId, 16, onPress4, onRelease4);
+            map.BindCommand(deviceId, (int)Inputs.Input.BUTTON_START, onPress4, onRelease4);
 #endregion
 
             InputManager.Instance.PushInputMap(map.CloneInputMap());
