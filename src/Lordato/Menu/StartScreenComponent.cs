@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.Sim;
+using GarageGames.Torque.Platform;
 using GarageGames.Torque.T2D;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -81,28 +82,28 @@ namespace Lordato.Menu
             {
                 deviceId = InputManager.Instance.FindDevice("gamepad" + i);
 
-                map.BindMove(deviceId, 16384, MoveMapTypes.XAxis, 0);
-                map.BindMove(deviceId, 32768, MoveMapTypes.YAxis, 0);
-                map.BindCommand(deviceId, 32, onPressBack, onReleaseBack);
+                map.BindMove(deviceId, (int)XGamePadDevice.GamePadObjects.LeftThumbX, MoveMapTypes.XAxis, 0);
+                map.BindMove(deviceId, (int)XGamePadDevice.GamePadObjects.LeftThumbY, MoveMapTypes.YAxis, 0);
+                map.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.Back, onPressBack, onReleaseBack);
 
-                map.BindCommand(deviceId, 2048, onPressB, onReleaseB);
-                map.BindCommand(deviceId, 4096, onPressX, onReleaseX);
+                map.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.B, onPressB, onReleaseB);
+                map.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.X, onPressX, onReleaseX);
 
-                map.BindCommand(deviceId, 512, rBumperPress, rBumperRelease);
-                map.BindCommand(deviceId, 256, lBumperPress, lBumperRelease);
+                map.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.RightShoulder, rBumperPress, rBumperRelease);
+                map.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.LeftShoulder, lBumperPress, lBumperRelease);
             }
 
             deviceId = InputManager.Instance.FindDevice("gamepad0");
-            map.BindCommand(deviceId, 16, onPress1, onRelease1);
+            map.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.Start, onPress1, onRelease1);
 
             deviceId = InputManager.Instance.FindDevice("gamepad1");
-            map.BindCommand(deviceId, 16, onPress2, onRelease2);
+            map.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.Start, onPress2, onRelease2);
 
             deviceId = InputManager.Instance.FindDevice("gamepad2");
-            map.BindCommand(deviceId, 16, onPress3, onRelease3);   
+            map.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.Start, onPress3, onRelease3);   
 
             deviceId = InputManager.Instance.FindDevice("gamepad3");
-            map.BindCommand(deviceId, 16, onPress4, onRelease4);
+            map.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.Start, onPress4, onRelease4);
 #endregion
 
             InputManager.Instance.PushInputMap(map.CloneInputMap());
