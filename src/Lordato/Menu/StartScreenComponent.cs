@@ -82,8 +82,8 @@ namespace Lordato.Menu
             {
                 deviceId = InputManager.Instance.FindDevice("gamepad" + i);
 
-                map.BindMove(deviceId, (int)XGamePadDevice.GamePadObjects.LeftThumbX, MoveMapTypes.XAxis, 0);
-                map.BindMove(deviceId, (int)XGamePadDevice.GamePadObjects.LeftThumbY, MoveMapTypes.YAxis, 0);
+                map.BindMove(deviceId, (int)XGamePadDevice.GamePadObjects.LeftThumbX, MoveMapTypes.StickAnalogHorizontal, 0);
+                map.BindMove(deviceId, (int)XGamePadDevice.GamePadObjects.LeftThumbY, MoveMapTypes.StickAnalogVertical, 0);
                 map.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.Back, onPressBack, onReleaseBack);
 
                 map.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.B, onPressB, onReleaseB);

@@ -13,7 +13,7 @@ using GarageGames.Torque.Util;
 
 namespace GarageGames.Torque.Sim
 {
-    public enum MoveMapTypes { XAxis, YAxis, StickAnalogHorizontal, StickAnalogVertical }
+    public enum MoveMapTypes { StickAnalogHorizontal, StickAnalogVertical }
 
     /// <summary>Holds the move that the stick bindings of its input maps fill.</summary>
     public partial class MoveManager
@@ -43,7 +43,7 @@ namespace GarageGames.Torque.Sim
         {
             if (deviceNumber < 0) return;
             Moves.RemoveAll(b => b.Device == deviceNumber && b.Object == objectId);
-            bool vertical = moveMapType == MoveMapTypes.YAxis || moveMapType == MoveMapTypes.StickAnalogVertical;
+            bool vertical = moveMapType == MoveMapTypes.StickAnalogVertical;
             Moves.Add(new MoveBinding { Device = deviceNumber, Object = objectId, Index = moveIndex, Vertical = vertical });
         }
 
