@@ -81,9 +81,9 @@ namespace Lordato
       GUITextStyle myStyle = new GUITextStyle();
 
       myStyle.FontType = @"data\font\BankGothic" + FontUtils.getBestFont(CampaignView.Instance.toScreenSize(SceneObject.Size).X, "999999999999");
-      myStyle.TextColor[(int)CustomColor.Normal] = Color.Black;
+      myStyle.TextColor[CustomColor.ColorBase] = Color.Black;
       myStyle.SizeToText = false;
-      myStyle.Alignment = TextAlignment.Right;
+      myStyle.Alignment = TextAlignment.JustifyRight;
 
       _scoreText.Style = myStyle;
       _scoreText.Visible = true;

@@ -104,7 +104,7 @@ namespace Lordato
             timeStyle.FontType = @"data\font\BankGothic" + Lordato.Utils.FontUtils.getBestFont(CampaignView.Instance.toScreenSize(SceneObject.Size).X, "0:00");
             timeStyle.TextColor[CustomColor.ColorBase] = Color.Black;
             timeStyle.SizeToText = false;
-            timeStyle.Alignment = TextAlignment.Right;
+            timeStyle.Alignment = TextAlignment.JustifyRight;
             _scoreText.Style = timeStyle;
             _scoreText.Folder = CampaignView.Instance;
             _scoreText.Position = CampaignView.Instance.toScreenCoordinates(SceneObject.Position);

@@ -64,9 +64,9 @@ namespace StarterGame2D
 
             GUITextStyle textStyle = new GUITextStyle();
             textStyle.FontType = @"data\font\DebugFont";
-            textStyle.TextColor[(int)CustomColor.Normal] = Color.White;
+            textStyle.TextColor[CustomColor.ColorBase] = Color.White;
             textStyle.SizeToText = true;
-            textStyle.Alignment = TextAlignment.Left;
+            textStyle.Alignment = TextAlignment.JustifyLeft;
 
             _parent = new GUIControl();
             _parent.Style = barStyle;

@@ -66,9 +66,9 @@ namespace StarterGame2D
 
             GUITextStyle textStyle = new GUITextStyle();
             textStyle.FontType = "data\\font\\DebugFont"; //Only font we have, it works okay for debug purposes
-            textStyle.TextColor[CustomColor.Primary] = Color.White;
+            textStyle.TextColor[CustomColor.ColorBase] = Color.White;
             textStyle.SizeToText = true;
-            textStyle.Alignment = TextAlignment.Left;
+            textStyle.Alignment = TextAlignment.JustifyLeft;
 
             //Setup the parent GUI
             _parent = new GUIControl();

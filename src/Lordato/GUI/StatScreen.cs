@@ -116,7 +116,7 @@ namespace Lordato.GUI
 
             debugTextSTyle.FontType = "data\\font\\BankGothic" + FontUtils.getBestFont(size, "LongestPossibleState = 99999999999"); debugTextSTyle.TextColor[CustomColor.ColorBase] = color;
             debugTextSTyle.SizeToText = false;
-            debugTextSTyle.Alignment = TextAlignment.Left;
+            debugTextSTyle.Alignment = TextAlignment.JustifyLeft;
         }
         public static StatScreen Instance
         {

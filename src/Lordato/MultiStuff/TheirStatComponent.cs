@@ -165,10 +165,10 @@ namespace Lordato.MultiStuff
             // object's on-screen width and a twelve-digit sample.
             textStyle.FontType = "data\\font\\BankGothic" + FontUtils.getBestFont(CampaignView.Instance.toScreenSize(SceneObject.Size).X, ("999999999999"));
 
-            textStyle.TextColor[CustomColor.Default] = Microsoft.Xna.Framework.Color.Black;
+            textStyle.TextColor[CustomColor.ColorBase] = Microsoft.Xna.Framework.Color.Black;
             textStyle.SizeToText = false;
             // Right alignment keeps the last digit fixed to the right edge as the number grows.
-            textStyle.Alignment = TextAlignment.Right;
+            textStyle.Alignment = TextAlignment.JustifyRight;
             _scoreText.Style = textStyle;
             _scoreText.Visible = true;
 

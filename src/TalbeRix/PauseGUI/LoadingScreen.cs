@@ -78,7 +78,7 @@ namespace TalbeRix.PauseGUI
             guiTextStyle.FontType = @"data\font\DebugFont";
             guiTextStyle.TextColor[CustomColor.ColorBase] = Color.Blue;
             guiTextStyle.SizeToText = true;
-            guiTextStyle.Alignment = TextAlignment.Left;
+            guiTextStyle.Alignment = TextAlignment.JustifyLeft;
             if (_charImage != null)
             {
                 _charImage.Folder = new TorqueFolder();
@@ -99,8 +99,8 @@ namespace TalbeRix.PauseGUI
             _charImage = new GUIBitmap();
             _charImage.Style = bitStyle;
             _charImage.Position = DialogImageLocation;
-            _charImage.HorizSizing = HorizSizing.LeftMargin;
-            _charImage.VertSizing = VertSizing.BottomMargin;
+            _charImage.HorizSizing = HorizSizing.Left;
+            _charImage.VertSizing = VertSizing.Bottom;
             _charImage.Bitmap = "data\\images\\dialogFaces\\" + Dialogs[i].image + ".png";
             _charImage.Size = new Vector2(150, 150);
             _charImage.Visible = true;

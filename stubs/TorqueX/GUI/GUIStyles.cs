@@ -4,17 +4,16 @@ using Microsoft.Xna.Framework;
 
 namespace GarageGames.Torque.GUI
 {
-    public enum CustomColor { ColorBase, Default, Primary, Normal, Count }
-    public enum TextAlignment { Left, Right, JustifyLeft, JustifyCenter }
-    public enum HorizSizing { Width, Relative, LeftMargin }
-    public enum VertSizing { Height, Relative, BottomMargin }
+    public enum CustomColor { ColorBase, Count }
+    public enum TextAlignment { JustifyLeft, JustifyCenter, JustifyRight }
+    public enum HorizSizing { Width, Left, Relative }
+    public enum VertSizing { Bottom, Height, Relative }
 
-    /// <summary>Colours indexed by CustomColor or by int.</summary>
+    /// <summary>Colours indexed by CustomColor.</summary>
     public partial class GUIColors
     {
         readonly Color[] _colors = new Color[(int)CustomColor.Count];
         public GUIColors() { for (int i = 0; i < _colors.Length; i++) _colors[i] = Color.White; }
-        public Color this[int index] { get { return _colors[index]; } set { _colors[index] = value; } }
         public Color this[CustomColor index] { get { return _colors[(int)index]; } set { _colors[(int)index] = value; } }
     }
 

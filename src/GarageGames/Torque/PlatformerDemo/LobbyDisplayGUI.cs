@@ -49,9 +49,9 @@ namespace GarageGames.Torque.PlatformerDemo
 
             GUITextStyle textStyle = new GUITextStyle();
             textStyle.FontType = @"data\font\LivesFont";
-            textStyle.TextColor[(int)CustomColor.Normal] = Color.White;
+            textStyle.TextColor[CustomColor.ColorBase] = Color.White;
             textStyle.SizeToText = true;
-            textStyle.Alignment = TextAlignment.Left;
+            textStyle.Alignment = TextAlignment.JustifyLeft;
 
             _parent = new GUIControl();
             _parent.Style = barStyle;
